@@ -1,0 +1,104 @@
+namespace CommonTools
+{
+    using System;
+    using System.Data;
+    using System.Globalization;
+    using System.Text;
+
+    /// <summary>
+    /// Extension methods that turn a DataTable into delimited text.
+    /// </summary>
+    public static class DataTableExtensions
+    {
+        /// <summary>
+        /// Ruft eine CSV vom DataTable auf
+        ///
+        /// https://stackoverflow.com/a/37490218
+        /// </summary>
+        /// <param name="dataTable"></param>
+        /// <param name="columnDelimiter"></param>
+        /// <param name="quoteTexts"></param>
+        /// <param name="firstLineAreColumnHeaders"></param>
+        /// <returns></returns>
+        public static string ToCsv(this DataTable dataTable, char columnDelimiter, bool quoteTexts, bool firstLineAreColumnHeaders)
+        {
+            // With a comma delimiter numbers use the invariant culture so the decimal separator
+            // cannot be a comma; other delimiters keep the current culture.
+            var culture = columnDelimiter == ',' ? CultureInfo.InvariantCulture : CultureInfo.CurrentCulture;
+
+            StringBuilder stringBuilder = new();
+
+            if (dataTable.Columns.Count == 0)
+            {
+                // A table without columns yields null instead of an empty string, so callers must
+                // check for null.
+                return null;
+            }
+
+            #region column headers
+            if (firstLineAreColumnHeaders)
+            {
+                foreach (var column in dataTable.Columns)
+                {
+                    if (column is null)
+                    {
+                        stringBuilder.Append(columnDelimiter);
+                    }
+                    else if (quoteTexts == true)
+                    {
+                        // Inside quotes every double quote is doubled, e.g. a"b becomes "a""b".
+                        stringBuilder.Append("\"" + column.ToString().Replace("\"", "\"\"") + $"\"{columnDelimiter}");   // double quotes im uebermittelten Text werden durch double-quotes mit escape ersetzt.
+                    }
+                    else
+                    {
+                        stringBuilder.Append(column.ToString().Replace("\"", "\"\"") + $"{columnDelimiter}");            // double quotes im uebermittelten Text werden durch double-quotes mit escape ersetzt.
+                    }
+                }
+
+                // Every field ends with the delimiter, so the last character of the line is that
+                // delimiter and is swapped for the line break.
+                stringBuilder.Replace(columnDelimiter.ToString(), Environment.NewLine, stringBuilder.Length - 1, 1);      // ersetzt das letzte Trennzeichen der Zeile durch einen Zeilenumbruch.
+            }
+
+            #endregion column headers
+
+            #region data
+
+            foreach (DataRow row in dataTable.Rows)
+            {
+                foreach (DataColumn col in dataTable.Columns)
+                {
+                    // Empty cells still write the delimiter so the following columns keep their
+                    // position.
+                    if (row[col] is DBNull || row[col] == null)
+                    {
+                        stringBuilder.Append(columnDelimiter);
+                        continue;
+                    }
+                    else if (double.TryParse(row[col].ToString(), out double dblContent))
+                    {
+                        // Any value that parses as double, including numeric text, is rewritten in
+                        // the chosen culture and never quoted.
+                        stringBuilder.Append(dblContent.ToString(culture) + $"{columnDelimiter}");
+                    }
+                    else if (quoteTexts == true)
+                    {
+                        stringBuilder.Append("\"" + row[col].ToString().Replace("\"", "\"\"") + $"\"{columnDelimiter}");
+                    }
+                    else
+                    {
+                        stringBuilder.Append(row[col].ToString().Replace("\"", "\"\"") + $"{columnDelimiter}");
+                    }
+                }
+
+                // Same trailing delimiter replacement as for the header line, once per row.
+                stringBuilder.Replace(columnDelimiter.ToString(), Environment.NewLine, stringBuilder.Length - 1, 1);
+            }
+            #endregion data
+
+            return stringBuilder.ToString();
+        }
+
+    }
+
+}

@@ -1,0 +1,168 @@
+using Inventor;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace IPropertyGrid.ITPropertyDef
+{
+    internal class Helper
+    {
+        /// <summary>
+        /// Returns null for drawings and other document types, which have no mass.
+        /// </summary>
+        public static MassProperties GetMassProperties(Document doc)
+        {
+            if (doc is PartDocument partDocument) return partDocument.ComponentDefinition.MassProperties;
+            if (doc is AssemblyDocument assemblyDocument) return assemblyDocument.ComponentDefinition.MassProperties;
+            return null;
+        }
+        public static string GetMassStringWithUnit(MassProperties MassProperties)
+        {
+            try
+            {
+                // Turning caching off makes Inventor compute the mass afresh instead of returning
+                // a stored value.
+                MassProperties.CacheResultsOnCompute = false;
+                var m = System.Math.Round(MassProperties.Mass, 4);
+                return m.ToString() + " kg";
+            }
+            catch
+            {
+            }
+            // Returned when the mass query throws, so callers can show a marker instead of
+            // failing.
+            return "-1 kg";
+        }
+        /// <summary>
+        /// Returns distinct masses rounded to four places, or "---" when the selection is not parts
+        /// only.
+        /// </summary>
+        public static List<string> DistinctMassProps(ITPropertyCollection itPropertyCollection)
+        {
+            List<string> masses = new();
+
+            int NrOfPartsOfItSelection = 0;
+            foreach (NamePropMapping mapping in itPropertyCollection.ITProperties)
+            {
+                if (mapping.DocOrOcc is PartDocument) { NrOfPartsOfItSelection++; continue; }
+                // Suppressed occurrences and occurrences of assemblies are not counted, so any of
+                // them makes the selection count as mixed.
+                if (mapping.DocOrOcc is ComponentOccurrence citem && !citem.Suppressed && citem.DefinitionDocumentType == DocumentTypeEnum.kPartDocumentObject) { NrOfPartsOfItSelection++; continue; }
+            }
+
+            // Nur wenn wirklich alle Elemente der Selektion Parts waren, wird Masse abgefragt
+            if (NrOfPartsOfItSelection == itPropertyCollection.ITProperties.Count)
+            {
+                foreach (NamePropMapping mapping in itPropertyCollection.ITProperties)
+                {
+                    // Entries whose Prop is not a MassProperties, or whose query throws, add
+                    // nothing, so the list can be empty even for an all-part selection.
+                    MassProperties MassProperties = mapping.Prop as MassProperties;
+                    if (MassProperties != null)
+                    {
+                        MassProperties.CacheResultsOnCompute = false;
+                        try
+                        {
+                            masses.Add(System.Math.Round(MassProperties.Mass, 4).ToString());
+                        }
+                        catch { }
+                    }
+                }
+                return masses.Distinct().ToList();
+            }
+            else
+            {
+                return ["---"];
+            }
+        }
+
+        public static List<string> DistinctAssets(ITPropertyCollection itPropertyCollection)
+        {
+            List<string> uniques = new();
+            foreach (NamePropMapping mapping in itPropertyCollection.ITProperties)
+            {
+                // The same display type holds for every mapping; only the source setting decides
+                // which appearance is read.
+                if (itPropertyCollection.ITPropertyDisplayDef.DataType == DataTypeEnum.AppearanceProperty)
+                {
+                    if (itPropertyCollection.AppearanceSource == AppearanceSource.Occurrence)
+                    {
+                        if (mapping.DocOrOcc is ComponentOccurrence occ && !occ.Suppressed)
+                        {
+                            // Only occurrence-level appearances are read here; other occurrences
+                            // fall through to the document branch below.
+                            if (occ.AppearanceSourceType == AppearanceSourceTypeEnum.kAppearanceSourceTypeOccurrenceOverride
+                                || occ.AppearanceSourceType == AppearanceSourceTypeEnum.kAppearanceSourceTypeOccurrence)
+                            {
+                                uniques.Add(occ.Appearance.DisplayName);
+                                continue;
+                            }
+                        }
+                    }
+
+                    if (itPropertyCollection.AppearanceSource == AppearanceSource.Document && mapping.DocFromOcc != null)
+                    {
+                        uniques.Add(mapping.DocFromOcc.ActiveAppearance.DisplayName);
+                        continue;
+                    }
+                }
+                else if (itPropertyCollection.ITPropertyDisplayDef.DataType == DataTypeEnum.MaterialProperty)
+                {
+                    if (mapping.Prop is MaterialAsset materialAsset)
+                    {
+                        uniques.Add(materialAsset.DisplayName);
+                    }
+                }
+            }
+            return uniques.Distinct().ToList();
+        }
+
+        internal static List<string> DistinctIpropExpressions(ITPropertyCollection itPropertyCollection)
+        {
+            List<string> uniques = new();
+
+            // Text and URL values are collected as strings; all other types are compared by their
+            // expression.
+            if (itPropertyCollection.ITPropertyDisplayDef.DataType == DataTypeEnum.TextProperty || itPropertyCollection.ITPropertyDisplayDef.DataType == DataTypeEnum.URLProperty)
+            {
+                foreach (NamePropMapping mapping in itPropertyCollection.ITProperties)
+                {
+                    try
+                    {
+                        if (mapping.Prop is Property prop)
+                        {
+                            if (prop.Value != null && prop.Value is string value)
+                            {
+                                // Keeps first-seen order; values that differ only in case count as
+                                // different here.
+                                if (!uniques.Contains(value))
+                                {
+                                    uniques.Add(value);
+                                }
+                            }
+                        }
+                    }
+                    catch { }
+                }
+                return [.. uniques];
+            }
+
+            foreach (NamePropMapping mapping in itPropertyCollection.ITProperties)
+            {
+                try
+                {
+                    // Properties with a null value are skipped even when they have an expression.
+                    if (mapping.Prop is Property prop && prop.Value != null && !string.IsNullOrEmpty(prop.Expression))
+                    {
+                        if (!uniques.Contains(prop.Expression))
+                        {
+                            uniques.Add(prop.Expression);
+                        }
+                    }
+                }
+                catch { }
+            }
+            return [.. uniques];
+        }
+    }
+}

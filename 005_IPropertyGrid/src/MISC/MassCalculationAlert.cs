@@ -1,0 +1,60 @@
+using Inventor;
+using System;
+using System.Windows.Forms;
+
+namespace IPropertyGrid.MISC
+{
+    /// <summary>
+    /// Decides whether a mass query may go ahead; OK means proceed, Cancel means the user declined
+    /// at the warning.
+    /// </summary>
+    internal class MassCalculationAlert
+    {
+        public static DialogResult Show(IWin32Window owner, Document documentObj)
+        {
+            if (owner == null || documentObj == null)
+            {
+                throw new ArgumentNullException();
+            }
+
+            DialogResult result = DialogResult.Cancel;
+            if (!Properties.Settings.Default.BeiMasseberechnungWarnen)
+            {
+                return DialogResult.OK;
+            }
+
+            // The count includes repeats: a file referenced from several subassemblies is counted
+            // once per path, so deep assemblies reach the threshold sooner than their unique file
+            // count would suggest.
+            int nrOfFilesInAssy = 0;
+            CountFiles(documentObj, ref nrOfFilesInAssy);
+
+            if (nrOfFilesInAssy > Properties.Settings.Default.BeiMasseberechnungWarnenDateien)
+            {
+                return MessageBox.Show(owner,
+                    $"Die Anzahl der eindeutigen Dateien in der Baugruppe überschreitet\r\n" +
+                    $"die Schwelle von {Properties.Settings.Default.BeiMasseberechnungWarnenDateien} Dateien\r\n" +
+                    $"Der Zugriff auf Masseeigenschaften kann sehr lange dauern!\r\n\r\n" +
+                    $"(Hinweis: Sie können diese Abfrage in der Konfiguration steuern.)",
+                    "Zugriff auf Masseeigenschaften", MessageBoxButtons.OKCancel, MessageBoxIcon.Information);
+            }
+
+            result = DialogResult.OK;
+            return result;
+        }
+
+
+        /// <summary>
+        /// Recurses through the whole reference tree with no visited set, so shared documents are
+        /// walked again on every reference.
+        /// </summary>
+        private static void CountFiles(Document documentObj, ref int count)
+        {
+            count += documentObj.ReferencedDocuments.Count;
+            foreach (Document d in documentObj.ReferencedDocuments)
+            {
+                CountFiles(d, ref count);
+            }
+        }
+    }
+}
