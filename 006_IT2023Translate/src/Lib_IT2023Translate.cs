@@ -133,6 +133,8 @@ namespace IT2023Translate
                                 // marker.
                                 posStart = posEnd + 1;
                             }
+                            else
+                                posStart = posEnd + 1;
                         index++;
                     }
                 }
@@ -198,7 +200,7 @@ namespace IT2023Translate
                 csvString.AppendLine(string.Join(CultureInfo.CurrentCulture.TextInfo.ListSeparator, fields));
             }
 
-            var result = csvString.ToString();
+            File.WriteAllText(filename, csvString.ToString(), Encoding.UTF8);
         }
         private static void GetTranslations(string csFile, DataTable translations, string initialDirectory)
         {

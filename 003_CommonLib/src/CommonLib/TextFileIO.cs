@@ -62,16 +62,14 @@ namespace CommonLib
 					}
 					else
 					{
-						ReadOnlySpan<char> source = str1;
 						ch1 = ch2;
-						str1 = string.Concat(source, new ReadOnlySpan<char>(in ch1));
+						str1 = string.Concat(str1, ch1);
 					}
 				}
 				else 
 				{
-					ReadOnlySpan<char> source = str1;
 					ch1 = ch2;
-					str1 = string.Concat(source, new ReadOnlySpan<char>(in ch1));
+					str1 = string.Concat(str1, ch1);
 				}
 			}
 			if (content.Length > 0 && !content.EndsWith("\r\n"))

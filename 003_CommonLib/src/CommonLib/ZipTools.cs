@@ -112,11 +112,12 @@ namespace CommonLib
         public static void AddComment(string zipPath, string comment)
         {
             // Open the .zip file for editing
-            using (var zip = ZipFile.Open(zipPath, ZipArchiveMode.Update))
+            using (var zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(zipPath))
             {
-                // The comment is written when the archive is disposed at the end of the using
-                // block.
-                zip.Comment = comment;
+                zip.BeginUpdate();
+                zip.SetComment(comment);
+                // The comment is written when the update is committed.
+                zip.CommitUpdate();
             }
         }
 

@@ -1,0 +1,59 @@
+// Stand-in for the Syncfusion WinForms controls (Syncfusion.Shared.Base, Syncfusion.SfInput.WinForms,
+// Syncfusion.Tools.Windows): the members this project calls, over plain WinForms.
+using System.ComponentModel;
+using System.Drawing;
+using System.Globalization;
+using System.Windows.Forms;
+using System.Windows.Forms.VisualStyles;
+
+namespace Syncfusion.WinForms.Controls
+{
+    /// <summary>Stand-in: a plain Form with the style object the designers set.</summary>
+    public class SfForm : Form
+    {
+        public FormStyleInfo Style { get; } = new FormStyleInfo();
+    }
+
+    public class FormStyleInfo
+    {
+        public Color BackColor { get; set; }
+        public MdiChildStyleInfo MdiChild { get; } = new MdiChildStyleInfo();
+    }
+
+    public class MdiChildStyleInfo
+    {
+        public HorizontalAlignment IconHorizontalAlignment { get; set; }
+        public VerticalAlignment IconVerticalAlignment { get; set; }
+    }
+
+    /// <summary>Stand-in: a plain Button.</summary>
+    public class SfButton : Button
+    {
+    }
+}
+
+namespace Syncfusion.Windows.Forms.Tools
+{
+    /// <summary>Stand-in: a plain TextBox.</summary>
+    public class TextBoxExt : TextBox, ISupportInitialize
+    {
+        public Size BeforeTouchSize { get; set; }
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+}
+
+namespace Syncfusion.Windows.Forms
+{
+    /// <summary>Stand-in: the WinForms message box.</summary>
+    public static class MessageBoxAdv
+    {
+        public static DialogResult Show(string text) => MessageBox.Show(text);
+    }
+
+    /// <summary>Supplies the texts of the controls in another language.</summary>
+    public interface ILocalizationProvider
+    {
+        string GetLocalizedString(CultureInfo culture, string name, object obj);
+    }
+}
