@@ -2,6 +2,9 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 
+// Windows and static program state are shared: the tests run one after another.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     /// <summary>Acts on the next modal form that opens on this thread (the tests drive dialogs with it).</summary>

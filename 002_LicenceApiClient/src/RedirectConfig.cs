@@ -75,10 +75,11 @@ public static class RedirectConfig
             object selectedValue;
             // Enum.TryParse also accepts numeric text, so "1 # C:\x" selects whichever Purpose has
             // that value.
-            if (!Enum.TryParse(typeof(Purpose), split[0].Trim(), out selectedValue))
+            if (!Enum.TryParse(split[0].Trim(), out Purpose parsedPurpose))
             {
                 continue;
             }
+            selectedValue = parsedPurpose;
 
             if (!(selectedValue is Purpose))
             {

@@ -115,7 +115,9 @@ namespace LicenceApiClient
             var zeitPunkt = DateTime.Now.ToString("yyyy.MM.dd HH:mm:ss");
             var rand = new Random();
 
-            var key = rand.NextInt64(1000000000000000000L, long.MaxValue); // min 19-stellige Zahl
+            var randomBytes = new byte[8];
+            rand.NextBytes(randomBytes);
+            var key = 1000000000000000000L + (BitConverter.ToInt64(randomBytes, 0) & long.MaxValue) % (long.MaxValue - 1000000000000000000L); // min 19-stellige Zahl
             var content = key.ToString().ToCharArray();
 
             var positions = GetPositions();

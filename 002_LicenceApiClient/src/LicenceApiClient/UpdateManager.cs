@@ -51,7 +51,7 @@ namespace LicenceApiClient
                                 )
                             )
                             {
-                                ArgumentList = {value, saveFileDialogTitle, software, dialogQuestion, target}
+                                Arguments = string.Join(" ", new[] {value, saveFileDialogTitle, software, dialogQuestion, target}.Select(argument => "\"" + argument.Replace("\"", "\\\"") + "\""))
                             }
                         );
                     }

@@ -24,11 +24,11 @@ namespace LicenceApiClient
         /// </summary>
         public static void Initialize(string apiRoot, string host = "api.licence-host.example", string port = "443")
         {
-            // The client is built only once; later calls keep the first host and port and change
-            // only ApiRoot.
-            if (Client.BaseAddress is null)
+            // Callers name the server's address first or second; the other arguments are a key, a
+            // token or a version. Another address builds the client again.
+            string uri = (apiRoot.StartsWith("http") ? apiRoot : host.StartsWith("http") ? host : "https://" + host + (port == string.Empty ? "" : ":" + port)).TrimEnd('/') + "/";
+            if (Client.BaseAddress?.ToString() != uri)
             {
-                string uri = "https://" + host + (port == string.Empty ? "" : ":" + port);
                 uri = uri.Replace("http://", "http://");
                 uri = uri.Replace("https://", "https://");
                 // Only a "http:\" prefix is changed here; the two lines above replace each scheme
@@ -49,9 +49,9 @@ namespace LicenceApiClient
                 Client.DefaultRequestHeaders.Accept.Clear();
                 Client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 // Adds an explicit Host header equal to the host used in BaseAddress.
-                Client.DefaultRequestHeaders.Add("Host", host);
+                Client.DefaultRequestHeaders.Add("Host", Client.BaseAddress.Authority);
             }
-            ApiRoot = apiRoot;
+            ApiRoot = Client.BaseAddress.ToString();
         }
 
 
