@@ -88,7 +88,7 @@ namespace CommonTools
         public BrowserFolder FindParentFolderFromPath(string path)
         {
             BrowserFolder parentFolder = null;
-            var parsedPath = path.Split('\\', System.StringSplitOptions.RemoveEmptyEntries);
+            var parsedPath = path.Split(new[] { '\\' }, System.StringSplitOptions.RemoveEmptyEntries);
             BrowserNode currentNode = modelPane.TopNode;
             // Skips the first segment, the top node, and the last segment, the item itself. For
             // example, "Asm\A\B\Part" walks A and then B and returns B.

@@ -1,4 +1,3 @@
-using CommonInvTools;
 using CommonLib;
 using Inventor;
 using System.Windows.Forms.Design;

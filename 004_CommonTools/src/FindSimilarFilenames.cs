@@ -320,7 +320,7 @@ namespace CommonTools
                 FindSimilarFilenames.substring2Start -= 1;
             }
 
-            var searchExtensions = searchExtension.Split("|");
+            var searchExtensions = searchExtension.Split('|');
 
             List<string> fileListWithValidExtension = new List<string>();
             // Prüfe Dateiendung gegen die gesuchten Endungen

@@ -1,4 +1,5 @@
 using Inventor;
+using System.Collections.Generic;
 
 namespace CommonTools
 {

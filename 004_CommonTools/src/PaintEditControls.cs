@@ -1,3 +1,6 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
 using Syncfusion.Windows.Forms.Tools;
 
 namespace CommonTools

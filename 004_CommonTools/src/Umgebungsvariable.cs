@@ -70,7 +70,7 @@ namespace CommonTools
             {
                 if(_inventorapp == null)
                 {
-                    _inventorapp = Marshal2.GetActiveObject("Inventor.Application") as Inventor.Application;
+                    _inventorapp = Marshal.GetActiveObject("Inventor.Application") as Inventor.Application;
                 }
                 int i = 0;
                 do

@@ -1,4 +1,3 @@
-using CommonInvTools;
 using Inventor;
 using System;
 using System.Collections.Generic;

@@ -41,6 +41,11 @@ namespace Syncfusion.Windows.Forms.Tools
         public void BeginInit() { }
         public void EndInit() { }
     }
+
+    /// <summary>Stand-in: a plain container for the edit field and its buttons.</summary>
+    public class ButtonEdit : Control
+    {
+    }
 }
 
 namespace Syncfusion.Windows.Forms
@@ -49,6 +54,7 @@ namespace Syncfusion.Windows.Forms
     public static class MessageBoxAdv
     {
         public static DialogResult Show(string text) => MessageBox.Show(text);
+        public static DialogResult Show(IWin32Window owner, string text, string caption) => MessageBox.Show(owner, text, caption);
     }
 
     /// <summary>Supplies the texts of the controls in another language.</summary>
