@@ -9,7 +9,7 @@ using System.Linq;
 namespace Inventor
 {
     /// <summary>Base of the stand-in's collections: 1-based like the host's, enumerable.</summary>
-    public class Items<T> : IEnumerable
+    public partial class Items<T> : IEnumerable
     {
         internal readonly List<T> List = new List<T>();
         public int Count => List.Count;
@@ -17,7 +17,7 @@ namespace Inventor
         public IEnumerator GetEnumerator() => List.GetEnumerator();
     }
 
-    public class Application
+    public partial class Application
     {
         private System.Windows.Forms.Form mainWindow;
 
@@ -40,7 +40,7 @@ namespace Inventor
         public int MainFrameHWND => (int)(mainWindow ?? (mainWindow = new System.Windows.Forms.Form { Text = "Inventor" })).Handle;
     }
 
-    public class Documents : Items<Document>
+    public partial class Documents : Items<Document>
     {
         private readonly Application app;
         internal Documents(Application app) => this.app = app;
@@ -73,12 +73,12 @@ namespace Inventor
         }
     }
 
-    public class TransientObjects
+    public partial class TransientObjects
     {
         public Color CreateColor(byte Red, byte Green, byte Blue, double Opacity = 1) => new Color { Red = Red, Green = Green, Blue = Blue, Opacity = Opacity };
     }
 
-    public class Color
+    public partial class Color
     {
         public byte Red { get; set; }
         public byte Green { get; set; }
@@ -86,37 +86,37 @@ namespace Inventor
         public double Opacity { get; set; }
     }
 
-    public class GeneralOptions
+    public partial class GeneralOptions
     {
         public string UserName { get; set; } = Environment.UserName;
     }
 
     /// <summary>The active project's file and workspace, set by whoever plays the host.</summary>
-    public class FileLocations
+    public partial class FileLocations
     {
         public string FileLocationsFile { get; set; } = "";
         public string Workspace { get; set; } = "";
     }
 
-    public class DesignProjectManager
+    public partial class DesignProjectManager
     {
         public DesignProject ActiveDesignProject { get; } = new DesignProject();
     }
 
     /// <summary>The active project's asset libraries, filled by whoever plays the host.</summary>
-    public class DesignProject
+    public partial class DesignProject
     {
         public List<ProjectAssetLibrary> AppearanceLibraries { get; } = new List<ProjectAssetLibrary>();
         public List<ProjectAssetLibrary> MaterialLibraries { get; } = new List<ProjectAssetLibrary>();
     }
 
-    public class ProjectAssetLibrary
+    public partial class ProjectAssetLibrary
     {
         public string LibraryFilename { get; set; }
     }
 
     /// <summary>Values are in the host's internal units: length cm, angle rad.</summary>
-    public class UnitsOfMeasure
+    public partial class UnitsOfMeasure
     {
         public int LengthDisplayPrecision { get; set; } = 3;
 
@@ -127,7 +127,7 @@ namespace Inventor
         }
     }
 
-    public class ObjectCollection : Items<object>
+    public partial class ObjectCollection : Items<object>
     {
         public void Add(object Item) => List.Add(Item);
     }

@@ -12,7 +12,7 @@ namespace Inventor
     public enum TextureTypeEnum { }
 
     /// <summary>The asset libraries the host has open; it starts with its own, empty one.</summary>
-    public class AssetLibraries : Items<AssetLibrary>
+    public partial class AssetLibraries : Items<AssetLibrary>
     {
         private readonly Application app;
 
@@ -41,7 +41,7 @@ namespace Inventor
         }
     }
 
-    public class AssetLibrary
+    public partial class AssetLibrary
     {
         internal readonly Assets Assets;
 
@@ -61,7 +61,7 @@ namespace Inventor
     }
 
     /// <summary>The assets of a document or library.</summary>
-    public class Assets : Items<Asset>
+    public partial class Assets : Items<Asset>
     {
         private readonly Application app;
         private readonly bool readOnly;
@@ -104,14 +104,14 @@ namespace Inventor
     }
 
     /// <summary>Assets of one type, by name or display name (an unknown name throws).</summary>
-    public class AssetsEnumerator : Items<Asset>
+    public partial class AssetsEnumerator : Items<Asset>
     {
         internal AssetsEnumerator(IEnumerable<Asset> assets) => List.AddRange(assets);
         public Asset this[string Name] => List.First(a => a.Name == Name || a.DisplayName == Name);
     }
 
     /// <summary>An asset enumerates its values; an appearance holds the generic colour, glossiness and reflectivity.</summary>
-    public class Asset : Items<AssetValue>
+    public partial class Asset : Items<AssetValue>
     {
         internal Asset(Application app, AssetTypeEnum type, string name, string displayName, bool readOnly)
         {
@@ -145,13 +145,13 @@ namespace Inventor
         }
     }
 
-    public class MaterialAsset : Asset
+    public partial class MaterialAsset : Asset
     {
         internal MaterialAsset(Application app, string name, string displayName, bool readOnly) : base(app, AssetTypeEnum.kAssetTypeMaterial, name, displayName, readOnly) { }
         public Asset AppearanceAsset { get; internal set; }
     }
 
-    public class AssetValue
+    public partial class AssetValue
     {
         internal AssetValue(string name, AssetValueTypeEnum type)
         {
@@ -163,31 +163,31 @@ namespace Inventor
         public AssetValueTypeEnum ValueType { get; }
     }
 
-    public class ColorAssetValue : AssetValue
+    public partial class ColorAssetValue : AssetValue
     {
         internal ColorAssetValue(string name) : base(name, AssetValueTypeEnum.kAssetValueTypeColor) { }
         public Color Value { get; set; } = new Color { Opacity = 1 };
     }
 
-    public class FloatAssetValue : AssetValue
+    public partial class FloatAssetValue : AssetValue
     {
         internal FloatAssetValue(string name) : base(name, AssetValueTypeEnum.kAssetValueTypeFloat) { }
         public double Value { get; set; }
     }
 
-    public class BooleanAssetValue : AssetValue
+    public partial class BooleanAssetValue : AssetValue
     {
         internal BooleanAssetValue(string name) : base(name, AssetValueTypeEnum.kAssetValueTypeBoolean) { }
         public bool Value { get; set; }
     }
 
-    public class TextureAssetValue : AssetValue
+    public partial class TextureAssetValue : AssetValue
     {
         internal TextureAssetValue(string name) : base(name, AssetValueTypeEnum.kAssetValueTypeTexture) { }
         public AssetTexture Value { get; set; }
     }
 
-    public class AssetTexture : Items<AssetValue>
+    public partial class AssetTexture : Items<AssetValue>
     {
         public TextureTypeEnum TextureType { get; set; }
     }

@@ -13,7 +13,7 @@ namespace Inventor
     public enum AppearanceSourceTypeEnum { kMaterialAppearance, kOverrideAppearance }
     public enum ValueTypeEnum { kIntegerType }
 
-    public abstract class Document
+    public abstract partial class Document
     {
         internal ComponentDefinition Definition;
 
@@ -79,7 +79,7 @@ namespace Inventor
         }
     }
 
-    public class PartDocument : Document
+    public partial class PartDocument : Document
     {
         internal const string SheetMetalSubType = "{9C464203-9BAE-11D3-8BAD-0060B0CE6BB4}";
         private Asset material, appearance;
@@ -122,7 +122,7 @@ namespace Inventor
         }
     }
 
-    public class AssemblyDocument : Document
+    public partial class AssemblyDocument : Document
     {
         internal AssemblyDocument(Application app, string file, string subType) : base(app, file, subType)
         {
@@ -148,7 +148,7 @@ namespace Inventor
         }
     }
 
-    public class DrawingDocument : Document
+    public partial class DrawingDocument : Document
     {
         private Sheet activeSheet;
 
@@ -183,13 +183,13 @@ namespace Inventor
         }
     }
 
-    public class PresentationDocument : Document
+    public partial class PresentationDocument : Document
     {
         internal PresentationDocument(Application app, string file, string subType) : base(app, file, subType) { }
         public override DocumentTypeEnum DocumentType => DocumentTypeEnum.kPresentationDocumentObject;
     }
 
-    public class ComponentDefinition
+    public partial class ComponentDefinition
     {
         internal ComponentDefinition(Document document) => Document = document;
 
@@ -243,13 +243,13 @@ namespace Inventor
         }
     }
 
-    public class PartComponentDefinition : ComponentDefinition
+    public partial class PartComponentDefinition : ComponentDefinition
     {
         internal PartComponentDefinition(PartDocument document) : base(document) { }
         public Asset Material => ((PartDocument)Document).ActiveMaterial;
     }
 
-    public class SheetMetalComponentDefinition : PartComponentDefinition
+    public partial class SheetMetalComponentDefinition : PartComponentDefinition
     {
         internal SheetMetalComponentDefinition(PartDocument document) : base(document) { }
         public FlatPattern FlatPattern { get; private set; }
@@ -272,18 +272,18 @@ namespace Inventor
     }
 
     /// <summary>The stand-in has no edit environments: leaving the flat pattern changes nothing.</summary>
-    public class FlatPattern
+    public partial class FlatPattern
     {
         public void ExitEdit() { }
     }
 
-    public class AssemblyComponentDefinition : ComponentDefinition
+    public partial class AssemblyComponentDefinition : ComponentDefinition
     {
         internal AssemblyComponentDefinition(AssemblyDocument document) : base(document) { }
         public Items<ComponentOccurrence> Occurrences { get; } = new Items<ComponentOccurrence>();
     }
 
-    public class ComponentOccurrence
+    public partial class ComponentOccurrence
     {
         private readonly AssemblyDocument owner;
         private Asset appearance;
@@ -307,7 +307,7 @@ namespace Inventor
         public Asset Appearance { get => appearance; set => appearance = owner.Own(value); }
     }
 
-    public class Sheet
+    public partial class Sheet
     {
         internal Sheet(string name) => Name = name;
         public string Name { get; }
@@ -315,7 +315,7 @@ namespace Inventor
         public AttributeSets AttributeSets { get; } = new AttributeSets();
     }
 
-    public class DrawingView
+    public partial class DrawingView
     {
         internal DrawingView(string name, Document model, string modelState)
         {
@@ -329,7 +329,7 @@ namespace Inventor
         public string ActiveModelState { get; }
     }
 
-    public class DocumentDescriptor
+    public partial class DocumentDescriptor
     {
         internal DocumentDescriptor(Document document) => ReferencedDocument = document;
         /// <summary>Late-bound, as callers use it both cast and directly.</summary>
@@ -337,7 +337,7 @@ namespace Inventor
         public DocumentTypeEnum ReferencedDocumentType => ((Document)ReferencedDocument).DocumentType;
     }
 
-    public class ModelStates : Items<ModelState>
+    public partial class ModelStates : Items<ModelState>
     {
         internal readonly ModelStateTable Table = new ModelStateTable();
         public ModelState ActiveModelState { get; internal set; }
@@ -345,30 +345,30 @@ namespace Inventor
         public ModelStateTable ModelStateTable => Count > 1 ? Table : null;
     }
 
-    public class ModelState
+    public partial class ModelState
     {
         internal ModelState(string name) => Name = name;
         public string Name { get; }
     }
 
-    public class ModelStateTable
+    public partial class ModelStateTable
     {
         public Items<ModelStateTableColumn> TableColumns { get; } = new Items<ModelStateTableColumn>();
     }
 
-    public class ModelStateTableColumn
+    public partial class ModelStateTableColumn
     {
         internal ModelStateTableColumn(string heading) => DisplayHeading = heading;
         public string DisplayHeading { get; }
     }
 
-    public class Parameters : Items<Parameter>
+    public partial class Parameters : Items<Parameter>
     {
         public Parameter this[string Name] => List.First(p => p.Name == Name);
     }
 
     /// <summary>Value is in the host's internal units (cm, rad).</summary>
-    public class Parameter
+    public partial class Parameter
     {
         internal Parameter(string name, string units, double value, string expression)
         {
@@ -384,14 +384,14 @@ namespace Inventor
         public string Expression { get; }
     }
 
-    public class PartFeature
+    public partial class PartFeature
     {
         internal PartFeature(string name) => Name = name;
         public string Name { get; }
     }
 
     /// <summary>Holds the values it was given (from the document file or set by the caller).</summary>
-    public class MassProperties
+    public partial class MassProperties
     {
         public double Mass { get; set; }
         public double Area { get; set; }
@@ -399,7 +399,7 @@ namespace Inventor
         public bool CacheResultsOnCompute { get; set; } = true;
     }
 
-    public class AttributeSets : Items<AttributeSet>
+    public partial class AttributeSets : Items<AttributeSet>
     {
         public bool get_NameIsUsed(string Name) => List.Any(s => s.Name == Name);
         public AttributeSet get_Item(string Index) => List.First(s => s.Name == Index);
@@ -412,7 +412,7 @@ namespace Inventor
         }
     }
 
-    public class AttributeSet : Items<Attribute>
+    public partial class AttributeSet : Items<Attribute>
     {
         internal AttributeSet(string name) => Name = name;
         public string Name { get; }
@@ -427,24 +427,24 @@ namespace Inventor
         }
     }
 
-    public class Attribute
+    public partial class Attribute
     {
         public string Name { get; internal set; }
         public object Value { get; set; }
     }
 
-    public class BrowserPanes : Items<BrowserPane>
+    public partial class BrowserPanes : Items<BrowserPane>
     {
     }
 
-    public class BrowserPane
+    public partial class BrowserPane
     {
         internal BrowserPane(string internalName) => InternalName = internalName;
         public string InternalName { get; }
         public BrowserNode TopNode { get; } = new BrowserNode();
     }
 
-    public class BrowserNode
+    public partial class BrowserNode
     {
         public bool Selected { get; private set; }
         public void DoSelect() => Selected = true;

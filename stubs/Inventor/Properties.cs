@@ -9,7 +9,7 @@ using System.Text.RegularExpressions;
 namespace Inventor
 {
     /// <summary>Sets by 1-based index, by name or by internal name.</summary>
-    public class PropertySets : Items<PropertySet>
+    public partial class PropertySets : Items<PropertySet>
     {
         internal PropertySets()
         {
@@ -44,7 +44,7 @@ namespace Inventor
         }
     }
 
-    public class PropertySet : Items<Property>
+    public partial class PropertySet : Items<Property>
     {
         private readonly PropertySets sets;
 
@@ -80,7 +80,7 @@ namespace Inventor
         }
     }
 
-    public class Property
+    public partial class Property
     {
         private readonly PropertySets sets;
         private object value;
