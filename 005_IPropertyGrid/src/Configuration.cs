@@ -1,8 +1,7 @@
 using CommonTools;
-using ITTranslate2026_Net8;
+using TR = IT2023Translate.Translator;
 using IPropertyGrid.Properties;
 using Microsoft.Win32;
-using Syncfusion.WinForms.Core.Enums;
 using Syncfusion.Windows.Forms;
 using System;
 using System.Collections.Generic;
@@ -11,7 +10,8 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using static IPropertyGrid.ITPropertyDef;
+using IPropertyGrid.ITPropertyDef;
+using LicenceApiClient;
 using Action = System.Action;
 
 namespace IPropertyGrid
@@ -54,7 +54,7 @@ namespace IPropertyGrid
 		{
 			get
 			{
-				return RedirectConfig.GetDirectory(Purpose.ConfigFileDirectory);
+				return RedirectConfig.GetDirectory(Purpose.IPropertyBrowserConfiguration);
 			}
 		}
 
@@ -208,7 +208,7 @@ namespace IPropertyGrid
 
 		public static DataSet CreateDefaultConfig()
 		{
-			string defaultName = TR.T("Vorgabe");
+			string defaultName = TR.Translate("Vorgabe");
 
 			var ds = new DataSet(Path.GetFileNameWithoutExtension(CfgPathLocalized))
 			{
@@ -251,7 +251,7 @@ namespace IPropertyGrid
 
 				MessageBoxAdv.Show(
 					_coboiPropKonfig.FindForm(),
-					TR.T("Die Datei {filename} konnte nicht geladen werden!", CfgPathLocalized),
+					TR.Translate("Die Datei {filename} konnte nicht geladen werden!", CfgPathLocalized),
 					caption,
 					MessageBoxButtons.OK,
 					MessageBoxIcon.Information);
@@ -275,14 +275,14 @@ namespace IPropertyGrid
 			{
 				Columns =
 				{
-					{ TR.T("EigenschaftName"), typeof(string) },
-					{ TR.T("Datentyp"), typeof(string) },
-					{ TR.T("NurLesen"), typeof(bool) },
-					{ TR.T("Werte"), typeof(string) },
-					{ TR.T("Fix"), typeof(bool) },
-					{ TR.T("Datei"), typeof(bool) },
-					{ TR.T("Exemplar"), typeof(bool) },
-					{ TR.T("Eindeutig"), typeof(bool) },
+					{ TR.Translate("EigenschaftName"), typeof(string) },
+					{ TR.Translate("Datentyp"), typeof(string) },
+					{ TR.Translate("NurLesen"), typeof(bool) },
+					{ TR.Translate("Werte"), typeof(string) },
+					{ TR.Translate("Fix"), typeof(bool) },
+					{ TR.Translate("Datei"), typeof(bool) },
+					{ TR.Translate("Exemplar"), typeof(bool) },
+					{ TR.Translate("Eindeutig"), typeof(bool) },
 					{ ColNames.IstSystem, typeof(bool) },
 					{ ColNames.IPT, typeof(bool) },
 					{ ColNames.IAM, typeof(bool) },
@@ -339,7 +339,7 @@ namespace IPropertyGrid
 
 			if (dt.TableName == ColNames.LegacyTableName)
 			{
-				dt.TableName = TR.T("Vorgabe");
+				dt.TableName = TR.Translate("Vorgabe");
 				ds.DataSetName = ColNames.LegacyTableName;
 			}
 		}
@@ -371,7 +371,7 @@ namespace IPropertyGrid
 		/// </summary>
 		public static void PopulateConfigComboBox(DataSet ds)
 		{
-			string vorgabe = TR.T("Vorgabe");
+			string vorgabe = TR.Translate("Vorgabe");
 
 			_coboiPropKonfig.Items.Clear();
 			_coboiPropKonfig.Items.Add(vorgabe);
@@ -446,7 +446,7 @@ namespace IPropertyGrid
 
 				MessageBoxAdv.Show(
 					_coboiPropKonfig.FindForm(),
-					TR.T("Das Konfigurationsverzeichnis {cfgdir} konnte nicht neu angelegt werden. Stellen Sie sicher, dass dieses Verzeichnis erstellt werden kann und wiederholen Sie den Vorgang.", directory),
+					TR.Translate("Das Konfigurationsverzeichnis {cfgdir} konnte nicht neu angelegt werden. Stellen Sie sicher, dass dieses Verzeichnis erstellt werden kann und wiederholen Sie den Vorgang.", directory),
 					caption,
 					MessageBoxButtons.OK,
 					MessageBoxIcon.Error);
@@ -483,7 +483,7 @@ namespace IPropertyGrid
 
 				MessageBoxAdv.Show(
 					_coboiPropKonfig.FindForm(),
-					TR.T("Das Backup der Konfigurationsdatei konnte nicht erstellt werden: {msg}", ex.Message),
+					TR.Translate("Das Backup der Konfigurationsdatei konnte nicht erstellt werden: {msg}", ex.Message),
 					caption,
 					MessageBoxButtons.OK,
 					MessageBoxIcon.Warning
@@ -528,7 +528,7 @@ namespace IPropertyGrid
 			if (ds2.Tables.Count == 1)
 			{
 				var dt = ds2.Tables[0];
-				dt.TableName = TR.T("Vorgabe");
+				dt.TableName = TR.Translate("Vorgabe");
 				ds2.DataSetName = "iPropertyBrowser2025";
 			}
 
@@ -550,7 +550,7 @@ namespace IPropertyGrid
 
 				MessageBoxAdv.Show(
 					_coboiPropKonfig.FindForm(),
-					TR.T("Die Konfigurationsdatei {filename} konnte nicht gespeichert werden: {msg}", CfgPathLocalized, ex.Message),
+					TR.Translate("Die Konfigurationsdatei {filename} konnte nicht gespeichert werden: {msg}", CfgPathLocalized, ex.Message),
 					caption,
 					MessageBoxButtons.OK,
 					MessageBoxIcon.Error

@@ -1,3 +1,6 @@
+using System;
+using System.Windows.Forms;
+
 namespace IPropertyGrid;
 
 /// <summary>
@@ -11,9 +14,8 @@ internal static class Program
     [STAThread]
     static void Main()
     {
-        // To customize application configuration such as set high DPI settings or default font,
-        // see https://aka.ms/applicationconfiguration.
-        ApplicationConfiguration.Initialize();
+        Application.EnableVisualStyles();
+        Application.SetCompatibleTextRenderingDefault(false);
         // Blocks on the message loop until the form is closed.
         Application.Run(new Form1());
     }

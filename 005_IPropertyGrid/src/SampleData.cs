@@ -1,4 +1,4 @@
-using System.Runtime.InteropServices;
+using System.Collections.Generic;
 
 using IPropertyGrid.ITPropertyDef;
 
@@ -13,16 +13,13 @@ internal static class SampleData
         //die Anzahl der Eigenschaften
         var anzdef = 4;
 
-        // SetCount makes the list hold four default entries so the span below can be written by
-        // index; the span must not be used after the list is resized.
-        List<ITPropertyDisplayDef> defs = new List<ITPropertyDisplayDef>(anzdef);
-        CollectionsMarshal.SetCount(defs, anzdef);
-        Span<ITPropertyDisplayDef> summaries = CollectionsMarshal.AsSpan(defs);
+        // The list starts with four empty entries so it can be written by index below.
+        List<ITPropertyDisplayDef> defs = new List<ITPropertyDisplayDef>(new ITPropertyDisplayDef[anzdef]);
+        List<ITPropertyDisplayDef> summaries = defs;
 
         // first
         int anz = 0;
-        // Each entry is replaced whole, then its flags are set through the span, which writes into
-        // the list itself.
+        // Each entry is replaced whole, then its flags are set through the list.
         summaries[anz] = new ITPropertyDisplayDef(
             "Bauteilnummer");
         summaries[anz].DataType = DataTypeEnum.TextProperty;
@@ -83,7 +80,7 @@ internal static class SampleData
         summaries[anz].IPT = true;
         summaries[anz].IAM = false;
         summaries[anz].IDWDWG = false;
-        // Returns the list, not the span; it holds exactly anzdef entries, all set above.
+        // The list holds exactly anzdef entries, all set above.
         return defs;
     }
 }

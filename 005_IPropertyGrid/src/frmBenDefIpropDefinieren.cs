@@ -1,5 +1,5 @@
 using CommonTools;
-using ITTranslate2026_Net8;
+using TR = IT2023Translate.Translator;
 using Syncfusion.WinForms.Controls;
 using System;
 using System.ComponentModel;
@@ -30,11 +30,11 @@ namespace IPropertyGrid
 		public frmBenDefIpropDefinieren()
 		{
 			InitializeComponent();
-			this.Text = TR.T("Ben.-def. iProperty");
-			label1.Text = TR.T("Ben.-def. iProperty hinzufügen:");
-			btnOK.Text = TR.T("OK");
-			btnAbbrechen.Text = TR.T("Abbrechen");
-			label2.Text = TR.T("Typ:");
+			this.Text = TR.Translate("Ben.-def. iProperty");
+			label1.Text = TR.Translate("Ben.-def. iProperty hinzufügen:");
+			btnOK.Text = TR.Translate("OK");
+			btnAbbrechen.Text = TR.Translate("Abbrechen");
+			label2.Text = TR.Translate("Typ:");
 
 			// Replaces the designer items with translated text. btnOK_Click and
 			// coboTyp_SelectedIndexChanged compare against the same TR.T strings, so all three
@@ -42,11 +42,11 @@ namespace IPropertyGrid
 			coboTyp.Items.Clear();
 			coboTyp.Items.AddRange(
 			[
-				TR.T("Typ auswählen"),
-				TR.T("Text"),
-				TR.T("Datum"),
-				TR.T("Anzahl"),
-				TR.T("Ja oder Nein")
+				TR.Translate("Typ auswählen"),
+				TR.Translate("Text"),
+				TR.Translate("Datum"),
+				TR.Translate("Anzahl"),
+				TR.Translate("Ja oder Nein")
 			]);
 		}
 
@@ -86,11 +86,11 @@ namespace IPropertyGrid
 
 			// "Ja oder Nein" and any other item map to bool. The placeholder cannot reach here
 			// because OK is disabled for it.
-			if (coboTyp.SelectedItem?.ToString() == TR.T("Text"))
+			if (coboTyp.SelectedItem?.ToString() == TR.Translate("Text"))
 				this.iPropWertTyp = typeof(string);
-			else if (coboTyp.SelectedItem?.ToString() == TR.T("Datum"))
+			else if (coboTyp.SelectedItem?.ToString() == TR.Translate("Datum"))
 				this.iPropWertTyp = typeof(DateTime);
-			else if (coboTyp.SelectedItem?.ToString() == TR.T("Anzahl"))
+			else if (coboTyp.SelectedItem?.ToString() == TR.Translate("Anzahl"))
 				this.iPropWertTyp = typeof(double);
 			else
 				this.iPropWertTyp = typeof(bool);
@@ -109,7 +109,7 @@ namespace IPropertyGrid
 		{
 			// Only the placeholder disables OK; the name text is not checked here.
 			if (coboTyp.SelectedItem != null
-				&& coboTyp.SelectedItem.ToString() == TR.T("Typ auswählen"))
+				&& coboTyp.SelectedItem.ToString() == TR.Translate("Typ auswählen"))
 			{
 				btnOK.Enabled = false;
 			}

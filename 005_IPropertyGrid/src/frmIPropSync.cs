@@ -1,3 +1,4 @@
+using TR = IT2023Translate.Translator;
 using Inventor;
 using System;
 using System.Collections.Generic;
@@ -105,10 +106,10 @@ namespace IPropertyGrid
             // Sizes the upper panel so the lower one has room for the sync button, the checkbox
             // and four splitter widths of spacing.
             splitContainer2.SplitterDistance = splitContainer2.Height - 4 * splitContainer2.SplitterWidth - btnSync.Height - cbAutoSync.Height;
-            cbAutoSync.Text = ITTranslate2026_Net8.TR.T("Beim Speichern automatisch synchronisieren.", 601);
-            btnSync.Text = ITTranslate2026_Net8.TR.T("Synchronisieren\r\n---------->", 602);
-            btnSchliessen.Text = ITTranslate2026_Net8.TR.T("Schließen", 603);
-            Text = ITTranslate2026_Net8.TR.T("iProperties synchronisieren", 606);
+            cbAutoSync.Text = TR.Translate("Beim Speichern automatisch synchronisieren.", 601);
+            btnSync.Text = TR.Translate("Synchronisieren\r\n---------->", 602);
+            btnSchliessen.Text = TR.Translate("Schließen", 603);
+            Text = TR.Translate("iProperties synchronisieren", 606);
         }
 
         private void frmIPropSync_Load(object sender, EventArgs e)
@@ -255,51 +256,51 @@ namespace IPropertyGrid
             DataTable dataTable = new DataTable("iPropAutoSync");
 
             DataColumn dataColumnManuell = dataTable.Columns.Add("ManuellSync", typeof(bool));
-            dataColumnManuell.Caption = ITTranslate2026_Net8.TR.T("Manuelle Sync.", 607);
-            dataTable.Columns.Add(ITTranslate2026_Net8.TR.T("Name", 501), typeof(string));
+            dataColumnManuell.Caption = TR.Translate("Manuelle Sync.", 607);
+            dataTable.Columns.Add(TR.Translate("Name", 501), typeof(string));
             DataColumn dataColumnAuto = dataTable.Columns.Add("AutoSync", typeof(bool));
-            dataColumnAuto.Caption = ITTranslate2026_Net8.TR.T("Auto. Sync.", 608);
-            dataTable.Columns.Add(ITTranslate2026_Net8.TR.T("Modell", 609), typeof(string));
-            dataTable.Columns.Add(ITTranslate2026_Net8.TR.T("Zeichnung", 610), typeof(string));
-            dataTable.Columns.Add(ITTranslate2026_Net8.TR.T("InternerName", 611), typeof(string));
+            dataColumnAuto.Caption = TR.Translate("Auto. Sync.", 608);
+            dataTable.Columns.Add(TR.Translate("Modell", 609), typeof(string));
+            dataTable.Columns.Add(TR.Translate("Zeichnung", 610), typeof(string));
+            dataTable.Columns.Add(TR.Translate("InternerName", 611), typeof(string));
 
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Titel", 1001), "Title");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Thema", 1002), "Subject");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Autor", 1003), "Author");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Manager", 1004), "Manager");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Firma", 1005), "Company");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Kategorie", 1006), "Category");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Schlüsselwörter", 1007), "Keywords");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Bauteilnummer", 1008), "Part Number");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Bestandsnummer", 1009), "Stock Number");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Bezeichnung", 1010), "Description");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Revisionsnummer", 1011), "Revision Number");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Projekt", 1012), "Project");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Konstrukteur", 1013), "Designer");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Ingenieur", 1014), "Engineer");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Bevollmächtigter", 1015), "Authority");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Kostenstelle", 1016), "Cost Center");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Geschätzte Kosten", 1017), "Cost");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Erstellungsdatum", 1018), "Creation Time");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Zulieferer", 1019), "Vendor");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Web-Verknüpfung", 1020), "Catalog Web Link");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Status", 1021), "User Status");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Konstruktionsstatus", 1022), "Design Status");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Kontrolliert von", 1023), "Checked By");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Kontrolldatum", 1024), "Date Checked");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Konstruktion genehmigt von", 1025), "Engr Approved By");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Genehmigungsdatum Konstr.", 1026), "Engr Date Approved");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Fertigung genehmigt von", 1027), "Mfg Approved By");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Genehmigungsdatum Fertig.", 1028), "Mfg Date Approved");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Masse", 1029), "Mass");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Material", 1030), "Material");
-            RowAdd(dataTable, ITTranslate2026_Net8.TR.T("Darstellung", 1031), "Appearance");
+            RowAdd(dataTable, TR.Translate("Titel", 1001), "Title");
+            RowAdd(dataTable, TR.Translate("Thema", 1002), "Subject");
+            RowAdd(dataTable, TR.Translate("Autor", 1003), "Author");
+            RowAdd(dataTable, TR.Translate("Manager", 1004), "Manager");
+            RowAdd(dataTable, TR.Translate("Firma", 1005), "Company");
+            RowAdd(dataTable, TR.Translate("Kategorie", 1006), "Category");
+            RowAdd(dataTable, TR.Translate("Schlüsselwörter", 1007), "Keywords");
+            RowAdd(dataTable, TR.Translate("Bauteilnummer", 1008), "Part Number");
+            RowAdd(dataTable, TR.Translate("Bestandsnummer", 1009), "Stock Number");
+            RowAdd(dataTable, TR.Translate("Bezeichnung", 1010), "Description");
+            RowAdd(dataTable, TR.Translate("Revisionsnummer", 1011), "Revision Number");
+            RowAdd(dataTable, TR.Translate("Projekt", 1012), "Project");
+            RowAdd(dataTable, TR.Translate("Konstrukteur", 1013), "Designer");
+            RowAdd(dataTable, TR.Translate("Ingenieur", 1014), "Engineer");
+            RowAdd(dataTable, TR.Translate("Bevollmächtigter", 1015), "Authority");
+            RowAdd(dataTable, TR.Translate("Kostenstelle", 1016), "Cost Center");
+            RowAdd(dataTable, TR.Translate("Geschätzte Kosten", 1017), "Cost");
+            RowAdd(dataTable, TR.Translate("Erstellungsdatum", 1018), "Creation Time");
+            RowAdd(dataTable, TR.Translate("Zulieferer", 1019), "Vendor");
+            RowAdd(dataTable, TR.Translate("Web-Verknüpfung", 1020), "Catalog Web Link");
+            RowAdd(dataTable, TR.Translate("Status", 1021), "User Status");
+            RowAdd(dataTable, TR.Translate("Konstruktionsstatus", 1022), "Design Status");
+            RowAdd(dataTable, TR.Translate("Kontrolliert von", 1023), "Checked By");
+            RowAdd(dataTable, TR.Translate("Kontrolldatum", 1024), "Date Checked");
+            RowAdd(dataTable, TR.Translate("Konstruktion genehmigt von", 1025), "Engr Approved By");
+            RowAdd(dataTable, TR.Translate("Genehmigungsdatum Konstr.", 1026), "Engr Date Approved");
+            RowAdd(dataTable, TR.Translate("Fertigung genehmigt von", 1027), "Mfg Approved By");
+            RowAdd(dataTable, TR.Translate("Genehmigungsdatum Fertig.", 1028), "Mfg Date Approved");
+            RowAdd(dataTable, TR.Translate("Masse", 1029), "Mass");
+            RowAdd(dataTable, TR.Translate("Material", 1030), "Material");
+            RowAdd(dataTable, TR.Translate("Darstellung", 1031), "Appearance");
 
             dataGridView1.DataSource = dataTable;
 
-            dataGridView1.Columns[ITTranslate2026_Net8.TR.T("Name", 501)].ReadOnly = true;
-            dataGridView1.Columns[ITTranslate2026_Net8.TR.T("Zeichnung", 610)].ReadOnly = true;
-            dataGridView1.Columns[ITTranslate2026_Net8.TR.T("InternerName", 611)].Visible = false;
+            dataGridView1.Columns[TR.Translate("Name", 501)].ReadOnly = true;
+            dataGridView1.Columns[TR.Translate("Zeichnung", 610)].ReadOnly = true;
+            dataGridView1.Columns[TR.Translate("InternerName", 611)].Visible = false;
             foreach (DataGridViewColumn column in dataGridView1.Columns)
             {
                 column.SortMode = DataGridViewColumnSortMode.Programmatic;
@@ -314,7 +315,7 @@ namespace IPropertyGrid
             foreach (DataRow dtrow in dataTable.Rows)
             {
                 rowIndex++;
-                string interName = (string)dtrow[ITTranslate2026_Net8.TR.T("InternerName", 611)];
+                string interName = (string)dtrow[TR.Translate("InternerName", 611)];
 
                 object valueModell = null;
                 object valueDrawing = null;
@@ -366,10 +367,10 @@ namespace IPropertyGrid
                 // A missing drawing value is shown as the translated "n.V." text. Unless the model
                 // holds that same text, it differs from the model value, so the row is marked.
                 if (valueDrawing == null)
-                    valueDrawing = ITTranslate2026_Net8.TR.T("n.V.", 21);
+                    valueDrawing = TR.Translate("n.V.", 21);
 
-                dtrow[ITTranslate2026_Net8.TR.T("Modell", 609)] = valueModell == null ? null : valueModell.ToString();
-                dtrow[ITTranslate2026_Net8.TR.T("Zeichnung", 610)] = valueDrawing.ToString();
+                dtrow[TR.Translate("Modell", 609)] = valueModell == null ? null : valueModell.ToString();
+                dtrow[TR.Translate("Zeichnung", 610)] = valueDrawing.ToString();
 
                 // Compares text, not typed values. A model value of null always differs from the
                 // drawing text, which is never null at this point.
@@ -397,32 +398,32 @@ namespace IPropertyGrid
                 string valM = prop.Value?.ToString();
                 if (valM != null)
                 {
-                    dataRow[ITTranslate2026_Net8.TR.T("Modell", 609)] = valM;
+                    dataRow[TR.Translate("Modell", 609)] = valM;
                     object valD = GetPropertyValue(drawDoc.PropertySets, prop.Name);
                     string valDn;
                     if (valD != null)
                     {
                         valDn = valD.ToString();
-                        dataRow[ITTranslate2026_Net8.TR.T("Zeichnung", 610)] = valDn;
+                        dataRow[TR.Translate("Zeichnung", 610)] = valDn;
                     }
                     else
                     {
-                        valDn = ITTranslate2026_Net8.TR.T("n.V.", 21);
-                        dataRow[ITTranslate2026_Net8.TR.T("Zeichnung", 610)] = valDn;
+                        valDn = TR.Translate("n.V.", 21);
+                        dataRow[TR.Translate("Zeichnung", 610)] = valDn;
                     }
 
                     // True/False are shown as translated words. The mismatch test below uses the
                     // raw valM and valDn, so this replacement does not affect which rows are
                     // marked.
-                    if ((string)dataRow[ITTranslate2026_Net8.TR.T("Modell", 609)] == "True")
-                        dataRow[ITTranslate2026_Net8.TR.T("Modell", 609)] = ITTranslate2026_Net8.TR.T("Wahr", 612);
-                    else if ((string)dataRow[ITTranslate2026_Net8.TR.T("Modell", 609)] == "False")
-                        dataRow[ITTranslate2026_Net8.TR.T("Modell", 609)] = ITTranslate2026_Net8.TR.T("Falsch", 613);
+                    if ((string)dataRow[TR.Translate("Modell", 609)] == "True")
+                        dataRow[TR.Translate("Modell", 609)] = TR.Translate("Wahr", 612);
+                    else if ((string)dataRow[TR.Translate("Modell", 609)] == "False")
+                        dataRow[TR.Translate("Modell", 609)] = TR.Translate("Falsch", 613);
 
-                    if ((string)dataRow[ITTranslate2026_Net8.TR.T("Zeichnung", 610)] == "True")
-                        dataRow[ITTranslate2026_Net8.TR.T("Zeichnung", 610)] = ITTranslate2026_Net8.TR.T("Wahr", 612);
-                    else if ((string)dataRow[ITTranslate2026_Net8.TR.T("Zeichnung", 610)] == "False")
-                        dataRow[ITTranslate2026_Net8.TR.T("Zeichnung", 610)] = ITTranslate2026_Net8.TR.T("Falsch", 613);
+                    if ((string)dataRow[TR.Translate("Zeichnung", 610)] == "True")
+                        dataRow[TR.Translate("Zeichnung", 610)] = TR.Translate("Wahr", 612);
+                    else if ((string)dataRow[TR.Translate("Zeichnung", 610)] == "False")
+                        dataRow[TR.Translate("Zeichnung", 610)] = TR.Translate("Falsch", 613);
 
                     if (valM != valDn)// M<>Z
                     {
@@ -440,18 +441,18 @@ namespace IPropertyGrid
                 // The columns must be defined before ReadXml, because ExportDgv writes without a
                 // schema. The first column here is named "ManuelleSync", not "ManuellSync".
                 dataTableXML.Columns.Add("ManuelleSync", typeof(bool));
-                dataTableXML.Columns.Add(ITTranslate2026_Net8.TR.T("Name", 501), typeof(string));
+                dataTableXML.Columns.Add(TR.Translate("Name", 501), typeof(string));
                 dataTableXML.Columns.Add("AutoSync", typeof(bool));
-                dataTableXML.Columns.Add(ITTranslate2026_Net8.TR.T("Modell", 609), typeof(string));
-                dataTableXML.Columns.Add(ITTranslate2026_Net8.TR.T("Zeichnung", 610), typeof(string));
-                dataTableXML.Columns.Add(ITTranslate2026_Net8.TR.T("InternerName", 611), typeof(string));
+                dataTableXML.Columns.Add(TR.Translate("Modell", 609), typeof(string));
+                dataTableXML.Columns.Add(TR.Translate("Zeichnung", 610), typeof(string));
+                dataTableXML.Columns.Add(TR.Translate("InternerName", 611), typeof(string));
                 dataTableXML.ReadXml(AutoSyncCfg);
                 foreach (DataRow dataRow in dataTable.Rows)
                 {
                     // Single quotes are doubled so that names containing ' stay valid in the
                     // filter expression. AutoSync is true only for rows saved with AutoSync=true;
                     // every other row is set to false.
-                    DataRow[] drs = dataTableXML.Select($"{ITTranslate2026_Net8.TR.T("InternerName", 611)}='{dataRow[ITTranslate2026_Net8.TR.T("InternerName", 611)].ToString().Replace("'", "''")}' AND AutoSync=true");
+                    DataRow[] drs = dataTableXML.Select($"{TR.Translate("InternerName", 611)}='{dataRow[TR.Translate("InternerName", 611)].ToString().Replace("'", "''")}' AND AutoSync=true");
                     dataRow["AutoSync"] = drs.Length > 0;
                 }
 
@@ -474,8 +475,8 @@ namespace IPropertyGrid
         private void RowAdd(DataTable datatable, string name, string interName)
         {
             DataRow dataRow = datatable.NewRow();
-            dataRow[ITTranslate2026_Net8.TR.T("Name", 501)] = name;
-            dataRow[ITTranslate2026_Net8.TR.T("InternerName", 611)] = interName;
+            dataRow[TR.Translate("Name", 501)] = name;
+            dataRow[TR.Translate("InternerName", 611)] = interName;
             datatable.Rows.Add(dataRow);
         }
 
@@ -506,8 +507,8 @@ namespace IPropertyGrid
                 // cast.
                 if (!(dt_row[strSpalte] is DBNull) && (bool)dt_row[strSpalte])
                 {
-                    string name = (string)dt_row[ITTranslate2026_Net8.TR.T("Name", 501)];
-                    string interName = (string)dt_row[ITTranslate2026_Net8.TR.T("InternerName", 611)];
+                    string name = (string)dt_row[TR.Translate("Name", 501)];
+                    string interName = (string)dt_row[TR.Translate("InternerName", 611)];
 
                     // Finds the model property by internal name, case-insensitively. Rows with no
                     // such property in the model are skipped.
@@ -518,7 +519,7 @@ namespace IPropertyGrid
                         string valM = string.Empty;
                         // The Modell cell is editable, so its text is written back into the model
                         // first. An empty cell becomes an empty string.
-                        if (dt_row[ITTranslate2026_Net8.TR.T("Modell", 609)] is string valMod)
+                        if (dt_row[TR.Translate("Modell", 609)] is string valMod)
                             valM = valMod;
 
                         //Abgleich des Datentyps
@@ -553,25 +554,25 @@ namespace IPropertyGrid
                             
                             try
                             {
-                                Inventor.Property massD = drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"]["IT_" + ITTranslate2026_Net8.TR.T("Masse", 18)];
+                                Inventor.Property massD = drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"]["IT_" + TR.Translate("Masse", 18)];
 
                                 massD.Value = valMasse;
                                 continue;
                             }
                             catch
                             {
-                                Inventor.Property PropOut = drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"].Add(valMasse, "IT_" + ITTranslate2026_Net8.TR.T("Masse", 18), Type.Missing);
-                                if (PropOut.DisplayName != "IT_" + ITTranslate2026_Net8.TR.T("Masse", 18))
-                                    PropOut.DisplayName = "IT_" + ITTranslate2026_Net8.TR.T("Masse", 18);
+                                Inventor.Property PropOut = drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"].Add(valMasse, "IT_" + TR.Translate("Masse", 18), Type.Missing);
+                                if (PropOut.DisplayName != "IT_" + TR.Translate("Masse", 18))
+                                    PropOut.DisplayName = "IT_" + TR.Translate("Masse", 18);
                                 continue;
                             }
                         }
-                        else if (interName == ITTranslate2026_Net8.TR.T("Material", 20))
+                        else if (interName == TR.Translate("Material", 20))
                         {
-                            Inventor.Property matM = modellDoc.PropertySets[3][ITTranslate2026_Net8.TR.T("Material", 20)];
+                            Inventor.Property matM = modellDoc.PropertySets[3][TR.Translate("Material", 20)];
                             try
                             {
-                                Inventor.Property matD = drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"][ITTranslate2026_Net8.TR.T("Material", 20)];
+                                Inventor.Property matD = drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"][TR.Translate("Material", 20)];
                                 if ((string)matD.Value != (string)matM.Value)
                                     matD.Value = (string)matM.Value;
                                 continue;
@@ -611,9 +612,9 @@ namespace IPropertyGrid
             }
 
             //Property Modellzustand wird aktualisiert
-            Property propl = GetProperty(drawDoc.PropertySets, "", ITTranslate2026_Net8.TR.T("Modellzustand", 60));
+            Property propl = GetProperty(drawDoc.PropertySets, "", TR.Translate("Modellzustand", 60));
             if (propl == null)
-                drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"].Add(modellDoc.ModelStateName, ITTranslate2026_Net8.TR.T("Modellzustand", 60), Type.Missing);
+                drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"].Add(modellDoc.ModelStateName, TR.Translate("Modellzustand", 60), Type.Missing);
             else if ((string)propl.Value != modellDoc.ModelStateName)
                 propl.Value = modellDoc.ModelStateName;
 
@@ -743,7 +744,7 @@ namespace IPropertyGrid
 
             // Editing a model value ticks the row for manual sync, colours it, and enables the
             // button. Every cell change is saved straight away.
-            if (dataTable.Columns[e.ColumnIndex].ColumnName == ITTranslate2026_Net8.TR.T("Modell", 609))
+            if (dataTable.Columns[e.ColumnIndex].ColumnName == TR.Translate("Modell", 609))
             {
                 dataTable.Rows[e.RowIndex]["ManuellSync"] = true;
 

@@ -76,6 +76,13 @@ namespace IT2023Translate
             var opt = new string[] { opt1, opt2 };
             return Translate(original, ID, opt);
         }
+        /// <summary>
+        /// For texts without an ID: only the placeholders are filled.
+        /// </summary>
+        public static string Translate(string original, params string[] opt)
+        {
+            return Translate(original, 0, opt);
+        }
         public static string Translate(string original, int ID, string[] opt)
         {
             string result = original;

@@ -67,8 +67,11 @@ namespace Inventor
                 foreach (var line in lines)
                     doc.Load(line[0], line.Skip(1).ToArray());
             }
-            if (OpenVisible)
+            if (OpenVisible && app.ActiveDocument != doc)
+            {
                 app.ActiveDocument = doc;
+                app.ApplicationEvents.RaiseActivateDocument(doc);
+            }
             return doc;
         }
     }

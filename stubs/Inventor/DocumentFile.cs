@@ -13,9 +13,9 @@
 //   Appearance=<name>                       an appearance asset the document or library holds
 //   ActiveMaterial=<name>                   part: its material (one of its assets)
 //   ActiveAppearance=<name>                 part: an appearance overriding the material's
-//   MassProperties=<mass>|<area>|<volume>   part, assembly: in the host's internal units (kg, cm², cm³)
+//   MassProperties=<mass>|<area>|<volume>[|Overridden]   part, assembly: in the host's internal units (kg, cm², cm³)
 //   ModelState=<name>                       part, assembly: the first is the primary state and starts active
-//   ActiveModelState=<name>, ModelStateColumn=<heading of the model-state table>
+//   ActiveModelState=<name>, ModelStateColumn=<heading of the model-state table>[|<value in each state>...]
 //   Parameter=<name>|<units>|<value in internal units: cm, rad>|<expression>
 //   Feature=<name>, FlatPattern=true        (sheet-metal part: the flat pattern exists)
 //   Occurrence=<name>|<file>[|Suppressed]   assembly

@@ -10,7 +10,7 @@ using System.Linq;
 namespace Inventor
 {
     public enum DocumentTypeEnum { kPartDocumentObject, kAssemblyDocumentObject, kDrawingDocumentObject, kPresentationDocumentObject }
-    public enum AppearanceSourceTypeEnum { kMaterialAppearance, kOverrideAppearance }
+    public enum AppearanceSourceTypeEnum { kMaterialAppearance, kOverrideAppearance, kPartAppearance, kAssemblyOccurrenceAppearance }
     public enum ValueTypeEnum { kIntegerType }
 
     public abstract partial class Document
@@ -24,6 +24,7 @@ namespace Inventor
             SubType = subType;
             IsModifiable = !new FileInfo(file).IsReadOnly;
             Assets = new Assets(app);
+            PropertySets.Parent = this;
         }
 
         public Application Parent { get; }
@@ -163,7 +164,9 @@ namespace Inventor
         {
             base.Load(key, f);
             if (key == "Sheet")
-                Sheets.List.Add(new Sheet(f[0]));
+                Sheets.List.Add(new Sheet(f[0]) { Parent = this });
+            else if (key == "TitleBlock" || key == "Symbol" || key == "Prompt")
+                Sheets.List.Last().LoadPrompt(key, f);
             else if (key == "View")
                 Sheets.List.Last().DrawingViews.List.Add(new DrawingView(f[0], Reference(f[1]), f.Length > 2 ? f[2] : ""));
             else if (key == "ActiveSheet")
@@ -177,6 +180,7 @@ namespace Inventor
                 lines.Add("Sheet=" + sheet.Name);
                 foreach (DrawingView view in sheet.DrawingViews)
                     lines.Add("View=" + view.Name + "|" + ((Document)view.ReferencedDocumentDescriptor.ReferencedDocument).FullFileName + "|" + view.ActiveModelState);
+                sheet.WritePrompts(lines);
             }
             if (activeSheet != null)
                 lines.Add("ActiveSheet=" + activeSheet.Name);
@@ -210,6 +214,7 @@ namespace Inventor
                     MassProperties.Mass = double.Parse(f[0], inv);
                     MassProperties.Area = double.Parse(f[1], inv);
                     MassProperties.Volume = double.Parse(f[2], inv);
+                    MassProperties.MassOverridden = f.Length > 3 && f[3] == "Overridden";
                     break;
                 case "ModelState":
                     ModelStates.List.Add(new ModelState(f[0]));
@@ -219,7 +224,7 @@ namespace Inventor
                     ModelStates.ActiveModelState = ModelStates.List.First(m => m.Name == f[0]);
                     break;
                 case "ModelStateColumn":
-                    ModelStates.Table.TableColumns.List.Add(new ModelStateTableColumn(f[0]));
+                    ModelStates.Table.TableColumns.List.Add(new ModelStateTableColumn(f[0]) { Values = f.Skip(1).ToArray() });
                     break;
                 case "Parameter":
                     Parameters.List.Add(new Parameter(f[0], f[1], double.Parse(f[2], inv), f[3]));
@@ -233,11 +238,11 @@ namespace Inventor
         internal virtual void Write(List<string> lines)
         {
             var inv = CultureInfo.InvariantCulture;
-            lines.Add(string.Format(inv, "MassProperties={0}|{1}|{2}", MassProperties.Mass, MassProperties.Area, MassProperties.Volume));
+            lines.Add(string.Format(inv, "MassProperties={0}|{1}|{2}", MassProperties.Mass, MassProperties.Area, MassProperties.Volume) + (MassProperties.MassOverridden ? "|Overridden" : ""));
             lines.AddRange(ModelStates.List.Select(m => "ModelState=" + m.Name));
             if (ModelStates.ActiveModelState != null)
                 lines.Add("ActiveModelState=" + ModelStates.ActiveModelState.Name);
-            lines.AddRange(ModelStates.Table.TableColumns.List.Select(c => "ModelStateColumn=" + c.DisplayHeading));
+            lines.AddRange(ModelStates.Table.TableColumns.List.Select(c => string.Join("|", new[] { "ModelStateColumn=" + c.DisplayHeading }.Concat(c.Values))));
             lines.AddRange(Parameters.List.Select(p => string.Format(inv, "Parameter={0}|{1}|{2}|{3}", p.Name, p.Units, p.Value, p.Expression)));
             lines.AddRange(Features.List.Select(p => "Feature=" + p.Name));
         }
@@ -280,7 +285,7 @@ namespace Inventor
     public partial class AssemblyComponentDefinition : ComponentDefinition
     {
         internal AssemblyComponentDefinition(AssemblyDocument document) : base(document) { }
-        public Items<ComponentOccurrence> Occurrences { get; } = new Items<ComponentOccurrence>();
+        public ComponentOccurrences Occurrences { get; } = new ComponentOccurrences();
     }
 
     public partial class ComponentOccurrence
@@ -393,7 +398,10 @@ namespace Inventor
     /// <summary>Holds the values it was given (from the document file or set by the caller).</summary>
     public partial class MassProperties
     {
-        public double Mass { get; set; }
+        private double mass;
+        /// <summary>Setting the mass overrides the computed one.</summary>
+        public double Mass { get => mass; set { mass = value; MassOverridden = true; } }
+        public bool MassOverridden { get; set; }
         public double Area { get; set; }
         public double Volume { get; set; }
         public bool CacheResultsOnCompute { get; set; } = true;

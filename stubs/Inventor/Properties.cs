@@ -96,7 +96,8 @@ namespace Inventor
         }
 
         public string Name { get; }
-        public string DisplayName => Name;
+        public string DisplayName { get => displayName ?? Name; set => displayName = value; }
+        private string displayName;
         public int PropId { get; }
         internal bool IsFormula => expression != null && expression.StartsWith("=");
 

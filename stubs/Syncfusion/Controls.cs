@@ -29,6 +29,20 @@ namespace Syncfusion.WinForms.Controls
     /// <summary>Stand-in: a plain Button.</summary>
     public class SfButton : Button
     {
+        public ButtonStyleInfo Style { get; }
+        public Size ImageSize { get; set; }
+        public Padding ImageMargin { get; set; }
+
+        public SfButton() => Style = new ButtonStyleInfo(this);
+    }
+
+    /// <summary>Stand-in: the button's style sets the button's own colour and image.</summary>
+    public class ButtonStyleInfo
+    {
+        private readonly Button button;
+        internal ButtonStyleInfo(Button button) => this.button = button;
+        public Color BackColor { get => button.BackColor; set => button.BackColor = value; }
+        public Image Image { get => button.Image; set => button.Image = value; }
     }
 }
 
@@ -38,6 +52,8 @@ namespace Syncfusion.Windows.Forms.Tools
     public class TextBoxExt : TextBox, ISupportInitialize
     {
         public Size BeforeTouchSize { get; set; }
+        public Color BorderColor { get; set; }
+        public Border3DSide BorderSides { get; set; }
         public void BeginInit() { }
         public void EndInit() { }
     }
@@ -55,6 +71,8 @@ namespace Syncfusion.Windows.Forms
     {
         public static DialogResult Show(string text) => MessageBox.Show(text);
         public static DialogResult Show(IWin32Window owner, string text, string caption) => MessageBox.Show(owner, text, caption);
+        public static DialogResult Show(string text, string caption) => MessageBox.Show(text, caption);
+        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) => MessageBox.Show(owner, text, caption, buttons, icon);
     }
 
     /// <summary>Supplies the texts of the controls in another language.</summary>

@@ -1,5 +1,5 @@
 using Inventor;
-using ITTranslate2026_Net8;
+using TR = IT2023Translate.Translator;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -414,8 +414,8 @@ namespace IPropertyGrid.Extensions
             var confirm = !(MessageBox.Show(Control.FromHandle((IntPtr)invApp.MainFrameHWND),
                 // Die Datei {xxx} ist nicht ausgecheckt!
                 // Möchten Sie die Datei jetzt auschecken?
-                 TR.T("Die Datei {FullFileName} ist nicht ausgecheckt!", 40, Path.GetFileName(doc.FullFileName), null) + "\r\n\r\n" +
-                 TR.T("Möchten Sie die Datei jetzt auschecken?", 41, null, null),
+                 TR.Translate("Die Datei {FullFileName} ist nicht ausgecheckt!", 40, Path.GetFileName(doc.FullFileName), null) + "\r\n\r\n" +
+                 TR.Translate("Möchten Sie die Datei jetzt auschecken?", 41, null, null),
                  "iProperty-Browser",
                   MessageBoxButtons.YesNo,
                    MessageBoxIcon.Question) == DialogResult.No);

@@ -91,8 +91,8 @@ namespace IPropertyGrid.ITPropertyDef
                         {
                             // Only occurrence-level appearances are read here; other occurrences
                             // fall through to the document branch below.
-                            if (occ.AppearanceSourceType == AppearanceSourceTypeEnum.kAppearanceSourceTypeOccurrenceOverride
-                                || occ.AppearanceSourceType == AppearanceSourceTypeEnum.kAppearanceSourceTypeOccurrence)
+                            if (occ.AppearanceSourceType == AppearanceSourceTypeEnum.kOverrideAppearance
+                                || occ.AppearanceSourceType == AppearanceSourceTypeEnum.kAssemblyOccurrenceAppearance)
                             {
                                 uniques.Add(occ.Appearance.DisplayName);
                                 continue;

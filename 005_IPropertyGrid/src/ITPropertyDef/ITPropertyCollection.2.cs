@@ -23,14 +23,14 @@ public class ITPropertyCollectionList : List<ITPropertyCollection>
             {
                 foreach (var promptDefinition in new PromptDefinitionList((DrawingDocument)selection))
                 {
-                    if (promptDefinition is {Title: not null, DataType: not null, DesignPropName: not null})
+                    if (promptDefinition is {LabelName: not null, TextBox: not null, NameInTB: not null})
                     {
                         // A prompt without a value gets an empty string, so the grid always has a
                         // text value to show and edit.
-                        if (promptDefinition.DesignPropValue == null) promptDefinition.DesignPropValue = string.Empty;
+                        if (promptDefinition.ValueInTB == null) promptDefinition.ValueInTB = string.Empty;
                         // The prompt's design property name serves as the label. Its DataType is
                         // forced to text whatever the prompt's own DataType is.
-                        var promptCollection = new ITPropertyCollection(new ITPropertyDisplayDef(promptDefinition.DesignPropName)
+                        var promptCollection = new ITPropertyCollection(new ITPropertyDisplayDef(promptDefinition.NameInTB)
                         {
                             DataType = DataTypeEnum.TextProperty,
                             FromDocument = true
@@ -230,7 +230,7 @@ public class ITPropertyCollectionList : List<ITPropertyCollection>
             }
             mapping = new NamePropMapping {DocOrOcc = occ, Parent = coll, Prop = prop, PropType = propType};
         }
-        else if (occ.DefinitionDocumentType == DocumentTypeEnum.kPartDocumentObject && idpd.DataType==DataTypeEnum.AppearanceProperty && coll.AppearanceSource == AppearanceSourceType.kNoneAppearanceSource)
+        else if (occ.DefinitionDocumentType == DocumentTypeEnum.kPartDocumentObject && idpd.DataType==DataTypeEnum.AppearanceProperty && coll.AppearanceSource == AppearanceSource.Occurrence)
         {
             if (occ.AppearanceSourceType == AppearanceSourceTypeEnum.kOverrideAppearance || occ.AppearanceSourceType == AppearanceSourceTypeEnum.kAssemblyOccurrenceAppearance)
             {
@@ -615,7 +615,7 @@ public class ITPropertyCollectionList : List<ITPropertyCollection>
                 {
                     // Keeps the file name only, for example "C:\\Parts\\Bolt.ipt" gives
                     // "Bolt.ipt".
-                    selectionInfo = "NUR Datei: " + idw.FullDocumentName.Split("\\").Last();
+                    selectionInfo = "NUR Datei: " + idw.FullDocumentName.Split('\\').Last();
                 }
                 else if (docOrOcc is ComponentOccurrence exampl)
                 {
@@ -708,7 +708,7 @@ public class ITPropertyDisplayDef
                                 {
                                     if ((newValue as string) is { } dataTypeString && !string.IsNullOrEmpty(dataTypeString))
                                     {
-                                        if (Enum.TryParse(typeof(DataTypeEnum), dataTypeString, out object outValue) && outValue is DataTypeEnum result2)
+                                        if (Enum.TryParse(dataTypeString, out DataTypeEnum result2))
                                         {
                                             newValue = result2;
                                             doContinue = true;
@@ -800,13 +800,13 @@ public class ITPropertyDisplayDef
             default:
             {
                 var s2 = PropertiesIO.GetDataTypeFromDialogLabel(s1).ToString();
-                if (s2 == PropertiesIO.DataTypeEnum.Text.ToString())
+                if (s2 == PropertiesIO.DataTypeEnum.TextProperty.ToString())
                     return DataTypeEnum.TextProperty;
-                if (s2 == PropertiesIO.DataTypeEnum.Anzahl.ToString())
+                if (s2 == PropertiesIO.DataTypeEnum.NumProperty.ToString())
                     return DataTypeEnum.NumProperty;
-                if (s2 == PropertiesIO.DataTypeEnum.Boolean.ToString())
+                if (s2 == PropertiesIO.DataTypeEnum.BoolProperty.ToString())
                     return DataTypeEnum.BoolProperty;
-                return s2 == PropertiesIO.DataTypeEnum.Datum.ToString() ? DataTypeEnum.DateProperty : DataTypeEnum.NotSelected;
+                return s2 == PropertiesIO.DataTypeEnum.DateProperty.ToString() ? DataTypeEnum.DateProperty : DataTypeEnum.NotSelected;
             }
         }
     }
@@ -881,7 +881,7 @@ public class ITPropertyDisplayDef
 }
     
 [AttributeUsage(AttributeTargets.Property, AllowMultiple = true)]
-public class PropertyDataColumn :Attribute
+public class PropertyDataColumn : System.Attribute
 {
     public readonly string DataColumnName;
     public PropertyDataColumn(string dataColumnName)
@@ -994,7 +994,7 @@ public class NamePropMapping
                 // HasFormula is set only when an expression exists. Assigning a property without
                 // an expression keeps the earlier flag.
                 if (!string.IsNullOrEmpty(propx.Expression))
-                    HasFormula = propx.Expression.StartsWith('='); 
+                    HasFormula = propx.Expression.StartsWith("="); 
             }
         }
     }

@@ -1,7 +1,6 @@
 using Inventor;
 using IPropertyGrid.Extensions;
 using IPropertyGrid.MISC;
-using IPropertyGrid.TG;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,6 @@ using IPropertyGrid.ITPropertyDef;
 using System.Security.Policy;
 using Syncfusion.Windows.Forms;
 using static IPropertyGrid.ITPropertyDef.ITPropertyCollection;
-using static ufProgressBar;
 
 
 namespace IPropertyGrid.InputControls

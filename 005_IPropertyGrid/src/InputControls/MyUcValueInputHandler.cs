@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using IPropertyGrid.ITPropertyDef;
 using System.Security.Policy;
 using Syncfusion.Windows.Forms;
-using static ufProgressBar;
 using static IPropertyGrid.ITPropertyDef.ITPropertyCollection;
 
 namespace IPropertyGrid.InputControls

@@ -10,6 +10,7 @@ using IPropertyGrid.Extensions;
 using IPropertyGrid.ITPropertyDef;
 using IPropertyGrid.MISC;
 using IPropertyGrid.Properties;
+using IPropertyGrid.UIAppearance;
 using Syncfusion.Windows.Forms;
 using File = System.IO.File;
 
@@ -62,7 +63,7 @@ namespace IPropertyGrid.InputControls
                 PromptDefinition pd = npm.Prop as PromptDefinition;
                 if (pd != null)
                 {
-                    pd.Sheet.SetPromptResultText(pd.Textbox, value);
+                    ((dynamic)pd.Parent).SetPromptResultText(pd.TextBox, value);
 
                     return true;
                 }

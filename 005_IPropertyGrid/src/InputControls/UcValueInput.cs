@@ -10,7 +10,6 @@ using System.Text;
 using System.Windows.Forms;
 using IPropertyGrid.ITPropertyDef;
 using IPropertyGrid.MISC;
-using IPropertyGrid.My;
 using IPropertyGrid.MyToolTip;
 using IPropertyGrid.Properties;
 using IPropertyGrid.UIAppearance;
@@ -278,7 +277,7 @@ public partial class UcValueInput : UserControl
                 }
                 else if (prop is PromptDefinition pd)
                 {
-                    textBox1.Text = pd.PromptText;
+                    textBox1.Text = pd.ValueInTB;
                 }
             }
 
@@ -358,14 +357,14 @@ public partial class UcValueInput : UserControl
         {
             if (_pColl.ITProperties[0].Prop is PromptDefinition pd)
             {
-                if (pd.Owner is Inventor.SketchedSymbol ss)
+                if (pd.Parent is Inventor.SketchedSymbol ss)
                 {
                     Inventor.Document d1 = ss.Parent.Parent as Inventor.Document;
 
                     if (d1 != null)
                     {
                         d1.SelectSet.Clear();
-                        d1.SelectSet.Select(pd.Owner);
+                        d1.SelectSet.Select(pd.Parent);
                     }
                 }
             }

@@ -1,9 +1,6 @@
-using CommonTools.Helpers;
 using Inventor;
 using IPropertyGrid.Extensions;
 using System;
-using IPropertyGrid.TG;
-using ITHelpers;
 
 using System.Collections.Generic;
 using System.Linq;
@@ -32,6 +29,43 @@ namespace IPropertyGrid.MISC
         //ein Wert kann vergeben werden, wenn vergeben zeigt ein something gelösch wurde etc.
         private static object deletedOcc = null;
 
+
+        /// <summary>
+        /// Hooks the application's events to OnSelectionChanged; the select-set event follows the
+        /// active document.
+        /// </summary>
+        public static void Initialize(Inventor.Application application)
+        {
+            invApp = application;
+            appEvents = invApp.ApplicationEvents;
+            appEvents.OnNewEditObject += AppEvents_OnNewEditObject;
+            appEvents.OnActivateDocument += AppEvents_OnActivateDocument;
+            userInputEvents = invApp.CommandManager.UserInputEvents;
+            userInputEvents.OnActivateCommand += UserInputEvents_OnActivateCommand;
+            userInputEvents.OnTerminateCommand += UserInputEvents_OnTerminateCommand;
+            assmEvents = invApp.AssemblyEvents;
+            assmEvents.OnDelete += AssemblyEvents_OnDelete;
+            styleEvents = invApp.StyleEvents;
+            styleEvents.OnActivateStyle += StyleEvents_OnActivateStyle;
+            HookDocumentEvents(invApp.ActiveDocument);
+        }
+
+        private static void HookDocumentEvents(Document document)
+        {
+            if (docEv != null) docEv.OnChangeSelectSet -= DocumentEvents_OnChangeSelectSet;
+            docEv = document?.DocumentEvents;
+            if (docEv != null) docEv.OnChangeSelectSet += DocumentEvents_OnChangeSelectSet;
+        }
+
+        private static void AppEvents_OnActivateDocument(_Document DocumentObject, EventTimingEnum BeforeOrAfter, NameValueMap Context, out HandlingCodeEnum HandlingCode)
+        {
+            if (BeforeOrAfter == EventTimingEnum.kAfter)
+            {
+                HookDocumentEvents(DocumentObject as Document);
+                OnSelectionChanged?.Invoke(new MySelectSetChangedEventArgs(EventName(System.Reflection.MethodInfo.GetCurrentMethod()), lastDocument, DocumentObject?.FullFileName, null));
+            }
+            HandlingCode = HandlingCodeEnum.kEventNotHandled;
+        }
 
         #region SuppressUpdate
 
@@ -248,7 +282,8 @@ namespace IPropertyGrid.MISC
             /// suppression ends only when both are released.
             /// </summary>
             SaveAll,
-            SaveDocument
+            SaveDocument,
+            User
         }
     }
 }

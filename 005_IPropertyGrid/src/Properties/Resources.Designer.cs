@@ -129,6 +129,24 @@ namespace IPropertyGrid.Properties
 
         internal static Bitmap stueckliste_DM_disabled => (Bitmap)ResourceManager.GetObject("stueckliste_DM_disabled", resourceCulture);
 
+        internal static Bitmap qa => (Bitmap)ResourceManager.GetObject("qa", resourceCulture);
+
+        internal static Bitmap qs => (Bitmap)ResourceManager.GetObject("qs", resourceCulture);
+
+        internal static Bitmap qh => (Bitmap)ResourceManager.GetObject("qh", resourceCulture);
+
+        internal static Bitmap qt => (Bitmap)ResourceManager.GetObject("qt", resourceCulture);
+
+        internal static Bitmap px => (Bitmap)ResourceManager.GetObject("px", resourceCulture);
+
+        internal static Bitmap py => (Bitmap)ResourceManager.GetObject("py", resourceCulture);
+
+        internal static Bitmap qu => (Bitmap)ResourceManager.GetObject("qu", resourceCulture);
+
+        internal static Bitmap dropup => (Bitmap)ResourceManager.GetObject("dropup", resourceCulture);
+
+        internal static Bitmap resetXSmall => (Bitmap)ResourceManager.GetObject("resetXSmall", resourceCulture);
+
         internal Resources()
         {
         }

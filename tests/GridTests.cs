@@ -1,0 +1,219 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Inventor;
+using IPropertyGrid;
+using IPropertyGrid.InputControls;
+using Xunit;
+using Application = System.Windows.Forms.Application;
+
+namespace Tests
+{
+    /// <summary>The grid's main window on documents of the Inventor stand-in.</summary>
+    public class GridTests
+    {
+        private const string Tracking = "Property=Design Tracking Properties";
+        private const string User = "Property=Inventor User Defined Properties";
+
+        private static AssemblyDocument Assembly(Host host)
+        {
+            host.Write("a.ipt", "Type=Part", Tracking + "|Part Number|String|A-1", User + "|Prüfer|String|Anna", "MassProperties=1.5|0|0");
+            host.Write("b.ipt", "Type=Part", Tracking + "|Part Number|String|B-2", "MassProperties=2|0|0");
+            return host.Open<AssemblyDocument>("g.iam", "Type=Assembly", Tracking + "|Part Number|String|G-0", "Occurrence=a:1|a.ipt", "Occurrence=b:1|b.ipt");
+        }
+
+        /// <summary>Label and text of each row.</summary>
+        private static string[] Rows(Form1 grid) => Enumerable.Range(0, grid.tlpProps.RowCount)
+            .Select(r => grid.tlpProps.GetControlFromPosition(0, r).Text + "=" + TextOf(grid.tlpProps.GetControlFromPosition(1, r))).ToArray();
+
+        private static string TextOf(Control input) => input is UcValueInput ? input.Controls.Find("textBox1", true)[0].Text : input.Text;
+
+        private static void Type(Form1 grid, int row, string text)
+        {
+            var input = grid.tlpProps.GetControlFromPosition(1, row);
+            input.Controls.Find("textBox1", true)[0].Text = text;
+            ((Button)input.Controls.Find("btnOK", true)[0]).PerformClick();
+        }
+
+        /// <summary>Writes the grid's configuration file with the given sets; removed again by Dispose.</summary>
+        private sealed class ConfigFile : IDisposable
+        {
+            private readonly string path = Path.Combine(Environment.GetEnvironmentVariable("LocalAppData"), "HJK", "de-DE", "iPropertyBrowser2026.xml");
+
+            public ConfigFile(params DataTable[] sets)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                var ds = new DataSet();
+                foreach (var set in sets)
+                    ds.Tables.Add(set);
+                ds.WriteXml(path, XmlWriteMode.WriteSchema);
+            }
+
+            public void Dispose() => File.Delete(path);
+        }
+
+        /// <summary>A set of document definitions: label, data type, system property.</summary>
+        private static DataTable Set(string name, params (string Label, string Type, bool System)[] rows)
+        {
+            var dt = new DataTable(name);
+            dt.Columns.Add("EigenschaftName");
+            dt.Columns.Add("Datentyp");
+            dt.Columns.Add("Datei", typeof(bool));
+            dt.Columns.Add("Exemplar", typeof(bool));
+            dt.Columns.Add("IstSystem", typeof(bool));
+            foreach (var row in rows)
+                dt.Rows.Add(row.Label, row.Type, true, false, row.System);
+            return dt;
+        }
+
+        private static ComboBox Combo(Form1 grid, Func<ComboBox, bool> match) => Modal.All(grid).OfType<ComboBox>().First(match);
+
+        private static void Choose(ComboBox combo, int index)
+        {
+            combo.SelectedIndex = index;
+            typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(combo, new object[] { EventArgs.Empty });
+        }
+
+        // J3
+        [Fact]
+        public void Window_opens_without_a_host()
+        {
+            using var grid = new Form1();
+            grid.Show();
+            Application.DoEvents();
+            Assert.True(grid.Visible);
+            Assert.Equal(0, grid.tlpProps.RowCount);
+        }
+
+        // J4
+        [Fact]
+        public void Rows_follow_the_selection()
+        {
+            using var host = new Host();
+            var asm = Assembly(host);
+            using var grid = new Form1(host.App);
+            grid.Show();
+            Assert.Contains("Bauteilnummer=G-0", Rows(grid));
+
+            asm.SelectSet.Select(asm.ComponentDefinition.Occurrences[1]);
+            Assert.Equal(new[] { "Bauteilnummer=A-1", "Masse=1.5 kg" }, Rows(grid).Take(2));
+
+            asm.SelectSet.Select(asm.ComponentDefinition.Occurrences[2]);
+            Assert.Equal(new[] { "Bauteilnummer=- Verschieden -", "Masse=- Verschieden -" }, Rows(grid).Take(2));
+
+            var drawing = host.Open<DrawingDocument>("z.idw", "Type=Drawing", "Sheet=Blatt:1", "View=Ansicht1|a.ipt", "View=Ansicht2|b.ipt");
+            Assert.Equal("Bauteilnummer=- Verschieden -", Rows(grid)[0]);
+            drawing.SelectSet.Select(drawing.ActiveSheet.DrawingViews[2]);
+            Assert.Equal(new[] { "Bauteilnummer=B-2", "Masse=2 kg" }, Rows(grid).Take(2));
+
+            host.App.Documents.Open(host.Folder.File("a.ipt"));
+            Assert.Equal(new[] { "Bauteilnummer=A-1", "Masse=1.5 kg" }, Rows(grid).Take(2));
+        }
+    
+        // J5
+        [Fact]
+        public void Edits_are_written_to_every_selected_document()
+        {
+            using var host = new Host();
+            var asm = Assembly(host);
+            using var config = new ConfigFile(Set("Satz", ("Bauteilnummer", "TextProperty", true), ("Prüfer", "TextProperty", false), ("Gewicht", "NumProperty", false)));
+            using var grid = new Form1(host.App);
+            grid.Show();
+            foreach (ComponentOccurrence occ in asm.ComponentDefinition.Occurrences)
+                asm.SelectSet.Select(occ);
+            Assert.Equal(new[] { "Bauteilnummer=- Verschieden -", "Prüfer=Anna", "Gewicht=- n.V. -" }, Rows(grid));
+
+            Type(grid, 0, "X-9");
+            Type(grid, 1, "Bert");
+            Assert.Equal(new[] { "Bauteilnummer=X-9", "Prüfer=Bert", "Gewicht=- n.V. -" }, Rows(grid));
+            Type(grid, 2, "abc");
+            Assert.DoesNotContain(asm.ComponentDefinition.Occurrences[1].Definition.Document is PartDocument a ? a.PropertySets["Inventor User Defined Properties"].Cast<Property>() : null, p => p.Name == "Gewicht");
+            Type(grid, 2, "12");
+
+            foreach (var file in new[] { "a.ipt", "b.ipt" })
+            {
+                var sets = host.App.Documents.Open(host.Folder.File(file), false).PropertySets;
+                Assert.Equal("X-9", sets["Design Tracking Properties"]["Part Number"].Value);
+                Assert.Equal("Bert", sets["Inventor User Defined Properties"]["Prüfer"].Value);
+                Assert.Equal(12.0, sets["Inventor User Defined Properties"]["Gewicht"].Value);
+            }
+        }
+
+        // J6
+        [Fact]
+        public void One_file_of_the_selection_is_edited_alone()
+        {
+            using var host = new Host();
+            var asm = Assembly(host);
+            using var config = new ConfigFile(Set("Satz", ("Bauteilnummer", "TextProperty", true)));
+            using var grid = new Form1(host.App);
+            grid.Show();
+            foreach (ComponentOccurrence occ in asm.ComponentDefinition.Occurrences)
+                asm.SelectSet.Select(occ);
+            var files = Combo(grid, c => c.Items.Contains("Gesamte Auswahl"));
+            Assert.Equal(3, files.Items.Count);
+
+            Choose(files, 2);
+            Assert.Equal(new[] { "Bauteilnummer=B-2" }, Rows(grid));
+            Assert.Contains("NUR Datei: ", Modal.All(grid).OfType<Label>().Select(l => l.Text).First(t => t.StartsWith("NUR")));
+            Type(grid, 0, "B-3");
+
+            Assert.Equal(new[] { "Bauteilnummer=B-3" }, Rows(grid));
+            Assert.Equal("A-1", host.App.Documents.Open(host.Folder.File("a.ipt"), false).PropertySets["Design Tracking Properties"]["Part Number"].Value);
+        }
+
+        // J7
+        [Fact]
+        public void The_chosen_configuration_set_is_kept()
+        {
+            using var host = new Host();
+            Assembly(host);
+            using var config = new ConfigFile(Set("Satz A", ("Bauteilnummer", "TextProperty", true)), Set("Satz B", ("Prüfer", "TextProperty", false)));
+            using (var grid = new Form1(host.App))
+            {
+                var sets = Combo(grid, c => c.Items.Contains("Satz A"));
+                sets.SelectedIndex = 1;
+                Assert.Equal("Satz B", IPropertyGrid.Properties.Settings.Default.iPropConfig);
+            }
+            using var again = new Form1(host.App);
+            Assert.Equal("Satz B", Combo(again, c => c.Items.Contains("Satz A")).SelectedItem);
+            Assert.Equal(new[] { "Prüfer=- n.V. -" }, Rows(again));
+        }
+    
+        [Fact]
+        public void Definitions_read_types_values_and_colours_and_apply_to_their_objects()
+        {
+            var dt = new DataTable();
+            dt.Columns.Add("EigenschaftName");
+            dt.Columns.Add("Datentyp");
+            dt.Columns.Add("Werte");
+            dt.Columns.Add("IPT", typeof(bool));
+            dt.Columns.Add("Exemplar", typeof(bool));
+            dt.Columns.Add("Farbe", typeof(int));
+            dt.Rows.Add("Gewicht", "Anzahl", "1|2", false, false, System.Drawing.Color.Blue.ToArgb());
+            dt.Rows.Add("Masse", "", null, true, true, null);
+            dt.Rows.Add("Bauteilnummer", "Unsinn", null, true, false, null);
+            dt.Rows.Add(null, "TextProperty", null, true, true, null);
+
+            var defs = IPropertyGrid.ITPropertyDef.ITPropertyDisplayDef.Import(dt);
+
+            Assert.Equal(new[] { "NumProperty", "MassProperty", "TextProperty" }, defs.Select(d => d.DataType.ToString()));
+            Assert.Equal(new[] { "1", "2" }, defs[0].DefaultValues);
+            Assert.Equal(System.Drawing.Color.Blue.ToArgb(), defs[0].Farbe.ToArgb());
+            Assert.False(defs[0].IsValidDocType(DocumentTypeEnum.kPartDocumentObject));
+            Assert.True(defs[0].IsValidDocType(DocumentTypeEnum.kAssemblyDocumentObject));
+
+            using var host = new Host();
+            var asm = Assembly(host);
+            var occurrence = asm.ComponentDefinition.Occurrences[1];
+            var occurrenceOnly = new IPropertyGrid.ITPropertyDef.ITPropertyDisplayDef("Prüfer") { FromDocument = false };
+            Assert.False(occurrenceOnly.IsMatchingDocOrOccObject(asm));
+            Assert.True(occurrenceOnly.IsMatchingDocOrOccObject(occurrence));
+            Assert.False(defs[2].IsMatchingDocOrOccObject(occurrence));
+            Assert.True(defs[2].IsMatchingDocOrOccObject(asm));
+        }
+    }
+}
