@@ -18,7 +18,7 @@ namespace Tests
         private const string Tracking = "Property=Design Tracking Properties";
         private const string User = "Property=Inventor User Defined Properties";
 
-        private static AssemblyDocument Assembly(Host host)
+        internal static AssemblyDocument Assembly(Host host)
         {
             host.Write("a.ipt", "Type=Part", Tracking + "|Part Number|String|A-1", User + "|Prüfer|String|Anna", "MassProperties=1.5|0|0");
             host.Write("b.ipt", "Type=Part", Tracking + "|Part Number|String|B-2", "MassProperties=2|0|0");
@@ -26,7 +26,7 @@ namespace Tests
         }
 
         /// <summary>Label and text of each row.</summary>
-        private static string[] Rows(Form1 grid) => Enumerable.Range(0, grid.tlpProps.RowCount)
+        internal static string[] Rows(Form1 grid) => Enumerable.Range(0, grid.tlpProps.RowCount - 1)
             .Select(r => grid.tlpProps.GetControlFromPosition(0, r).Text + "=" + TextOf(grid.tlpProps.GetControlFromPosition(1, r))).ToArray();
 
         private static string TextOf(Control input) => input is UcValueInput ? input.Controls.Find("textBox1", true)[0].Text : input.Text;
@@ -85,7 +85,7 @@ namespace Tests
             grid.Show();
             Application.DoEvents();
             Assert.True(grid.Visible);
-            Assert.Equal(0, grid.tlpProps.RowCount);
+            Assert.Empty(grid.tlpProps.Controls);
         }
 
         // J4

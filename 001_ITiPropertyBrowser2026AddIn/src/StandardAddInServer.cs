@@ -1,7 +1,5 @@
 using Inventor;
 using ITiPropertyBrowser2026_AddIn.Properties;
-using IPropertyGrid.Classes;
-using IPropertyGrid.Classes.Xml;
 using IPropertyGrid.MISC;
 using Microsoft.Win32;
 using System;
@@ -26,6 +24,18 @@ namespace ITiPropertyBrowser2026_AddIn
         IPropertyGrid.Form1 frm;
 
         private string AddInVersion => BuildInfo.Version;
+
+        public void Activate(ApplicationAddInSite addInSiteObject, bool firstTime)
+        {
+            // The host hands its application over through the site.
+            _invApp = addInSiteObject.Application;
+            _inventorUser = _invApp.GeneralOptions.UserName;
+            // Removed again in Deactivate.
+            System.Windows.Forms.Application.ThreadException += OnThreadException;
+            AppDomain.CurrentDomain.UnhandledException += OnUnhandledException;
+            IT2023Translate.Translator.Initialize(_invApp.LanguageCode, "iPropertyBrowser2026");
+            CreateDockableWindow();
+        }
 
         private void CreateDockableWindow()
         {
@@ -99,8 +109,8 @@ namespace ITiPropertyBrowser2026_AddIn
             {
                 // Both texts go through translation with the same number; the German source
                 // strings act as lookup keys.
-                var caption = ITTranslate2026_Net10.TR.Translate("Für \"iProperty-Browser 2026\" ist ein Update verfügbar. Jetzt herunterladen?", 1037, null, null);
-                var description = ITTranslate2026_Net10.TR.Translate("Verfügbares Update für CalsaTor iProperty-Browser 2025 herunterladen.", 1037, null, null);
+                var caption = IT2023Translate.Translator.Translate("Für \"iProperty-Browser 2026\" ist ein Update verfügbar. Jetzt herunterladen?", 1037, null, null);
+                var description = IT2023Translate.Translator.Translate("Verfügbares Update für CalsaTor iProperty-Browser 2025 herunterladen.", 1037, null, null);
 
                 var fn = Assembly.GetExecutingAssembly().Location;
                 var ser = new FileInfo(fn);
@@ -112,7 +122,7 @@ namespace ITiPropertyBrowser2026_AddIn
                 LicenceApiClient.UpdateManager.CheckForUpdate(null, application, AddInVersion, caption, description, out string updateMessage, out bool downloaded);
             }
 
-            if (_invApp != null)
+            if (_invApp != null && Marshal.IsComObject(_invApp))
             {
                 // Releases this runtime wrapper's reference to the Inventor application; the field
                 // is cleared afterwards so no later call touches the released object.

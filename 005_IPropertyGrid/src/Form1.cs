@@ -72,12 +72,15 @@ namespace IPropertyGrid
         {
             _invApp = invApp;
             SelectSetWatcher.Initialize(invApp);
-            SelectSetWatcher.OnSelectionChanged += e =>
-            {
-                if (!SelectSetWatcher.SuppressUpdate)
-                    UpdateGrid(e.EventName);
-            };
+            SelectSetWatcher.OnSelectionChanged += OnSelectionChanged;
+            Disposed += (s, e) => SelectSetWatcher.OnSelectionChanged -= OnSelectionChanged;
             UpdateGrid("Start");
+        }
+
+        private void OnSelectionChanged(SelectSetWatcher.MySelectSetChangedEventArgs e)
+        {
+            if (!SelectSetWatcher.SuppressUpdate)
+                UpdateGrid(e.EventName);
         }
 
         /// <summary>
@@ -184,6 +187,9 @@ namespace IPropertyGrid
                 tlpProps.Controls.Add(label, 0, tlpProps.RowCount);
                 tlpProps.Controls.Add(input, 1, tlpProps.RowCount++);
             }
+            // The last row takes the remaining height, so the rows stay at their own height.
+            tlpProps.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
+            tlpProps.RowCount++;
             tlpProps.ResumeLayout();
         }
 

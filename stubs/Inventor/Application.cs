@@ -36,8 +36,8 @@ namespace Inventor
         public GeneralOptions GeneralOptions { get; } = new GeneralOptions();
         public FileLocations FileLocations { get; } = new FileLocations();
         public UnitsOfMeasure UnitsOfMeasure { get; } = new UnitsOfMeasure();
-        /// <summary>Handle of the host's main window (created on first use, not shown).</summary>
-        public int MainFrameHWND => (int)(mainWindow ?? (mainWindow = new System.Windows.Forms.Form { Text = "Inventor" })).Handle;
+        /// <summary>Handle of the host's main window (MainWindow, created on first use).</summary>
+        public int MainFrameHWND => (int)(mainWindow ?? (mainWindow = new MainWindow(this))).Handle;
     }
 
     public partial class Documents : Items<Document>
