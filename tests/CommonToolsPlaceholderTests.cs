@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using CommonTools;
 using Inventor;
 using Xunit;
+using Point = System.Drawing.Point;
 using TextBox = System.Windows.Forms.TextBox;
 
 namespace Tests
