@@ -31,7 +31,7 @@ namespace Tests
 
         private static string TextOf(Control input) => input is UcValueInput ? input.Controls.Find("textBox1", true)[0].Text : input.Text;
 
-        private static void Type(Form1 grid, int row, string text)
+        internal static void Type(Form1 grid, int row, string text)
         {
             var input = grid.tlpProps.GetControlFromPosition(1, row);
             input.Controls.Find("textBox1", true)[0].Text = text;
@@ -39,7 +39,7 @@ namespace Tests
         }
 
         /// <summary>Writes the grid's configuration file with the given sets; removed again by Dispose.</summary>
-        private sealed class ConfigFile : IDisposable
+        internal sealed class ConfigFile : IDisposable
         {
             private readonly string path = Path.Combine(Environment.GetEnvironmentVariable("LocalAppData"), "HJK", "de-DE", "iPropertyBrowser2026.xml");
 
@@ -56,7 +56,7 @@ namespace Tests
         }
 
         /// <summary>A set of document definitions: label, data type, system property.</summary>
-        private static DataTable Set(string name, params (string Label, string Type, bool System)[] rows)
+        internal static DataTable Set(string name, params (string Label, string Type, bool System)[] rows)
         {
             var dt = new DataTable(name);
             dt.Columns.Add("EigenschaftName");
@@ -69,7 +69,7 @@ namespace Tests
             return dt;
         }
 
-        private static ComboBox Combo(Form1 grid, Func<ComboBox, bool> match) => Modal.All(grid).OfType<ComboBox>().First(match);
+        internal static ComboBox Combo(Form1 grid, Func<ComboBox, bool> match) => Modal.All(grid).OfType<ComboBox>().First(match);
 
         private static void Choose(ComboBox combo, int index)
         {

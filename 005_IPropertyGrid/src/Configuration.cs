@@ -59,8 +59,8 @@ namespace IPropertyGrid
 		}
 
 		/// <summary>
-		/// Reading this property can copy files, and XmlExport reads it several times. An empty
-		/// string means no file was found or supplied.
+		/// Reading this property can copy files, and XmlExport reads it several times. When no file
+		/// was found or supplied, it is the local path a save creates.
 		/// </summary>
 		public static string CfgPathLocalized
 		{
@@ -95,7 +95,7 @@ namespace IPropertyGrid
 					return defaultPath;
 				}
 
-				return string.Empty;
+				return Path.Combine(CfgPathBase, Iso, CfgFileName + ".xml");
 			}
 		}
 

@@ -24,9 +24,13 @@ namespace IPropertyGrid
     public class Form1 : Form
     {
         private readonly Application _invApp;
-        private readonly ComboBox coboConfig = new() { Dock = DockStyle.Fill, DropDownStyle = ComboBoxStyle.DropDownList };
-        private readonly ComboBox coboFiles = new() { Dock = DockStyle.Fill, DropDownStyle = ComboBoxStyle.DropDownList, DropDownWidth = 400 };
+        private readonly ComboBox coboConfig;
+        private readonly ComboBox coboFiles;
+        private readonly ScreenshotOverlayComponent overlay = new();
+        private int _checkId;
         private readonly Label lblSelectionInfo = new() { Dock = DockStyle.Fill, AutoSize = true };
+        private readonly Button btnKonfiguration = new() { Text = "Konfiguration", AutoSize = true };
+        private readonly Button btnSync = new() { Text = "Synchronisieren", AutoSize = true, Enabled = false };
         public readonly TableLayoutPanel tlpProps = new() { Dock = DockStyle.Fill, AutoScroll = true, ColumnCount = 2 };
 
         private List<ITPropertyDisplayDef> _defs;
@@ -42,14 +46,32 @@ namespace IPropertyGrid
             {
                 _version = value;
                 Text = "iProperty-Browser " + value;
+                Logger.Initialize(value);
             }
         }
 
-        public Form1()
+        public Form1() : this(null)
         {
+        }
+
+        public Form1(Application invApp)
+        {
+            _invApp = invApp;
+            // The grid takes the host's theme; in the dark one its combos are drawn dark.
+            if (invApp != null)
+                AppearanceManager.CurrentTheme = invApp.ThemeManager.ActiveTheme.Name == "DarkTheme" ? AppearanceManager.InventorTheme.Dunkel : AppearanceManager.InventorTheme.Hell;
+            coboConfig = NewComboBox();
+            coboFiles = NewComboBox();
+            coboFiles.DropDownWidth = 400;
+            BackColor = ControlColors.BackColor;
+            ForeColor = ControlColors.ForeColor;
             Text = "iProperty-Browser";
             ClientSize = new Size(480, 420);
             var head = new TableLayoutPanel { Dock = DockStyle.Top, AutoSize = true, ColumnCount = 1 };
+            var buttons = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoSize = true };
+            buttons.Controls.Add(btnKonfiguration);
+            buttons.Controls.Add(btnSync);
+            head.Controls.Add(buttons);
             head.Controls.Add(coboConfig);
             head.Controls.Add(coboFiles);
             head.Controls.Add(lblSelectionInfo);
@@ -57,8 +79,11 @@ namespace IPropertyGrid
             tlpProps.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 60F));
             Controls.Add(tlpProps);
             Controls.Add(head);
+            overlay.TargetControl = tlpProps;
 
-            // Without a configuration file the sample definitions are shown.
+            // A central configuration named in umleitung.txt is copied here first. Without a
+            // configuration file the sample definitions are shown.
+            KonfigUmleitung.KopiereZentraleKonfigNachLokal();
             if (File.Exists(Configuration.CfgPathLocalized))
             {
                 Configuration.ImportConfigToComboBox(coboConfig);
@@ -66,15 +91,75 @@ namespace IPropertyGrid
             }
             coboConfig.SelectedIndexChanged += (s, e) => UpdateGrid("Konfiguration gewählt");
             coboFiles.SelectionChangeCommitted += (s, e) => ShowChosenFile();
-        }
+            btnKonfiguration.Click += (s, e) => EditConfiguration();
+            btnSync.Click += (s, e) => SynchronizeDrawing();
+            if (invApp == null)
+                return;
 
-        public Form1(Application invApp) : this()
-        {
-            _invApp = invApp;
             SelectSetWatcher.Initialize(invApp);
             SelectSetWatcher.OnSelectionChanged += OnSelectionChanged;
-            Disposed += (s, e) => SelectSetWatcher.OnSelectionChanged -= OnSelectionChanged;
+            invApp.ApplicationEvents.OnSaveDocument += OnSaveDocument;
+            Disposed += (s, e) =>
+            {
+                SelectSetWatcher.OnSelectionChanged -= OnSelectionChanged;
+                invApp.ApplicationEvents.OnSaveDocument -= OnSaveDocument;
+            };
             UpdateGrid("Start");
+        }
+
+        private static ComboBox NewComboBox()
+        {
+            var comboBox = AppearanceManager.CurrentTheme == AppearanceManager.InventorTheme.Dunkel ? new DarkComboBox() : new ComboBox();
+            comboBox.Dock = DockStyle.Fill;
+            comboBox.DropDownStyle = ComboBoxStyle.DropDownList;
+            return comboBox;
+        }
+
+        /// <summary>
+        /// The drawing's iProperties from its model, by hand; the dialog's AutoSync choice is kept.
+        /// </summary>
+        private void SynchronizeDrawing()
+        {
+            using (var sync = new frmIPropSync(_invApp, true, null))
+            {
+                sync.ShowDialog(this);
+                Settings.Default.AutoSync = sync.AutoSyncSelected;
+                Settings.Default.Save();
+            }
+            UpdateGrid("Zeichnung synchronisiert");
+        }
+
+        /// <summary>
+        /// Updates wait while a document is saved; a drawing is synchronised first when AutoSync is on.
+        /// </summary>
+        private void OnSaveDocument(_Document document, EventTimingEnum timing, NameValueMap context, out HandlingCodeEnum handlingCode)
+        {
+            handlingCode = HandlingCodeEnum.kEventNotHandled;
+            if (timing != EventTimingEnum.kBefore)
+            {
+                SelectSetWatcher.SetSuppressUpdate(SelectSetWatcher.SuppressReason.SaveDocument, false, document.FullFileName);
+                return;
+            }
+            SelectSetWatcher.SetSuppressUpdate(SelectSetWatcher.SuppressReason.SaveDocument, true, document.FullFileName);
+            if (document is DrawingDocument drawing && Settings.Default.AutoSync)
+            {
+                using var sync = new frmIPropSync(_invApp, false, drawing) { DoAutoSync = true };
+                sync.Show(this);
+                sync.btnSync.PerformClick();
+            }
+        }
+
+        /// <summary>
+        /// Opens the configuration editor; saved sets are read again.
+        /// </summary>
+        private void EditConfiguration()
+        {
+            using var editor = new frmKonfiguration();
+            if (editor.ShowDialog(this) != DialogResult.OK)
+                return;
+            Configuration.ImportConfigToComboBox(coboConfig);
+            Configuration.ActivateConfig();
+            UpdateGrid("Konfiguration gespeichert");
         }
 
         private void OnSelectionChanged(SelectSetWatcher.MySelectSetChangedEventArgs e)
@@ -95,6 +180,7 @@ namespace IPropertyGrid
 
             ITPropertyCollectionList collections = null;
             var doc = _invApp?.ActiveDocument;
+            btnSync.Enabled = doc is DrawingDocument;
             if (doc != null)
             {
                 if (!_idCacheInitialized)
@@ -109,7 +195,14 @@ namespace IPropertyGrid
                 coboFiles.Items.AddRange(_selectionList.Select(c => (object)c.ShortName).ToArray());
                 coboFiles.SelectedIndex = 0;
             }
+            // The old rows stay on screen, as a picture, while the new ones are built.
+            if (Visible)
+                overlay.Show();
             ShowRows(collections);
+            overlay.Hide();
+            if (Logger.IsEnabled)
+                foreach (var coll in collections ?? Enumerable.Empty<ITPropertyCollection>())
+                    Logger.CheckFileConsistency(_invApp, coll, ++_checkId);
         }
 
         /// <summary>
@@ -155,6 +248,11 @@ namespace IPropertyGrid
                 coll.ITProperties.RemoveAll(m => !def.IsMatchingDocOrOccObject(m.DocOrOcc));
                 if (coll.ITProperties.Count == 0)
                     continue;
+                // An assembly's mass is only computed after the warning, as the settings say.
+                if (def.DataType == DataTypeEnum.MassProperty && Settings.Default.MasseeigenschaftZuletztAN
+                    && coll.ITProperties.FirstOrDefault(m => m.DocOrOcc is AssemblyDocument)?.DocOrOcc is AssemblyDocument assembly
+                    && MassCalculationAlert.Show(this, assembly) != DialogResult.OK)
+                    continue;
 
                 var label = new Label { Text = def.DialogLabelName, AutoSize = true, Anchor = AnchorStyles.Left };
                 if (coll.ITProperties.All(m => m.PropType == PropType.OccurrenceProperty))
@@ -167,10 +265,16 @@ namespace IPropertyGrid
                     picker.OnValueChanged += (s, e) => WriteValue(e.ITPropertyCollection, e.Value.ToString());
                     input = picker.Add(coll);
                 }
+                else if (def.DataType is DataTypeEnum.MaterialProperty or DataTypeEnum.AppearanceProperty || def.DefaultValues.Count > 0 || def.Uniquely)
+                {
+                    var ucComboBox = new UcComboBox(coll);
+                    ucComboBox.OnValueChanged += (s, e) => WriteValue(e.ITPropertyCollection, e.Value);
+                    input = ucComboBox;
+                }
                 else
                 {
                     var ucValueInput = new UcValueInput(coll);
-                    if (DistinctValues(coll).Count > 1)
+                    if (Helper.DistinctValues(coll).Count > 1)
                     {
                         var textBox = ucValueInput.Controls.Find("textBox1", true)[0];
                         textBox.Text = Constants._VERSCHIEDEN_;
@@ -191,20 +295,6 @@ namespace IPropertyGrid
             tlpProps.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
             tlpProps.RowCount++;
             tlpProps.ResumeLayout();
-        }
-
-        private static List<string> DistinctValues(ITPropertyCollection coll)
-        {
-            switch (coll.ITPropertyDisplayDef.DataType)
-            {
-                case DataTypeEnum.MassProperty:
-                    return Helper.DistinctMassProps(coll);
-                case DataTypeEnum.MaterialProperty:
-                case DataTypeEnum.AppearanceProperty:
-                    return Helper.DistinctAssets(coll);
-                default:
-                    return Helper.DistinctIpropExpressions(coll);
-            }
         }
 
         /// <summary>

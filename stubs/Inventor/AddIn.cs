@@ -1,7 +1,7 @@
 // Stand-in for what Inventor gives an add-in (Autodesk Inventor interop): the add-in server interface, the
 // site that hands over the application, dockable windows that host a child window, and the host's main
 // window, which lists the active document's occurrences or drawing views; clicking one selects it, as the
-// viewport would.
+// viewport would, and saves the active document.
 using System;
 using System.Linq;
 using System.Windows.Forms;
@@ -79,7 +79,10 @@ namespace Inventor
             ClientSize = new System.Drawing.Size(320, 420);
             StartPosition = FormStartPosition.Manual;
             Location = new System.Drawing.Point(560, 40);
+            var save = new Button { Text = "Speichern", Dock = DockStyle.Bottom };
+            save.Click += (s, e) => app.ActiveDocument?.Save();
             Controls.Add(items);
+            Controls.Add(save);
             items.Click += (s, e) =>
             {
                 if (items.SelectedItem is Item item)

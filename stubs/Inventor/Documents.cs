@@ -46,12 +46,14 @@ namespace Inventor
         /// <summary>Writes the document back to its file.</summary>
         public void Save()
         {
+            Parent.ApplicationEvents.RaiseSaveDocument(this, EventTimingEnum.kBefore);
             var lines = new List<string> { "Type=" + GetType().Name.Replace("Document", ""), "SubType=" + SubType };
             PropertySets.Write(lines);
             Assets.Write(lines);
             Definition?.Write(lines);
             Write(lines);
             DocumentFile.Write(FullFileName, lines);
+            Parent.ApplicationEvents.RaiseSaveDocument(this, EventTimingEnum.kAfter);
         }
 
         internal virtual void Load(string key, string[] f)

@@ -35,6 +35,9 @@ namespace Inventor
     {
         public event EditObjectEventHandler OnNewEditObject;
         public event DocumentEventHandler OnActivateDocument;
+        public event DocumentEventHandler OnSaveDocument;
+
+        internal void RaiseSaveDocument(_Document document, EventTimingEnum timing) => OnSaveDocument?.Invoke(document, timing, new NameValueMap(), out _);
 
         internal void RaiseActivateDocument(_Document document)
         {
@@ -91,6 +94,18 @@ namespace Inventor
         public CommandManager CommandManager { get; } = new CommandManager();
         public AssemblyEvents AssemblyEvents { get; } = new AssemblyEvents();
         public StyleEvents StyleEvents { get; } = new StyleEvents();
+        public ThemeManager ThemeManager { get; } = new ThemeManager();
+    }
+
+    public partial class ThemeManager
+    {
+        public Theme ActiveTheme { get; } = new Theme { Name = "LightTheme" };
+    }
+
+    /// <summary>The host's colour theme: LightTheme or DarkTheme.</summary>
+    public partial class Theme
+    {
+        public string Name { get; set; }
     }
 
     /// <summary>The selected objects of a document, 1-based.</summary>

@@ -117,6 +117,23 @@ namespace IPropertyGrid.ITPropertyDef
             return uniques.Distinct().ToList();
         }
 
+        /// <summary>
+        /// The distinct values of a row, read as its data type implies.
+        /// </summary>
+        internal static List<string> DistinctValues(ITPropertyCollection itPropertyCollection)
+        {
+            switch (itPropertyCollection.ITPropertyDisplayDef.DataType)
+            {
+                case DataTypeEnum.MassProperty:
+                    return DistinctMassProps(itPropertyCollection);
+                case DataTypeEnum.MaterialProperty:
+                case DataTypeEnum.AppearanceProperty:
+                    return DistinctAssets(itPropertyCollection);
+                default:
+                    return DistinctIpropExpressions(itPropertyCollection);
+            }
+        }
+
         internal static List<string> DistinctIpropExpressions(ITPropertyCollection itPropertyCollection)
         {
             List<string> uniques = new();

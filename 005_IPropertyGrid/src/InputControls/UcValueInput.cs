@@ -184,6 +184,7 @@ public partial class UcValueInput : UserControl
                             // overwrites textBox1.Text with the shortened form.
                             _fullText = text;
                             textBox1.Text = text;
+                            textBox1.Click += TextBox1_LinkClick;
                         }
                     }
                 }
@@ -263,6 +264,7 @@ public partial class UcValueInput : UserControl
                             {
                                 _fullText = string.Empty;
                                 LinkOnClick = textBox1.Text;
+                                textBox1.Click += TextBox1_LinkClick;
                             }
                         }
                     }
