@@ -1,7 +1,7 @@
 // Stand-in for what Inventor gives an add-in (Autodesk Inventor interop): the add-in server interface, the
 // site that hands over the application, dockable windows that host a child window, and the host's main
 // window, which lists the active document's occurrences or drawing views; clicking one selects it, as the
-// viewport would, and saves the active document.
+// viewport would (Ctrl or Shift adds to the selection), and saves the open documents.
 using System;
 using System.Linq;
 using System.Windows.Forms;
@@ -70,7 +70,7 @@ namespace Inventor
     public partial class MainWindow : Form
     {
         private readonly Application app;
-        private readonly ListBox items = new ListBox { Dock = DockStyle.Fill };
+        private readonly ListBox items = new ListBox { Dock = DockStyle.Fill, SelectionMode = SelectionMode.MultiExtended };
 
         internal MainWindow(Application app)
         {
@@ -79,17 +79,15 @@ namespace Inventor
             ClientSize = new System.Drawing.Size(320, 420);
             StartPosition = FormStartPosition.Manual;
             Location = new System.Drawing.Point(560, 40);
-            var save = new Button { Text = "Speichern", Dock = DockStyle.Bottom };
-            save.Click += (s, e) => app.ActiveDocument?.Save();
+            var save = new Button { Text = "Alle speichern", Dock = DockStyle.Bottom };
+            save.Click += (s, e) => { foreach (Document document in app.Documents) document.Save(); };
             Controls.Add(items);
             Controls.Add(save);
             items.Click += (s, e) =>
             {
-                if (items.SelectedItem is Item item)
-                {
-                    app.ActiveDocument.SelectSet.Clear();
+                app.ActiveDocument.SelectSet.Clear();
+                foreach (Item item in items.SelectedItems)
                     app.ActiveDocument.SelectSet.Select(item.Entity);
-                }
             };
             app.ApplicationEvents.OnActivateDocument += (_Document document, EventTimingEnum timing, NameValueMap context, out HandlingCodeEnum code) =>
             {
