@@ -7,60 +7,13 @@ using System.Windows.Forms;
 using IPropertyGrid;
 using Xunit;
 using Settings = IPropertyGrid.Properties.Settings;
+using static Tests.GridTests;
 
 namespace Tests
 {
     /// <summary>The configuration editor opened from the grid's main window.</summary>
     public class ConfigEditorTests
     {
-        /// <summary>The grid's configuration file, written with the given sets; it and its backups are removed by Dispose.</summary>
-        private sealed class ConfigFile : IDisposable
-        {
-            public readonly string Path = System.IO.Path.Combine(Environment.GetEnvironmentVariable("LocalAppData"), "HJK", "de-DE", "iPropertyBrowser2026.xml");
-            public string Folder => System.IO.Path.GetDirectoryName(Path);
-
-            public ConfigFile(XmlWriteMode mode, params DataTable[] sets)
-            {
-                Directory.CreateDirectory(Folder);
-                Dispose();
-                if (sets.Length == 0)
-                    return;
-                var ds = new DataSet();
-                foreach (var set in sets)
-                    ds.Tables.Add(set);
-                ds.WriteXml(Path, mode);
-            }
-
-            public string[] Backups => Directory.GetFiles(Folder, "iPropertyBrowser2026.*.bak.xml").Select(System.IO.Path.GetFileName).OrderBy(f => f).ToArray();
-
-            public DataSet Read()
-            {
-                var ds = new DataSet();
-                ds.ReadXml(Path);
-                return ds;
-            }
-
-            public void Dispose()
-            {
-                foreach (var file in Directory.GetFiles(Folder, "iPropertyBrowser2026*.xml"))
-                    File.Delete(file);
-            }
-        }
-
-        private static DataTable Set(string name, params (string Label, string Type, bool System)[] rows)
-        {
-            var dt = new DataTable(name);
-            dt.Columns.Add("EigenschaftName");
-            dt.Columns.Add("Datentyp");
-            dt.Columns.Add("Datei", typeof(bool));
-            dt.Columns.Add("Exemplar", typeof(bool));
-            dt.Columns.Add("IstSystem", typeof(bool));
-            dt.Columns.Add("Farbe", typeof(int));
-            foreach (var row in rows)
-                dt.Rows.Add(row.Label, row.Type, true, false, row.System, -1);
-            return dt;
-        }
-
         /// <summary>Opens the editor from the grid, runs edit on it (its set combo and grid) and clicks the button named last.</summary>
         private static void Edit(Form1 grid, Action<Form, ComboBox, DataGridView> edit, string close = "Speichern")
         {

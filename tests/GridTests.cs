@@ -38,24 +38,45 @@ namespace Tests
             ((Button)input.Controls.Find("btnOK", true)[0]).PerformClick();
         }
 
-        /// <summary>Writes the grid's configuration file with the given sets; removed again by Dispose.</summary>
+        /// <summary>The grid's configuration file, written with the given sets; it and its backups are removed by Dispose.</summary>
         internal sealed class ConfigFile : IDisposable
         {
-            private readonly string path = Path.Combine(Environment.GetEnvironmentVariable("LocalAppData"), "HJK", "de-DE", "iPropertyBrowser2026.xml");
+            public readonly string Path = System.IO.Path.Combine(Environment.GetEnvironmentVariable("LocalAppData"), "HJK", "de-DE", "iPropertyBrowser2026.xml");
+            public string Folder => System.IO.Path.GetDirectoryName(Path);
 
-            public ConfigFile(params DataTable[] sets)
+            public ConfigFile(params DataTable[] sets) : this(XmlWriteMode.WriteSchema, sets)
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(path));
+            }
+
+            public ConfigFile(XmlWriteMode mode, params DataTable[] sets)
+            {
+                Directory.CreateDirectory(Folder);
+                Dispose();
+                if (sets.Length == 0)
+                    return;
                 var ds = new DataSet();
                 foreach (var set in sets)
                     ds.Tables.Add(set);
-                ds.WriteXml(path, XmlWriteMode.WriteSchema);
+                ds.WriteXml(Path, mode);
             }
 
-            public void Dispose() => File.Delete(path);
+            public string[] Backups => Directory.GetFiles(Folder, "iPropertyBrowser2026.*.bak.xml").Select(System.IO.Path.GetFileName).OrderBy(f => f).ToArray();
+
+            public DataSet Read()
+            {
+                var ds = new DataSet();
+                ds.ReadXml(Path);
+                return ds;
+            }
+
+            public void Dispose()
+            {
+                foreach (var file in Directory.GetFiles(Folder, "iPropertyBrowser2026*.xml"))
+                    File.Delete(file);
+            }
         }
 
-        /// <summary>A set of document definitions: label, data type, system property.</summary>
+        /// <summary>A set of document definitions: label, data type, system property (white rows).</summary>
         internal static DataTable Set(string name, params (string Label, string Type, bool System)[] rows)
         {
             var dt = new DataTable(name);
@@ -64,8 +85,9 @@ namespace Tests
             dt.Columns.Add("Datei", typeof(bool));
             dt.Columns.Add("Exemplar", typeof(bool));
             dt.Columns.Add("IstSystem", typeof(bool));
+            dt.Columns.Add("Farbe", typeof(int));
             foreach (var row in rows)
-                dt.Rows.Add(row.Label, row.Type, true, false, row.System);
+                dt.Rows.Add(row.Label, row.Type, true, false, row.System, -1);
             return dt;
         }
 
