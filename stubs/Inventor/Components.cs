@@ -36,22 +36,14 @@ namespace Inventor
 
     public partial class TransactionManager
     {
-        /// <summary>The transactions started, the newest last.</summary>
-        internal readonly List<Transaction> Transactions = new List<Transaction>();
-
-        public Transaction StartTransaction(_Document Document, string DisplayName)
-        {
-            var transaction = new Transaction { DisplayName = DisplayName };
-            Transactions.Add(transaction);
-            return transaction;
-        }
+        public Transaction StartTransaction(_Document Document, string DisplayName) => new Transaction { DisplayName = DisplayName };
     }
 
+    /// <summary>Groups changes for one undo in the host; the stand-in keeps no undo history.</summary>
     public partial class Transaction
     {
         public string DisplayName { get; internal set; }
-        public bool Ended { get; private set; }
-        public void End() => Ended = true;
+        public void End() { }
     }
 
     public partial class CommandManager

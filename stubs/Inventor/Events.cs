@@ -44,12 +44,6 @@ namespace Inventor
             foreach (var timing in new[] { EventTimingEnum.kBefore, EventTimingEnum.kAfter })
                 OnActivateDocument?.Invoke(document, timing, new NameValueMap(), out _);
         }
-
-        internal void RaiseNewEditObject(object editObject)
-        {
-            foreach (var timing in new[] { EventTimingEnum.kBefore, EventTimingEnum.kAfter })
-                OnNewEditObject?.Invoke(editObject, timing, new NameValueMap(), out _);
-        }
     }
 
     public partial class DocumentEvents
