@@ -1,10 +1,10 @@
 #!/usr/bin/env bash
-# Builds everything and runs all tests (under Mono, windows on Xvfb); ends with "N passed, N failed".
+# Builds every project of the solution, then runs all tests (under Mono, windows on Xvfb); ends with "N passed, N failed".
 set -uo pipefail
 cd "$(dirname "$0")"
 source ./env.sh
 log=$(mktemp)
-dotnet test ITiPropertyBrowser2026.sln "$@" 2>&1 | tee "$log"
+{ dotnet build ITiPropertyBrowser2026.sln && dotnet test ITiPropertyBrowser2026.sln --no-build "$@"; } 2>&1 | tee "$log"
 rc=${PIPESTATUS[0]}
 passed=$(grep -oE 'Passed: +[0-9]+' "$log" | awk '{s+=$2} END {print s+0}')
 failed=$(grep -oE 'Failed: +[0-9]+' "$log" | awk '{s+=$2} END {print s+0}')

@@ -8,10 +8,11 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The licence server stand-in on the address the client's settings name.</summary>
+    /// <summary>The licence server stand-in on an address of the tests' own, which the client's setting names.</summary>
     public sealed class RefusingLicenceServer : IDisposable
     {
-        private readonly HttpListener _server = LicenceServer.Program.Start("http://localhost:5080/");
+        private readonly HttpListener _server = LicenceServer.Program.Start("http://localhost:5081/");
+        public RefusingLicenceServer() => LicenceApiClient.Properties.Settings.Default.LicenceServerUrl = "http://localhost:5081/licence/";
         public void Dispose() => _server.Stop();
     }
 
