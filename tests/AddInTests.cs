@@ -30,7 +30,7 @@ namespace Tests
 
             Assert.Equal("Fehler Lizenzprüfung", licenceBox);
             Assert.True(host.App.UserInterfaceManager.DockableWindows[1].Visible);
-            Assert.False(grid.tlpProps.Enabled);
+            Assert.DoesNotContain(Modal.All(grid), c => c.Enabled);
             asm.SelectSet.Select(asm.ComponentDefinition.Occurrences[1]);
             Assert.Equal("Bauteilnummer=A-1", GridTests.Rows(grid)[0]);
 

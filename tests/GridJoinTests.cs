@@ -49,10 +49,17 @@ namespace Tests
                 Assert.Equal("A-1", drawing.PropertySets["Design Tracking Properties"]["Part Number"].Value);
                 Assert.True(Settings.Default.AutoSync);
 
-                host.App.Documents.Open(host.Folder.File("a.ipt"), false).PropertySets["Design Tracking Properties"]["Part Number"].Value = "A-2";
+                var partNumber = host.App.Documents.Open(host.Folder.File("a.ipt"), false).PropertySets["Design Tracking Properties"]["Part Number"];
+                partNumber.Value = "A-2";
                 drawing.Save();
                 Assert.Contains("Property=Design Tracking Properties|Part Number|String|A-2", File.ReadAllLines(host.Folder.File("z.idw")));
                 Assert.False(SelectSetWatcher.SuppressUpdate);
+
+                // A grid disabled for want of a licence synchronises nothing on save.
+                grid.tlpProps.Enabled = false;
+                partNumber.Value = "A-3";
+                drawing.Save();
+                Assert.Contains("Property=Design Tracking Properties|Part Number|String|A-2", File.ReadAllLines(host.Folder.File("z.idw")));
             }
             finally
             {
@@ -143,7 +150,7 @@ namespace Tests
             GridTests.Assembly(host);
             using var config = new GridTests.ConfigFile(GridTests.Set("Satz", ("Dateipfad", "", false)));
             using var grid = new Form1(host.App);
-            var row = (UcValueInput)grid.tlpProps.GetControlFromPosition(1, 0);
+            var row = (UcValueInput)grid.tlpProps.GetControlFromPosition(1, 1);
             Assert.Equal(host.Folder.Path, row.LinkOnClick);
             var box = row.Controls.Find("textBox1", true)[0];
             var click = typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -160,7 +167,7 @@ namespace Tests
             using (var grid = new Form1(host.App))
             {
                 Assert.All(Modal.All(grid).OfType<ComboBox>(), c => Assert.IsType<DarkComboBox>(c));
-                Assert.Equal(IPropertyGrid.UIAppearance.ControlColors.BackColor, grid.tlpProps.GetControlFromPosition(1, 0).BackColor);
+                Assert.Equal(IPropertyGrid.UIAppearance.ControlColors.BackColor, grid.tlpProps.GetControlFromPosition(1, 1).BackColor);
                 Assert.NotEqual(System.Drawing.SystemColors.Control, grid.BackColor);
             }
             host.App.ThemeManager.ActiveTheme.Name = "LightTheme";

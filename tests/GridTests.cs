@@ -26,14 +26,14 @@ namespace Tests
         }
 
         /// <summary>Label and text of each row.</summary>
-        internal static string[] Rows(Form1 grid) => Enumerable.Range(0, grid.tlpProps.RowCount - 1)
+        internal static string[] Rows(Form1 grid) => Enumerable.Range(1, grid.tlpProps.RowCount - 2)
             .Select(r => grid.tlpProps.GetControlFromPosition(0, r).Text + "=" + TextOf(grid.tlpProps.GetControlFromPosition(1, r))).ToArray();
 
         private static string TextOf(Control input) => input is UcValueInput ? input.Controls.Find("textBox1", true)[0].Text : input.Text;
 
         internal static void Type(Form1 grid, int row, string text)
         {
-            var input = grid.tlpProps.GetControlFromPosition(1, row);
+            var input = grid.tlpProps.GetControlFromPosition(1, row + 1);
             input.Controls.Find("textBox1", true)[0].Text = text;
             ((Button)input.Controls.Find("btnOK", true)[0]).PerformClick();
         }
@@ -107,7 +107,7 @@ namespace Tests
             grid.Show();
             Application.DoEvents();
             Assert.True(grid.Visible);
-            Assert.Empty(grid.tlpProps.Controls);
+            Assert.Single(grid.tlpProps.Controls);
         }
 
         // J4

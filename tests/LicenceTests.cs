@@ -40,12 +40,14 @@ namespace Tests
             Assert.Throws<ArgumentException>(() => LicenceManager.CheckIn(Software, "", "", "", out _));
         }
 
-        // J18
+        // J18: the form's request reaches the stand-in, whose refusal it keeps.
         [Fact]
         public void Request_form_OK_grants_nothing()
         {
+            string answer = null;
             Modal.WhenShown(f =>
             {
+                f.FormClosed += (s, e) => answer = ((frmLicenseRequest)f).Result;
                 ((RadioButton)f.Controls.Find("rdbTestlizenz", true)[0]).Checked = true;
                 f.Controls.Find("txbLicenseKey", true)[0].Text = "EBCB4E5C-A46D-4659-96CA-B11EB604B4E4";
                 Modal.Find<Button>(f, b => b.Text == "OK").PerformClick();
@@ -53,6 +55,15 @@ namespace Tests
             var granted = LicenceManager.CheckForLicence(null, Software, "", Environment.MachineName, "tester", true, true, out var message);
             Assert.Null(granted);
             Assert.Equal("License activation cancled by User.", message);
+            Assert.Equal(LicenceServer.Program.Refusal.Substring(4), answer);
+        }
+
+        // J19: the expiry date is looked up on the stand-in, which gives none.
+        [Fact]
+        public void Licence_table_and_expiry_lookup_get_the_refusal()
+        {
+            Assert.Equal(LicenceServer.Program.Refusal, frmLicenseRequest.GetFullLicenceInfo(TEST.licID).Columns[0].ColumnName);
+            Assert.Null(frmLicenseRequest.GetExpiryDate(TEST.licID));
         }
 
         // J21: a fresh application domain reads ConfigLocations.txt beside the assembly.
@@ -94,6 +105,9 @@ namespace Tests
 
             Modal.WhenShown(f => f.Close());
             Assert.Contains("CheckLicence: False", TEST.CheckOut("PC-1", "tester"));
+            Assert.EndsWith(LicenceServer.Program.Refusal + Environment.NewLine, TEST.CreateLicence());
+            Assert.Contains(LicenceServer.Program.Refusal, TEST.UpdateLicence());
+            Assert.Contains("False", TEST.DeleteLicence());
         }
     }
 }

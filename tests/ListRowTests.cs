@@ -41,7 +41,7 @@ namespace Tests
             return dt;
         }
 
-        private static ComboBox Combo(Form1 grid, int row) => Modal.Find<ComboBox>(grid.tlpProps.GetControlFromPosition(1, row));
+        private static ComboBox Combo(Form1 grid, int row) => Modal.Find<ComboBox>(grid.tlpProps.GetControlFromPosition(1, row + 1));
 
         private static void Choose(Form1 grid, int row, string value)
         {

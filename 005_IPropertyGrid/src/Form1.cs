@@ -31,6 +31,8 @@ namespace IPropertyGrid
         private readonly Label lblSelectionInfo = new() { Dock = DockStyle.Fill, AutoSize = true };
         private readonly Button btnKonfiguration = new() { Text = "Konfiguration", AutoSize = true };
         private readonly Button btnSync = new() { Text = "Synchronisieren", AutoSize = true, Enabled = false };
+        private readonly TableLayoutPanel head = new() { Dock = DockStyle.Top, AutoSize = true, ColumnCount = 1 };
+        /// <summary>Everything of the grid: the head (buttons and combos) in the first row, then one row per definition.</summary>
         public readonly TableLayoutPanel tlpProps = new() { Dock = DockStyle.Fill, AutoScroll = true, ColumnCount = 2 };
 
         private List<ITPropertyDisplayDef> _defs;
@@ -67,7 +69,6 @@ namespace IPropertyGrid
             ForeColor = ControlColors.ForeColor;
             Text = "iProperty-Browser";
             ClientSize = new Size(480, 420);
-            var head = new TableLayoutPanel { Dock = DockStyle.Top, AutoSize = true, ColumnCount = 1 };
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoSize = true };
             buttons.Controls.Add(btnKonfiguration);
             buttons.Controls.Add(btnSync);
@@ -77,8 +78,9 @@ namespace IPropertyGrid
             head.Controls.Add(lblSelectionInfo);
             tlpProps.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 40F));
             tlpProps.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 60F));
+            tlpProps.Controls.Add(head, 0, 0);
+            tlpProps.SetColumnSpan(head, 2);
             Controls.Add(tlpProps);
-            Controls.Add(head);
             overlay.TargetControl = tlpProps;
 
             // A central configuration named in umleitung.txt is copied here first. Without a
@@ -130,7 +132,7 @@ namespace IPropertyGrid
         }
 
         /// <summary>
-        /// Updates wait while a document is saved; a drawing is synchronised first when AutoSync is on.
+        /// Updates wait while a document is saved; a drawing is synchronised first when AutoSync is on and the grid is enabled.
         /// </summary>
         private void OnSaveDocument(_Document document, EventTimingEnum timing, NameValueMap context, out HandlingCodeEnum handlingCode)
         {
@@ -141,7 +143,7 @@ namespace IPropertyGrid
                 return;
             }
             SelectSetWatcher.SetSuppressUpdate(SelectSetWatcher.SuppressReason.SaveDocument, true, document.FullFileName);
-            if (document is DrawingDocument drawing && Settings.Default.AutoSync)
+            if (document is DrawingDocument drawing && Settings.Default.AutoSync && tlpProps.Enabled)
             {
                 using var sync = new frmIPropSync(_invApp, false, drawing) { DoAutoSync = true };
                 sync.Show(this);
@@ -236,11 +238,11 @@ namespace IPropertyGrid
         private void ShowRows(ITPropertyCollectionList collections)
         {
             tlpProps.SuspendLayout();
-            foreach (var control in tlpProps.Controls.Cast<Control>().ToList())
+            foreach (var control in tlpProps.Controls.Cast<Control>().Where(c => c != head).ToList())
                 control.Dispose();
-            tlpProps.Controls.Clear();
             tlpProps.RowStyles.Clear();
-            tlpProps.RowCount = 0;
+            tlpProps.RowStyles.Add(new RowStyle(SizeType.AutoSize));
+            tlpProps.RowCount = 1;
 
             foreach (var coll in collections ?? Enumerable.Empty<ITPropertyCollection>())
             {

@@ -24,11 +24,11 @@ namespace LicenceApiClient
         /// </summary>
         public static void Initialize(string apiRoot, string host = "api.licence-host.example", string port = "443")
         {
-            // Callers name the server's address first or second; the other arguments are a key, a
-            // token or a version. Another address builds the client again.
-            string uri = (apiRoot.StartsWith("http") ? apiRoot : host.StartsWith("http") ? host : "https://" + host + (port == string.Empty ? "" : ":" + port)).TrimEnd('/') + "/";
-            if (Client.BaseAddress?.ToString() != uri)
+            // The client is built only once, on the licence server that the setting names; later
+            // calls keep it, whatever address, key or version they pass.
+            if (Client.BaseAddress is null)
             {
+                string uri = CommServerAPIKey.API_Url;
                 uri = uri.Replace("http://", "http://");
                 uri = uri.Replace("https://", "https://");
                 // Only a "http:\" prefix is changed here; the two lines above replace each scheme
