@@ -157,6 +157,20 @@ namespace Tests
             Assert.Equal("", appearance);
         }
 
+        // J29: a library material and its appearance of one name; the part gets the library appearance's colour.
+        [Fact]
+        public void A_same_named_library_appearance_is_copied_with_its_colour()
+        {
+            using var host = new Host();
+            var lib = AssetManager.LoadLibrary(host.App, host.Write("Lib.txt", "Type=Library", "Material=Steel|Steel"));
+            ((ColorAssetValue)lib.AppearanceAssets["Steel"]["generic_diffuse"]).Value = host.App.TransientObjects.CreateColor(90, 100, 110);
+            var part = host.Open<PartDocument>("w.ipt", "Type=Part", "Material=Standard|Grau", "ActiveMaterial=Standard");
+
+            AssetManager.SetMaterial("Steel", part, lib, true, out string appearance);
+            Assert.Equal("Steel", appearance);
+            Assert.Equal(110, ((ColorAssetValue)part.ActiveAppearance["generic_diffuse"]).Value.Blue);
+        }
+
         [Fact]
         public void Appearance_rules_and_failures()
         {

@@ -205,6 +205,20 @@ namespace Tests
             Assert.Equal(new[] { "Prüfer=- n.V. -" }, Rows(again));
         }
     
+        // J4: a part with two model states shows its rows, with the model-state indicator.
+        [Fact]
+        public void A_part_with_model_states_shows_the_model_state_indicator()
+        {
+            using var host = new Host();
+            host.Open<PartDocument>("w.ipt", "Type=Part", Tracking + "|Part Number|String|W-1", "ModelState=Haupt", "ModelState=Kurz",
+                "ModelStateColumn=Part Number [Project]|W-1|W-2");
+            using var config = new ConfigFile(Set("Satz", ("Bauteilnummer", "TextProperty", true)));
+            using var grid = new Form1(host.App);
+            grid.Show();
+            Assert.Equal(new[] { "Bauteilnummer=W-1" }, Rows(grid));
+            Assert.True(grid.tlpProps.GetControlFromPosition(1, 0).Controls.Find("pbModelStatesIndicator", true)[0].Visible);
+        }
+
         [Fact]
         public void Definitions_read_types_values_and_colours_and_apply_to_their_objects()
         {

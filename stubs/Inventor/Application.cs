@@ -87,6 +87,7 @@ namespace Inventor
         public byte Green { get; set; }
         public byte Blue { get; set; }
         public double Opacity { get; set; }
+        internal Color Copy() => (Color)MemberwiseClone();
     }
 
     public partial class GeneralOptions

@@ -75,7 +75,7 @@ namespace Inventor
         /// <summary>Every appearance the stand-in makes has the values of the generic appearance.</summary>
         public Asset Add(AssetTypeEnum AssetType, string Template, string Name, string DisplayName)
         {
-            if (List.Any(a => a.Name == Name))
+            if (List.Any(a => a.AssetType == AssetType && a.Name == Name))
                 throw new ArgumentException("Asset exists: " + Name);
             Asset asset = AssetType == AssetTypeEnum.kAssetTypeMaterial ? new MaterialAsset(app, Name, DisplayName, readOnly) : new Asset(app, AssetType, Name, DisplayName, readOnly);
             List.Add(asset);
@@ -134,13 +134,15 @@ namespace Inventor
         public bool IsReadOnly { get; }
         public AssetValue this[string Name] => List.First(v => v.Name == Name);
 
-        /// <summary>Copies the asset (a material with its appearance) into a document and returns the copy.</summary>
+        /// <summary>Copies the asset with its values (a material with its appearance, copied too unless the document holds one of its name) into a document and returns the copy.</summary>
         public Asset CopyTo(object Target, bool ReplaceExisting = false)
         {
             Assets assets = ((Document)Target).Assets;
             Asset copy = assets.Add(AssetType, "Generic", Name, DisplayName);
+            copy.List.Clear();
+            copy.List.AddRange(List.Select(v => v.Copy()));
             if (this is MaterialAsset m && m.AppearanceAsset != null)
-                ((MaterialAsset)copy).AppearanceAsset = assets.Find(AssetTypeEnum.kAssetTypeAppearance, m.AppearanceAsset.Name);
+                ((MaterialAsset)copy).AppearanceAsset = assets.List.FirstOrDefault(a => a.AssetType == AssetTypeEnum.kAssetTypeAppearance && a.Name == m.AppearanceAsset.Name) ?? m.AppearanceAsset.CopyTo(Target);
             return copy;
         }
     }
@@ -161,12 +163,14 @@ namespace Inventor
 
         public string Name { get; }
         public AssetValueTypeEnum ValueType { get; }
+        internal virtual AssetValue Copy() => (AssetValue)MemberwiseClone();
     }
 
     public partial class ColorAssetValue : AssetValue
     {
         internal ColorAssetValue(string name) : base(name, AssetValueTypeEnum.kAssetValueTypeColor) { }
         public Color Value { get; set; } = new Color { Opacity = 1 };
+        internal override AssetValue Copy() => new ColorAssetValue(Name) { Value = Value.Copy() };
     }
 
     public partial class FloatAssetValue : AssetValue

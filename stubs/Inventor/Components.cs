@@ -187,14 +187,14 @@ namespace Inventor
     public partial class ModelStateTable
     {
         internal ModelStates States;
-        /// <summary>A row per model state: its name, then its value in each column.</summary>
+        /// <summary>A row per model state: its name, then its value in each of the file's columns.</summary>
         public Items<ModelStateTableRow> TableRows
         {
             get
             {
                 var rows = new Items<ModelStateTableRow>();
                 for (int i = 0; i < States.Count; i++)
-                    rows.List.Add(new ModelStateTableRow(new[] { States.List[i].Name }.Concat(TableColumns.List.Select(c => c.Values.ElementAtOrDefault(i)))));
+                    rows.List.Add(new ModelStateTableRow(new[] { States.List[i].Name }.Concat(TableColumns.List.Skip(1).Select(c => c.Values.ElementAtOrDefault(i)))));
                 return rows;
             }
         }

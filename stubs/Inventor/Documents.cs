@@ -244,7 +244,7 @@ namespace Inventor
             lines.AddRange(ModelStates.List.Select(m => "ModelState=" + m.Name));
             if (ModelStates.ActiveModelState != null)
                 lines.Add("ActiveModelState=" + ModelStates.ActiveModelState.Name);
-            lines.AddRange(ModelStates.Table.TableColumns.List.Select(c => string.Join("|", new[] { "ModelStateColumn=" + c.DisplayHeading }.Concat(c.Values))));
+            lines.AddRange(ModelStates.Table.TableColumns.List.Skip(1).Select(c => string.Join("|", new[] { "ModelStateColumn=" + c.DisplayHeading }.Concat(c.Values))));
             lines.AddRange(Parameters.List.Select(p => string.Format(inv, "Parameter={0}|{1}|{2}|{3}", p.Name, p.Units, p.Value, p.Expression)));
             lines.AddRange(Features.List.Select(p => "Feature=" + p.Name));
         }
@@ -347,6 +347,7 @@ namespace Inventor
     public partial class ModelStates : Items<ModelState>
     {
         internal readonly ModelStateTable Table = new ModelStateTable();
+        internal ModelStates() => Table.States = this;
         public ModelState ActiveModelState { get; internal set; }
         /// <summary>Only a document with more than one model state has a table.</summary>
         public ModelStateTable ModelStateTable => Count > 1 ? Table : null;
@@ -360,7 +361,8 @@ namespace Inventor
 
     public partial class ModelStateTable
     {
-        public Items<ModelStateTableColumn> TableColumns { get; } = new Items<ModelStateTableColumn>();
+        /// <summary>The first column names the states, as the first cell of each row; the file's columns follow it.</summary>
+        public Items<ModelStateTableColumn> TableColumns { get; } = new Items<ModelStateTableColumn> { List = { new ModelStateTableColumn("Member") } };
     }
 
     public partial class ModelStateTableColumn
