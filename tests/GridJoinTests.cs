@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -69,6 +68,29 @@ namespace Tests
             }
         }
 
+        // J10: a drawing without views syncs nothing by hand and is saved with AutoSync on.
+        [Fact]
+        public void A_drawing_without_views_syncs_nothing_and_is_saved()
+        {
+            using var host = new Host();
+            var drawing = host.Open<DrawingDocument>("z.idw", "Type=Drawing", "Sheet=Blatt:1");
+            using var grid = new Form1(host.App);
+            grid.Show();
+            Settings.Default.AutoSync = true;
+            try
+            {
+                Modal.Find<Button>(grid, b => b.Text == "Synchronisieren").PerformClick();
+                Assert.True(Settings.Default.AutoSync);
+                drawing.PropertySets["Design Tracking Properties"]["Part Number"].Value = "Z-1";
+                drawing.Save();
+                Assert.Contains(Tracking + "|Part Number|String|Z-1", File.ReadAllLines(host.Folder.File("z.idw")));
+            }
+            finally
+            {
+                Settings.Default.AutoSync = false;
+            }
+        }
+
         // J12
         [Fact]
         public void An_assemblys_mass_is_computed_only_after_the_warning()
@@ -120,6 +142,25 @@ namespace Tests
             }
         }
 
+        // J3, J7, J8: a template supplied under %Public% becomes the local configuration file, read again as it is.
+        [Fact]
+        public void A_supplied_configuration_template_becomes_the_local_file()
+        {
+            using var config = new GridTests.ConfigFile();
+            var template = Path.Combine(Environment.GetEnvironmentVariable("Public"), "Documents", "CalsaTor2026", "de-DE", "iPropertyBrowser2026.xml_");
+            Directory.CreateDirectory(Path.GetDirectoryName(template));
+            File.WriteAllText(template, "<Vorlage/>");
+            try
+            {
+                Assert.Equal(Configuration.CfgPathLocalized, Configuration.CfgPathLocalized);
+                Assert.Equal("<Vorlage/>", File.ReadAllText(config.Path));
+            }
+            finally
+            {
+                File.Delete(template);
+            }
+        }
+
         // J14
         [Fact]
         public void The_log_records_version_and_rebuilds_once_its_folder_exists()
@@ -142,20 +183,30 @@ namespace Tests
             }
         }
 
-        // J15: no file opener is installed here, so the click ends where the folder is handed to the shell.
+        // J15: a file row starts explorer.exe with /select and the file; an opener of the test's own on PATH records it.
         [Fact]
         public void A_click_on_a_path_row_opens_its_folder()
         {
             using var host = new Host();
             GridTests.Assembly(host);
-            using var config = new GridTests.ConfigFile(GridTests.Set("Satz", ("Dateipfad", "", false)));
-            using var grid = new Form1(host.App);
-            var row = (UcValueInput)grid.tlpProps.GetControlFromPosition(1, 1);
-            Assert.Equal(host.Folder.Path, row.LinkOnClick);
-            var box = row.Controls.Find("textBox1", true)[0];
-            var click = typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance);
-            var error = Assert.Throws<TargetInvocationException>(() => click.Invoke(box, new object[] { EventArgs.Empty }));
-            Assert.IsType<Win32Exception>(error.InnerException);
+            using var config = new GridTests.ConfigFile(GridTests.Set("Satz", ("Dateiname", "", false)));
+            var record = host.Folder.File("geöffnet");
+            System.Diagnostics.Process.Start("chmod", "+x " + host.Write("explorer.exe", "#!/bin/sh", $"echo \"$*\" > '{record}.tmp' && mv '{record}.tmp' '{record}'")).WaitForExit();
+            var path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", host.Folder.Path + ":" + path);
+            try
+            {
+                using var grid = new Form1(host.App);
+                var box = grid.tlpProps.GetControlFromPosition(1, 1).Controls.Find("textBox1", true)[0];
+                typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
+                for (int i = 0; i < 100 && !File.Exists(record); i++)
+                    System.Threading.Thread.Sleep(50);
+                Assert.Equal("/e, /select, " + host.Folder.File("g.iam"), File.ReadAllText(record).Trim());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
         }
 
         [Fact]

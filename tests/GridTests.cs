@@ -1,8 +1,10 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Inventor;
 using IPropertyGrid;
@@ -205,6 +207,41 @@ namespace Tests
             Assert.Equal(new[] { "Prüfer=- n.V. -" }, Rows(again));
         }
     
+        // J4, J5: a part, and an occurrence without an appearance of its own, show the part's appearance.
+        [Fact]
+        public void The_appearance_row_shows_the_parts_appearance()
+        {
+            using var host = new Host();
+            host.Write("w.ipt", "Type=Part", "Material=Stahl|Blank", "ActiveMaterial=Stahl");
+            var asm = host.Open<AssemblyDocument>("g.iam", "Type=Assembly", "Occurrence=w:1|w.ipt");
+            using var config = new ConfigFile();
+            using var grid = new Form1(host.App);
+            asm.SelectSet.Select(asm.ComponentDefinition.Occurrences[1]);
+            Assert.Contains("Farbe=Blank", Rows(grid));
+            host.App.Documents.Open(host.Folder.File("w.ipt"));
+            Assert.Contains("Farbe=Blank", Rows(grid));
+        }
+
+        // J5: a number is shown as the user's culture parses it back.
+        [Fact]
+        public void A_number_is_shown_in_the_users_notation()
+        {
+            using var host = new Host();
+            host.Open<PartDocument>("w.ipt", "Type=Part", User + "|Gewicht|Double|12.5");
+            using var config = new ConfigFile(Set("Satz", ("Gewicht", "NumProperty", false)));
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using var grid = new Form1(host.App);
+                Assert.Equal(new[] { "Gewicht=12,5" }, Rows(grid));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
         // J4: a part with two model states shows its rows, with the model-state indicator.
         [Fact]
         public void A_part_with_model_states_shows_the_model_state_indicator()
@@ -216,7 +253,7 @@ namespace Tests
             using var grid = new Form1(host.App);
             grid.Show();
             Assert.Equal(new[] { "Bauteilnummer=W-1" }, Rows(grid));
-            Assert.True(grid.tlpProps.GetControlFromPosition(1, 0).Controls.Find("pbModelStatesIndicator", true)[0].Visible);
+            Assert.True(grid.tlpProps.GetControlFromPosition(1, 1).Controls.Find("pbModelStatesIndicator", true)[0].Visible);
         }
 
         [Fact]

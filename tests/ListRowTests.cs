@@ -69,9 +69,9 @@ namespace Tests
                 ("Darstellung", "AppearanceProperty", null, true, true, true, false, false), ("Oberfläche", "TextProperty", "roh|lackiert", false, true, false, false, false)));
             using var grid = new Form1(host.App);
             grid.Show();
-            Assert.Equal(new[] { "Werkstoff=Alu", "Darstellung=", "Oberfläche=roh" }, Rows(grid));
+            Assert.Equal(new[] { "Werkstoff=Alu", "Darstellung=Alu matt", "Oberfläche=roh" }, Rows(grid));
             Assert.Equal(new[] { "Alu", "Stahl" }, Combo(grid, 0).Items.Cast<string>());
-            Assert.Equal(new[] { "Stahl blank", "Rot" }, Combo(grid, 1).Items.Cast<string>());
+            Assert.Equal(new[] { "Alu matt", "Stahl blank", "Rot" }, Combo(grid, 1).Items.Cast<string>());
 
             Choose(grid, 0, "Stahl");
             Choose(grid, 1, "Rot");

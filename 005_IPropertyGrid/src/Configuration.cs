@@ -84,13 +84,13 @@ namespace IPropertyGrid
 
 				// Check for empty config file in "Public" directory for supply purposes
 				string publicPath = Environment.GetEnvironmentVariable("Public") + "\\Documents\\CalsaTor2026\\" + Iso;
-				// The supplied template ends in ".xml_". It is copied beside itself as ".xml", and
-				// that public path is then returned.
+				// The supplied template ends in ".xml_". It is copied to the local path, as the legacy
+				// file above, and that path is then returned.
 				string publicConfigPath = Path.Combine(publicPath, CfgFileName + ".xml_");
-				defaultPath = Path.Combine(publicPath, CfgFileName + ".xml");
 
 				if (File.Exists(publicConfigPath))
 				{
+					Directory.CreateDirectory(Path.GetDirectoryName(defaultPath));
 					File.Copy(publicConfigPath, defaultPath);
 					return defaultPath;
 				}

@@ -124,6 +124,9 @@ namespace IPropertyGrid
         {
             using (var sync = new frmIPropSync(_invApp, true, null))
             {
+                // A drawing without views closes the dialog before it is shown: nothing to synchronise.
+                if (sync.IsDisposed)
+                    return;
                 sync.ShowDialog(this);
                 Settings.Default.AutoSync = sync.AutoSyncSelected;
                 Settings.Default.Save();
@@ -146,6 +149,8 @@ namespace IPropertyGrid
             if (document is DrawingDocument drawing && Settings.Default.AutoSync && tlpProps.Enabled)
             {
                 using var sync = new frmIPropSync(_invApp, false, drawing) { DoAutoSync = true };
+                if (sync.IsDisposed)
+                    return;
                 sync.Show(this);
                 sync.btnSync.PerformClick();
             }

@@ -81,8 +81,8 @@ namespace IPropertyGrid.ITPropertyDef
             List<string> uniques = new();
             foreach (NamePropMapping mapping in itPropertyCollection.ITProperties)
             {
-                // The same display type holds for every mapping; only the source setting decides
-                // which appearance is read.
+                // The same display type holds for every mapping; the source setting decides whether
+                // an occurrence's own appearance is read before its document's.
                 if (itPropertyCollection.ITPropertyDisplayDef.DataType == DataTypeEnum.AppearanceProperty)
                 {
                     if (itPropertyCollection.AppearanceSource == AppearanceSource.Occurrence)
@@ -100,9 +100,9 @@ namespace IPropertyGrid.ITPropertyDef
                         }
                     }
 
-                    if (itPropertyCollection.AppearanceSource == AppearanceSource.Document && mapping.DocFromOcc != null)
+                    if ((mapping.DocFromOcc ?? mapping.DocOrOcc as PartDocument)?.ActiveAppearance is Asset appearance)
                     {
-                        uniques.Add(mapping.DocFromOcc.ActiveAppearance.DisplayName);
+                        uniques.Add(appearance.DisplayName);
                         continue;
                     }
                 }

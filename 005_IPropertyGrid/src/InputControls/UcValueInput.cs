@@ -254,7 +254,7 @@ public partial class UcValueInput : UserControl
                     {
                         if (ip.Value is double d)
                         {
-                            textBox1.Text = d.ToString(CultureInfo.InvariantCulture);
+                            textBox1.Text = d.ToString(CultureInfo.CurrentCulture);
                         }
                         else
                         {
