@@ -1,7 +1,9 @@
 using System.Linq;
+using System.Windows.Forms;
 using Inventor;
 using IPropertyGrid;
 using ITiPropertyBrowser2026_AddIn;
+using Syncfusion.Windows.Forms;
 using Xunit;
 
 namespace Tests
@@ -60,6 +62,22 @@ namespace Tests
             automation.SuppressUpdate(false);
             asm.SelectSet.Select(asm.ComponentDefinition.Occurrences[2]);
             Assert.Equal("Bauteilnummer=- Verschieden -", GridTests.Rows(grid)[0]);
+
+            addIn.Deactivate();
+            host.App.UserInterfaceManager.DockableWindows[1].Dispose();
+        }
+
+        // J27
+        [Fact]
+        public void Dialog_buttons_are_translated_once_the_add_in_is_started()
+        {
+            using var host = new Host();
+            var addIn = new StandardAddInServer();
+            Activate(addIn, host, out _);
+            string[] buttons = null;
+            Modal.WhenShown(f => { buttons = Modal.All(f).OfType<Button>().Select(b => b.Text).ToArray(); f.Close(); });
+            MessageBoxAdv.Show(null, "Weiter?", "T", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+            Assert.Equal(new[] { "Ja", "Nein" }, buttons);
 
             addIn.Deactivate();
             host.App.UserInterfaceManager.DockableWindows[1].Dispose();

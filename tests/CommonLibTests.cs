@@ -90,8 +90,11 @@ namespace Tests
             var lines = TextFileIO.ReadAllLines(ansi, out var enc3);
             Assert.Equal(2, lines.Length);
             Assert.Equal("z", lines[1]);
-            Assert.StartsWith("Ma", lines[0]);
-            Assert.Same(Encoding.Default, enc3);
+            Assert.Equal("Maß", lines[0]);
+            Assert.Equal(1252, enc3.CodePage);
+            // A character split between the reader's buffers is still UTF-8.
+            File.WriteAllText(noBom, new string('a', 4095) + "ö", new UTF8Encoding(false));
+            Assert.EndsWith("aö", TextFileIO.ReadAllText(noBom));
         }
 
         [Fact]

@@ -63,6 +63,9 @@ namespace Tests
             string folder = host.Folder.Path + Path.DirectorySeparatorChar;
             Assert.Equal(folder + "Welle_02", Umgebungsvariable.Auflösen(folder + "%Dateiname[x_?]%", host.App, model));
             Assert.Equal(folder + "Welle_01", Umgebungsvariable.Auflösen(folder + "%Dateiname[?_x]%", host.App, model));
+            File.WriteAllText(host.Folder.File("Rad_02.dwg"), "");
+            model = host.Open<PartDocument>("Rad_01.ipt", "Type=Part");
+            Assert.Equal(folder + "Rad_02", Umgebungsvariable.Auflösen(folder + "%Dateiname[x_?]%", host.App, model));
         }
 
         [Fact]
@@ -119,6 +122,8 @@ namespace Tests
             Assert.Equal("AB", Key("x_?_x", "A_1_B"));
             Assert.Equal("", Key("x_?_x", "A_1"));
             Assert.Equal("", Key("x-?", "A_1"));
+            Assert.Equal("", Key("-10, 255", "Kurz"));
+            Assert.Equal("ABCDEF", Key("0,3 & -4,4", "ABCDEF"));
             FindSimilarFilenames.ParsePattern("-10, 255", out int start, out int length);
             Assert.Equal((-10, 255), (start, length));
             FindSimilarFilenames.ParsePattern("1-2", out start, out length);

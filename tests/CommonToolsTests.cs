@@ -271,13 +271,13 @@ namespace Tests
             Assert.False(ModelStatesTools.PartNumberUsedByModelStates(one));
 
             var part = host.Open<PartDocument>("w.ipt", "Type=Part", "ModelState=Haupt", "ModelState=Kurz", "Feature=Extrusion1", "Feature=Fase",
-                "ModelStateColumn=Extrusion10 [Unterdrückt]", "ModelStateColumn=Part Number");
+                "ModelStateColumn=Extrusion10 [Unterdrückt]", "ModelStateColumn=Fase [Unterdrückt]", "ModelStateColumn=Part Number");
             ModelStatesTools.GetAllAffectedFeatures(part, out var features);
-            Assert.Equal(new[] { "Extrusion1" }, features.Select(f => f.Name));
+            Assert.Equal(new[] { "Fase" }, features.Select(f => f.Name));
             Assert.True(ModelStatesTools.PartNumberUsedByModelStates(part));
 
             var asm = host.Open<AssemblyDocument>("g.iam", "Type=Assembly", "Occurrence=w:1|w.ipt", "Occurrence=w:2|w.ipt",
-                "ModelState=Haupt", "ModelState=Leicht", "ModelStateColumn=w:1 [Unterdrückt]", "ModelStateColumn=w:1 [Farbe]");
+                "ModelState=Haupt", "ModelState=Leicht", "ModelStateColumn=w:1 [Unterdrückt]", "ModelStateColumn=w:1 [Farbe]", "ModelStateColumn=w:10 [Farbe]");
             ModelStatesTools.GetAllAffectedOccurrences(asm, out var occurrences);
             Assert.Equal(new[] { "w:1", "w:1" }, occurrences);
         }

@@ -31,7 +31,8 @@ namespace Tests
             var panel = new Panel { Dock = DockStyle.Fill, BackColor = Color.White };
             var edit = new TextBox { Left = 10, Top = 10, Width = 100 };
             var readOnly = new TextBox { Left = 10, Top = 60, Width = 100, ReadOnly = true };
-            panel.Controls.AddRange(new Control[] { edit, readOnly });
+            var number = new NumericUpDown { Left = 10, Top = 110, Width = 100 };
+            panel.Controls.AddRange(new Control[] { edit, readOnly, number });
             form.Controls.Add(panel);
             new PaintEditControls(form);
             form.Show();
@@ -43,6 +44,9 @@ namespace Tests
             Application.DoEvents();
             Assert.Equal(Color.White.ToArgb(), Pixel(panel, 50, edit.Bottom + 1).ToArgb());
             Assert.Equal(Color.White.ToArgb(), Pixel(panel, 50, readOnly.Bottom + 1).ToArgb());
+            number.Select();
+            Application.DoEvents();
+            Assert.Equal(Color.FromArgb(169, 208, 249).ToArgb(), Pixel(panel, 50, number.Bottom + 1).ToArgb());
         }
 
         [Fact]
@@ -106,11 +110,14 @@ namespace Tests
         {
             using var image = new Bitmap(10, 10);
             using (var g = Graphics.FromImage(image))
+            {
                 g.Clear(Color.Red);
-            using var result = (Bitmap)QRCodeCropper.CropAndResize(image, new Rectangle(0, 0, 10, 10), 40, 5);
+                g.FillRectangle(Brushes.Blue, 0, 0, 5, 10);
+            }
+            using var result = (Bitmap)QRCodeCropper.CropAndResize(image, new Rectangle(5, 0, 5, 10), 40, 5);
             Assert.Equal(new Size(40, 40), result.Size);
             Assert.Equal(0, result.GetPixel(2, 2).A);
-            Assert.Equal(Color.Red.ToArgb(), result.GetPixel(20, 20).ToArgb());
+            Assert.Equal(Color.Red.ToArgb(), result.GetPixel(8, 20).ToArgb());
             Assert.Equal(0, result.GetPixel(37, 20).A);
         }
 

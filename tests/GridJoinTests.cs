@@ -96,12 +96,18 @@ namespace Tests
         public void An_assemblys_mass_is_computed_only_after_the_warning()
         {
             using var host = new Host();
-            var asm = GridTests.Assembly(host);
+            host.Write("a.ipt", "Type=Part");
+            host.Write("u.iam", "Type=Assembly", "Occurrence=a:1|a.ipt");
+            var asm = host.Open<AssemblyDocument>("g.iam", "Type=Assembly", "Occurrence=a:1|a.ipt", "Occurrence=u:1|u.iam");
             Settings.Default.MasseeigenschaftZuletztAN = true;
-            Settings.Default.BeiMasseberechnungWarnenDateien = 1;
+            Settings.Default.BeiMasseberechnungWarnenDateien = 2;
             try
             {
+                // Two files (a.ipt referenced twice) are not past 2: no warning; the handler takes the next one.
                 Modal.WhenShown(f => f.DialogResult = DialogResult.Cancel, f => f.Text == "Zugriff auf Masseeigenschaften");
+                using (var grid = new Form1(host.App))
+                    Assert.Contains(GridTests.Rows(grid), r => r.StartsWith("Masse"));
+                Settings.Default.BeiMasseberechnungWarnenDateien = 1;
                 using (var grid = new Form1(host.App))
                     Assert.DoesNotContain(GridTests.Rows(grid), r => r.StartsWith("Masse"));
 

@@ -27,6 +27,7 @@ namespace Tests
 
             Assert.Equal("File a.ipt has 7 lines", Translator.Translate("x", 10, "a.ipt", "7"));
             Assert.Equal("File {0} has 7 lines", Translator.Translate("x", 10, "", "7"));
+            Assert.Equal("3 of 12 files", Translator.Translate("{Anzahl} of {Gesamt} files", "3", "12"));
             Assert.Equal("Original {0}", Translator.Translate("Original {0}", 11));
             Assert.Equal("fallback", Translator.Translate("fallback", 12));
             Assert.Equal("Text ohne ID", Translator.Translate("Text ohne ID", 99));
@@ -38,6 +39,8 @@ namespace Tests
         {
             using var tmp = new TempFolder();
             File.WriteAllText(tmp.File("A.cs"), "// TR.Translate(\"skip\", 1)\r\nvar t = TR.Translate(\"Hallo Welt\", 1234);\r\nx = TR.Translate(\"Zwei\", 1301, a);\r\n");
+            Directory.CreateDirectory(tmp.File("bin"));
+            File.WriteAllText(tmp.File("bin/B.cs"), "x = TR.Translate(\"Build\", 5);");
 
             var rows = Translator.GetAllTranslations(tmp.Path + Path.DirectorySeparatorChar).Rows.Cast<DataRow>().ToList();
 

@@ -34,6 +34,7 @@ namespace ITiPropertyBrowser2026_AddIn
             System.Windows.Forms.Application.ThreadException += OnThreadException;
             AppDomain.CurrentDomain.UnhandledException += OnUnhandledException;
             IT2023Translate.Translator.Initialize(_invApp.LanguageCode, "iPropertyBrowser2026");
+            Syncfusion.Windows.Forms.LocalizationProvider.Provider = new IT2023Translate.SfControlsLocalizer();
             CreateDockableWindow();
         }
 

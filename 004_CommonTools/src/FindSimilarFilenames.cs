@@ -216,8 +216,8 @@ namespace CommonTools
                 key = KeyFromSubstring(fileNameWithoutExtension, substring1Start, substring1Length);
                 if (substring2Length > 0)
                 {
-                    // substring2start ist relativ vom Ende des Strings aus betrachtet. "fileNameWithoutExtension.Length - substring2Start" muss aber größer sein als substring1Start + substring1Length !!!
-                    if ((fileNameWithoutExtension.Length - substring2Start) < (substring1Start + substring1Length))
+                    // substring2start ist relativ vom Ende des Strings aus betrachtet (negativ). "fileNameWithoutExtension.Length + substring2Start" muss aber größer sein als substring1Start + substring1Length !!!
+                    if ((fileNameWithoutExtension.Length + substring2Start) < (substring1Start + substring1Length))
                     {
                         // sollte als Filename 'zulässig' sein, den StringView eröffnen
                         key = fileNameWithoutExtension;
@@ -253,8 +253,10 @@ namespace CommonTools
             else if (substringStart < 0 && substringLength > 0)
             {
                 // A negative start counts from the end: -10 on a name ending ".110059011" takes
-                // those 10 characters. The name must be at least that long.
+                // those 10 characters. A shorter name gives no key.
                 int tmpo = fileNameWithoutExtension.Length + substringStart;
+                if (tmpo < 0)
+                    return key;
                 int totalLength = fileNameWithoutExtension.Length;
 
                 int lengthToExtract = Math.Min(totalLength - tmpo, substringLength);

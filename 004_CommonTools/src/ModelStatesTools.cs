@@ -113,9 +113,9 @@ namespace CommonTools
 			{
 				foreach (PartFeature feature in allFeatures)
 				{					
-					// This is a substring match. "Extrusion1" also matches a heading containing
-					// "Extrusion10".
-					if (columnHeader.Contains(feature.Name))
+					// A heading is the name alone or followed by " [...]", so "Extrusion1" does
+					// not match a heading of "Extrusion10".
+					if (columnHeader == feature.Name || columnHeader.StartsWith(feature.Name + " ["))
 					{
                         affectedFeatures.Add(feature);
 					}
@@ -134,9 +134,8 @@ namespace CommonTools
             {
                 foreach (ComponentOccurrence occurrence in def.Occurrences)
                 {
-                    // Substring match per heading, as for features, so names can repeat in the
-                    // list.
-                    if (columnHeader.Contains(occurrence.Name))
+                    // Matched per heading, as for features, so names can repeat in the list.
+                    if (columnHeader == occurrence.Name || columnHeader.StartsWith(occurrence.Name + " ["))
                     {
                         occurrences.Add(occurrence.Name);
                     }

@@ -34,7 +34,7 @@ namespace CommonTools
     {
         /// <summary>
         /// The result is targetSize×targetSize, and the caller owns it and must dispose it. The
-        /// source image is drawn into the square inside the padding; for example, targetSize 200
+        /// crop area is drawn into the square inside the padding; for example, targetSize 200
         /// with padding 10 gives a 180×180 image at (10,10). Padding of at least half of targetSize
         /// leaves a zero or negative draw size.
         /// </summary>
@@ -58,7 +58,7 @@ namespace CommonTools
                     g.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.Half;
                     g.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
                     g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
-                    g.DrawImage(originalImage, offsetX, offsetY, smallerSize, smallerSize);
+                    g.DrawImage(originalImage, new Rectangle(offsetX, offsetY, smallerSize, smallerSize), cropArea, GraphicsUnit.Pixel);
                 }
 
                 return resultBitmap;

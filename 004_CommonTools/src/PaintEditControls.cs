@@ -65,9 +65,10 @@ namespace CommonTools
 					edit.Paint += EditControlParent_Paint;
 				}
 
-				// This recurses into every control, so nested containers and their fields are
-				// covered too.
-				EditControlsRegisterEvents(edit.Controls);
+				// This recurses into every control but a NumericUpDown (its inner text box would take
+				// the focus from it), so nested containers and their fields are covered too.
+				if (!(edit is NumericUpDown))
+					EditControlsRegisterEvents(edit.Controls);
 			}
 		}
 

@@ -204,7 +204,7 @@ namespace CommonTools
                                         // file name are passed unchanged. The first hit wins;
                                         // otherwise the active file name without extension is
                                         // used.
-                                        List<string> fileList = FindSimilarFilenames.FindBy(Directory.GetFiles(Pfad, "*.*").ToList(), dateiNameÄhnliche, ".idw|*.dwg", Path.GetFileNameWithoutExtension(_oDoc.FullFileName));
+                                        List<string> fileList = FindSimilarFilenames.FindBy(Directory.GetFiles(Pfad, "*.*").ToList(), dateiNameÄhnliche, ".idw|.dwg", Path.GetFileNameWithoutExtension(_oDoc.FullFileName));
                                         if(fileList.Count > 0)
                                         {
                                             s3 = fileList[0];

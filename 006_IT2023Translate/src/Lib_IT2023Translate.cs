@@ -135,10 +135,9 @@ namespace IT2023Translate
                                 var right = result.Substring(posEnd + 1);
 
                                 result = left + opt[index] + right;
-                                // Scanning resumes after the old marker position, so a brace
-                                // inside the inserted value can still be picked up as the next
-                                // marker.
-                                posStart = posEnd + 1;
+                                // Scanning resumes after the inserted value, so the next marker
+                                // is found wherever the value moved it.
+                                posStart += opt[index].Length;
                             }
                             else
                                 posStart = posEnd + 1;
@@ -275,9 +274,10 @@ namespace IT2023Translate
         private static void CollectCsFiles(string dir, List<string> csFiles)
         {
             // Build output, project metadata and the translator's own folder are left out; the
-            // test is a substring match on the whole path, so any folder whose path contains these
-            // fragments is skipped too.
-            if ((dir.Contains(@"\bin")) || (dir.Contains(@"\obj")) || (dir.Contains(@"\Properties")) || (dir.Contains(@"\ITTranslate")))
+            // test is a substring match on the whole path (either separator), so any folder whose
+            // path contains these fragments is skipped too.
+            var path = dir.Replace('/', '\\');
+            if ((path.Contains(@"\bin")) || (path.Contains(@"\obj")) || (path.Contains(@"\Properties")) || (path.Contains(@"\ITTranslate")))
                 return;
 
             csFiles.AddRange(Directory.GetFiles(dir, "*.cs"));

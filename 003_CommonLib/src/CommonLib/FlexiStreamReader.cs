@@ -31,7 +31,7 @@ namespace CommonLib
 
 		/// <summary>
 		/// Decodes as strict UTF-8 until the first invalid byte sequence. It then switches to
-		/// Encoding.Default for the rest of the reader's life and retries the same bytes. Text
+		/// ANSI (code page 1252) for the rest of the reader's life and retries the same bytes. Text
 		/// already decoded stays as UTF-8. Each reader creates its own instance, so a switch never
 		/// carries over to another file.
 		/// </summary>
@@ -72,7 +72,7 @@ namespace CommonLib
 						throw;
 
 					m_useAnsi = true;
-					m_internalEncoding = Encoding.Default;
+					m_internalEncoding = Encoding.GetEncoding(1252);
 					return m_internalEncoding.GetCharCount(bytes, index, count);
 				}
 			}
@@ -89,7 +89,7 @@ namespace CommonLib
 						throw;
 
 					m_useAnsi = true;
-					m_internalEncoding = Encoding.Default;
+					m_internalEncoding = Encoding.GetEncoding(1252);
 					return m_internalEncoding.GetChars(bytes, byteIndex, byteCount, chars, charIndex);
 				}
 			}
@@ -106,7 +106,7 @@ namespace CommonLib
 						throw;
 
 					m_useAnsi = true;
-					m_internalEncoding = Encoding.Default;
+					m_internalEncoding = Encoding.GetEncoding(1252);
 					return m_internalEncoding.GetMaxByteCount(charCount);
 				}
 			}
@@ -115,7 +115,9 @@ namespace CommonLib
 			{
 				try
 				{
-					return m_internalEncoding.GetMaxCharCount(byteCount);
+					// Up to three bytes the decoder held back from the previous buffer are decoded
+					// with these at the switch (see FlexiDecoder).
+					return m_internalEncoding.GetMaxCharCount(byteCount + 3);
 				}
 				catch (DecoderFallbackException)
 				{
@@ -123,8 +125,66 @@ namespace CommonLib
 						throw;
 
 					m_useAnsi = true;
-					m_internalEncoding = Encoding.Default;
+					m_internalEncoding = Encoding.GetEncoding(1252);
 					return m_internalEncoding.GetMaxCharCount(byteCount);
+				}
+			}
+
+			/// <summary>
+			/// The reader decodes buffer by buffer through this decoder, which keeps a character split
+			/// between two buffers and switches as the methods above do.
+			/// </summary>
+			public override Decoder GetDecoder() => new FlexiDecoder(this);
+
+			private class FlexiDecoder : Decoder
+			{
+				private readonly EncodingProvider m_provider;
+				private Decoder m_decoder;
+
+				public FlexiDecoder(EncodingProvider provider)
+				{
+					m_provider = provider;
+					m_decoder = provider.m_internalEncoding.GetDecoder();
+				}
+
+				/// <summary>
+				/// Counts as GetChars would decode, but leaves the decoder as it is.
+				/// </summary>
+				public override int GetCharCount(byte[] bytes, int index, int count)
+				{
+					try
+					{
+						return m_decoder.GetCharCount(bytes, index, count);
+					}
+					catch (DecoderFallbackException ex)
+					{
+						if (m_provider.m_useAnsi)
+							throw;
+
+						var ansi = Encoding.GetEncoding(1252);
+						return ansi.GetCharCount(ex.BytesUnknown, 0, Math.Max(0, -ex.Index)) + ansi.GetCharCount(bytes, index, count);
+					}
+				}
+
+				public override int GetChars(byte[] bytes, int byteIndex, int byteCount, char[] chars, int charIndex)
+				{
+					try
+					{
+						return m_decoder.GetChars(bytes, byteIndex, byteCount, chars, charIndex);
+					}
+					catch (DecoderFallbackException ex)
+					{
+						if (m_provider.m_useAnsi)
+							throw;
+
+						m_provider.m_useAnsi = true;
+						m_provider.m_internalEncoding = Encoding.GetEncoding(1252);
+						m_decoder = m_provider.m_internalEncoding.GetDecoder();
+						// A negative index marks bytes the UTF-8 decoder held back from the previous
+						// buffer; they are decoded first.
+						int held = m_provider.m_internalEncoding.GetChars(ex.BytesUnknown, 0, Math.Max(0, -ex.Index), chars, charIndex);
+						return held + m_decoder.GetChars(bytes, byteIndex, byteCount, chars, charIndex + held);
+					}
 				}
 			}
 

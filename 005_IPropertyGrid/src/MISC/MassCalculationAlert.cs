@@ -1,5 +1,6 @@
 using Inventor;
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 
 namespace IPropertyGrid.MISC
@@ -23,11 +24,10 @@ namespace IPropertyGrid.MISC
                 return DialogResult.OK;
             }
 
-            // The count includes repeats: a file referenced from several subassemblies is counted
-            // once per path, so deep assemblies reach the threshold sooner than their unique file
-            // count would suggest.
-            int nrOfFilesInAssy = 0;
-            CountFiles(documentObj, ref nrOfFilesInAssy);
+            // A file referenced from several subassemblies is counted once.
+            var files = new HashSet<string>();
+            CountFiles(documentObj, files);
+            int nrOfFilesInAssy = files.Count;
 
             if (nrOfFilesInAssy > Properties.Settings.Default.BeiMasseberechnungWarnenDateien)
             {
@@ -45,15 +45,14 @@ namespace IPropertyGrid.MISC
 
 
         /// <summary>
-        /// Recurses through the whole reference tree with no visited set, so shared documents are
-        /// walked again on every reference.
+        /// Recurses through the reference tree; a document already counted is not walked again.
         /// </summary>
-        private static void CountFiles(Document documentObj, ref int count)
+        private static void CountFiles(Document documentObj, HashSet<string> files)
         {
-            count += documentObj.ReferencedDocuments.Count;
             foreach (Document d in documentObj.ReferencedDocuments)
             {
-                CountFiles(d, ref count);
+                if (files.Add(d.FullFileName))
+                    CountFiles(d, files);
             }
         }
     }
