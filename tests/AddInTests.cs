@@ -9,7 +9,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>The add-in as the host starts it, with the licence server stand-in refusing.</summary>
-    public class AddInTests : IClassFixture<RefusingLicenceServer>
+    [Collection(nameof(RefusingLicenceServer))]
+    public class AddInTests
     {
         private static Form1 Activate(StandardAddInServer addIn, Host host, out string licenceBox)
         {

@@ -16,7 +16,12 @@ namespace Tests
         public void Dispose() => _server.Stop();
     }
 
-    public class LicenceTests : IClassFixture<RefusingLicenceServer>
+    /// <summary>One stand-in for every class that talks to it, as the client keeps its connections for the whole run.</summary>
+    [CollectionDefinition(nameof(RefusingLicenceServer))]
+    public class LicenceServerCollection : ICollectionFixture<RefusingLicenceServer> { }
+
+    [Collection(nameof(RefusingLicenceServer))]
+    public class LicenceTests
     {
         private const string Software = "iPropertyBrowser2026";
 

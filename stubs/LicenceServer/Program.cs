@@ -45,6 +45,8 @@ namespace LicenceServer
 
         private static void Answer(HttpListenerContext context)
         {
+            // The request's body is read to its end, so the connection is left fit for the client's next request.
+            context.Request.InputStream.CopyTo(System.IO.Stream.Null);
             // A delete is judged by its status alone, so it gets a refusing status too.
             context.Response.StatusCode = context.Request.HttpMethod == "DELETE" ? 403 : 200;
             context.Response.ContentType = "text/plain; charset=utf-8";
