@@ -34,6 +34,12 @@ namespace Tests
             Assert.False(CheckLicense.CheckOut(null, Software, "tester", false, out var message));
             Assert.Equal(LicenceServer.Program.Refusal, message);
             Assert.Equal("Fehler Lizenzprüfung", box);
+
+            // The licence-ID box takes a preset ID as it stands.
+            bool presetTaken = false;
+            Modal.WhenShown(f => { presetTaken = Modal.Find<Syncfusion.WinForms.Controls.SfButton>(f, b => b.Text == "&OK").Enabled; f.Close(); });
+            new InputTextBox { InputText = "FBB-PC-1" }.ShowDialog();
+            Assert.True(presetTaken);
         }
 
         // J17
@@ -69,6 +75,14 @@ namespace Tests
         {
             Assert.Equal(LicenceServer.Program.Refusal, frmLicenseRequest.GetFullLicenceInfo(TEST.licID).Columns[0].ColumnName);
             Assert.Null(frmLicenseRequest.GetExpiryDate(TEST.licID));
+        }
+
+        // J20: the stand-in's refusal names no newer version, so the add-in counts as up to date.
+        [Fact]
+        public void Update_check_finds_no_newer_version()
+        {
+            UpdateManager.CheckForUpdate(null, Software, "2026-01-01-1", "Jetzt herunterladen?", "Speichern", out _, out var upToDate);
+            Assert.True(upToDate);
         }
 
         // J21: a fresh application domain reads ConfigLocations.txt beside the assembly.

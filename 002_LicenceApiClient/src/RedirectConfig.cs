@@ -74,14 +74,14 @@ public static class RedirectConfig
 
             object selectedValue;
             // Enum.TryParse also accepts numeric text, so "1 # C:\x" selects whichever Purpose has
-            // that value.
+            // that value; a number that no Purpose has is skipped.
             if (!Enum.TryParse(split[0].Trim(), out Purpose parsedPurpose))
             {
                 continue;
             }
             selectedValue = parsedPurpose;
 
-            if (!(selectedValue is Purpose))
+            if (!Enum.IsDefined(typeof(Purpose), selectedValue))
             {
                 continue;
             }

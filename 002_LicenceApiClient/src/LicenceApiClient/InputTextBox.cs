@@ -46,9 +46,8 @@ public class InputTextBox : Syncfusion.WinForms.Controls.SfForm
         this.txtInput.TextChanged += new System.EventHandler(this.txtInput_TextChanged);
         lblMessage.Text = Message;
         txtInput.Text = InputText;
-        // OK starts disabled even when InputText is preset, because TextChanged was hooked before
-        // the text was assigned but only re-enables on a change.
-        CmdOK.Enabled = false;
+        // OK starts enabled only for a preset InputText that is not blank.
+        CmdOK.Enabled = !(string.IsNullOrWhiteSpace(txtInput.Text));
         lblMessage.AutoSize = true;
         return;
     }

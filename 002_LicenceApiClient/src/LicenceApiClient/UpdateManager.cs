@@ -140,9 +140,9 @@ namespace LicenceApiClient
 
                     return StringLookup.GetString(4927);
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    return ex.ToString();
+                    return "";
                 }
             return "";
         }
@@ -160,11 +160,14 @@ namespace LicenceApiClient
                 {
                     byte[] bytes = Convert.FromBase64String(response);
 
-                    return System.Text.Encoding.UTF8.GetString(bytes);
+                    // The archive is saved under its own name in the temp folder; the updater gets that file.
+                    var target = Path.Combine(Path.GetTempPath(), Path.GetFileName(path));
+                    File.WriteAllBytes(target, bytes);
+                    return target;
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    return ex.ToString();
+                    return "";
                 }
 
             return "";
