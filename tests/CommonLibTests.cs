@@ -131,6 +131,12 @@ namespace Tests
             var csv = Parts().ToCsv(';', true, true);
             Assert.Equal("\"Name\";\"Menge\"\r\n\"Welle \"\"A\"\"\";2\r\n\"Flansch\";12\r\n;3\r\n".Replace("\r\n", System.Environment.NewLine), csv);
             Assert.Null(new DataTable().ToCsv(',', false, false));
+            // An id and numeric text keep all their digits.
+            var ids = new DataTable();
+            ids.Columns.Add("Id", typeof(long));
+            ids.Columns.Add("Nr", typeof(string));
+            ids.Rows.Add(12345678901234567L, "007");
+            Assert.Equal("12345678901234567,\"007\"" + System.Environment.NewLine, ids.ToCsv(',', true, false));
 
             var wrapped = WordWrapper.AddNewLines(string.Join(" ", Enumerable.Repeat("wort", 30)));
             Assert.All(wrapped.Split('\n'), l => Assert.InRange(l.Trim().Length, 1, 64));

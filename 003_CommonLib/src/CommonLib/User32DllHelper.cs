@@ -51,14 +51,15 @@ namespace CommonLib
 		/// <summary>
 		/// Saves old wnd-proc and returns it. Has to be used for unhooking
 		/// After closing application do hot forget to restore old wndProc
+		/// The value and the old one are pointer wide, so a 64-bit wnd-proc is kept whole.
 		/// </summary>
-		public static int SetWindowLong(IntPtr windowHandle, GWLParameter nIndex, int dwNewLong)
+		public static IntPtr SetWindowLong(IntPtr windowHandle, GWLParameter nIndex, IntPtr dwNewLong)
 		{
 			// IntPtr.Size is the pointer size of the running process, not of the machine: it is 8
 			// in a 64-bit process.
 			if (IntPtr.Size == 8)   /*64bit mashine*/
-				return unchecked((int)SetWindowLongPtr64(windowHandle, nIndex, new IntPtr(dwNewLong)));
-			return SetWindowLong32(windowHandle, nIndex, dwNewLong);
+				return SetWindowLongPtr64(windowHandle, nIndex, dwNewLong);
+			return new IntPtr(SetWindowLong32(windowHandle, nIndex, dwNewLong.ToInt32()));
 		}
 	}
 }

@@ -25,7 +25,7 @@ namespace CommonLib
 			{
 				try
 				{
-					var fs = new FileStream(xlspath, FileMode.Open, FileAccess.Read);
+					using var fs = new FileStream(xlspath, FileMode.Open, FileAccess.Read);
 
 					IWorkbook workbook = excelEngine.Excel.Workbooks.Open(fs);
 					IWorksheet worksheet = workbook.Worksheets[sheetName];
@@ -50,7 +50,7 @@ namespace CommonLib
 			{
 				try
 				{
-					var fs = new FileStream(xlspath, FileMode.Open, FileAccess.Read);
+					using var fs = new FileStream(xlspath, FileMode.Open, FileAccess.Read);
 
 					IWorkbook workbook = excelEngine.Excel.Workbooks.Open(fs);
 					// sheetIndex is zero-based; index 0 is the first sheet.
@@ -80,7 +80,7 @@ namespace CommonLib
 			{
 				try
 				{
-					var fs = new FileStream(xlspath, FileMode.Open, FileAccess.Read);
+					using var fs = new FileStream(xlspath, FileMode.Open, FileAccess.Read);
 
 					IWorkbook workbook = excelEngine.Excel.Workbooks.Open(fs);
 

@@ -40,8 +40,9 @@ namespace CommonLib
         public static void CreateFromDirectory(string startPath, string zipPath, CompressionLevel compressionLevel, bool includeStartPath)
         {
             // GetTempSubDir creates a real directory here; only its path is reused as a zip name,
-            // and that directory is not removed afterwards.
+            // so that directory is removed at once.
             string tempFolder = GetTempSubDir(Path.GetRandomFileName());
+            Directory.Delete(tempFolder);
             string tempFile = Path.ChangeExtension(tempFolder, "zip");
             // Building the zip outside the source tree keeps the archive from picking itself up
             // when zipPath lies inside startPath.
@@ -75,33 +76,42 @@ namespace CommonLib
                 tempFolder = GetTempSubDir(rootFolderNameInZip);      // neuer subdirectory im temp-Dir
             }
 
-            // Files are flattened by file name; two sources with the same name in different
-            // folders keep only the last one copied.
-            foreach (string sourceFile in files)
+            string tempFile = null;
+            try
             {
-                string target = Path.Combine(tempFolder, Path.GetFileName(sourceFile));
-                File.Copy(sourceFile, target, true);                            // Dateien sind nun im TempFolder
+                // Files are flattened by file name; two sources with the same name in different
+                // folders keep only the last one copied.
+                foreach (string sourceFile in files)
+                {
+                    string target = Path.Combine(tempFolder, Path.GetFileName(sourceFile));
+                    File.Copy(sourceFile, target, true);                            // Dateien sind nun im TempFolder
+                }
+
+                // Only the path matters here, ChangeExtension turns it into a sibling file name ending
+                // in .zip; the directory made for it is removed at once.
+                tempFile = GetTempSubDir(Path.GetRandomFileName());      //  Erstellen Sie den temporären Dateinamen NUR für den temporären Zip-Namen.
+                Directory.Delete(tempFile);
+                tempFile = Path.ChangeExtension(tempFile, "zip");
+
+                if (rootFolderNameInZip == null)
+                {
+                    ZipFile.CreateFromDirectory(tempFolder, tempFile, compressionLevel, false);
+                }
+                else
+                {
+                    ZipFile.CreateFromDirectory(tempFolder, tempFile, compressionLevel, true);
+                }
+
+                // The finished zip is copied over the target and only then are the temp zip and the
+                // temp folder removed, as they are when a step fails.
+                File.Copy(tempFile, zipPath, true);
             }
-
-            // Only the path matters here, ChangeExtension turns it into a sibling file name ending
-            // in .zip.
-            string tempFile = GetTempSubDir(Path.GetRandomFileName());      //  Erstellen Sie den temporären Dateinamen NUR für den temporären Zip-Namen.
-            tempFile = Path.ChangeExtension(tempFile, "zip");
-
-            if (rootFolderNameInZip == null)
+            finally
             {
-                ZipFile.CreateFromDirectory(tempFolder, tempFile, compressionLevel, false);
+                if (tempFile != null)
+                    File.Delete(tempFile);                                      // Löschen sie erst das ZipFile im Tempdir
+                Directory.Delete(tempFolder, true);                             // dann den Ordner im Tempdir (mit rekursiv = damit auch die Dateien proaktiv gelöscht werden.
             }
-            else
-            {
-                ZipFile.CreateFromDirectory(tempFolder, tempFile, compressionLevel, true);
-            }
-
-            // The finished zip is copied over the target and only then are the temp zip and the
-            // temp folder removed.
-            File.Copy(tempFile, zipPath, true);
-            File.Delete(tempFile);                                          // Löschen sie erst das ZipFile im Tempdir
-            Directory.Delete(tempFolder, true);                             // dann den Ordner im Tempdir (mit rekursiv = damit auch die Dateien proaktiv gelöscht werden.
         }
 
         /// <summary>

@@ -44,7 +44,7 @@ namespace CommonTools
                     {
                         stringBuilder.Append(columnDelimiter);
                     }
-                    else if (quoteTexts == true)
+                    else if (quoteTexts == true || column.ToString().IndexOfAny(new[] { columnDelimiter, '"', '\r', '\n' }) >= 0)
                     {
                         // Inside quotes every double quote is doubled, e.g. a"b becomes "a""b".
                         stringBuilder.Append("\"" + column.ToString().Replace("\"", "\"\"") + $"\"{columnDelimiter}");   // double quotes im uebermittelten Text werden durch double-quotes mit escape ersetzt.
@@ -75,13 +75,13 @@ namespace CommonTools
                         stringBuilder.Append(columnDelimiter);
                         continue;
                     }
-                    else if (double.TryParse(row[col].ToString(), out double dblContent))
+                    else if (!(row[col] is string) && double.TryParse(row[col].ToString(), out _))
                     {
-                        // Any value that parses as double, including numeric text, is rewritten in
-                        // the chosen culture and never quoted.
-                        stringBuilder.Append(dblContent.ToString(culture) + $"{columnDelimiter}");
+                        // A number (numeric text stays text) is written in the chosen culture with all
+                        // its digits and never quoted.
+                        stringBuilder.Append(Convert.ToString(row[col], culture) + $"{columnDelimiter}");
                     }
-                    else if (quoteTexts == true)
+                    else if (quoteTexts == true || row[col].ToString().IndexOfAny(new[] { columnDelimiter, '"', '\r', '\n' }) >= 0)
                     {
                         stringBuilder.Append("\"" + row[col].ToString().Replace("\"", "\"\"") + $"\"{columnDelimiter}");
                     }
