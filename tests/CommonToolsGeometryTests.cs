@@ -14,19 +14,19 @@ namespace Tests
         private static Box Box(Inventor.Application app, double x0, double y0, double z0, double x1, double y1, double z1)
             => new Box { MinPoint = app.TransientGeometry.CreatePoint(x0, y0, z0), MaxPoint = app.TransientGeometry.CreatePoint(x1, y1, z1) };
 
-        /// <summary>A cylinder face about the Z axis from z0 to z1 between two circles; its normal points out (a shaft) or in (a bore).</summary>
-        internal static Face Cylinder(Inventor.Application app, double r, double z0, double z1, bool outward)
+        /// <summary>A cylinder face about the Z axis (moved by x) from z0 to z1 between two circles; its normal points out (a shaft) or in (a bore).</summary>
+        internal static Face Cylinder(Inventor.Application app, double r, double z0, double z1, bool outward, double x = 0)
         {
             var tg = app.TransientGeometry;
             var axis = tg.CreateUnitVector(0, 0, 1);
             Edge Circle(double z)
             {
-                var v = new Vertex(tg.CreatePoint(r, 0, z));
-                return new Edge(v, v, new Circle { Center = tg.CreatePoint(0, 0, z), Normal = axis, Radius = r });
+                var v = new Vertex(tg.CreatePoint(x + r, 0, z));
+                return new Edge(v, v, new Circle { Center = tg.CreatePoint(x, 0, z), Normal = axis, Radius = r });
             }
-            return new Face(app, new Cylinder { BasePoint = tg.CreatePoint(0, 0, z0), AxisVector = axis, Radius = r }, Circle(z0), Circle(z1))
+            return new Face(app, new Cylinder { BasePoint = tg.CreatePoint(x, 0, z0), AxisVector = axis, Radius = r }, Circle(z0), Circle(z1))
             {
-                Evaluator = new SurfaceEvaluator { RangeBox = Box(app, -r, -r, z0, r, r, z1), Point = tg.CreatePoint(r, 0, (z0 + z1) / 2), Normal = tg.CreateUnitVector(outward ? 1 : -1, 0, 0) }
+                Evaluator = new SurfaceEvaluator { RangeBox = Box(app, x - r, -r, z0, x + r, r, z1), Point = tg.CreatePoint(x + r, 0, (z0 + z1) / 2), Normal = tg.CreateUnitVector(outward ? 1 : -1, 0, 0) }
             };
         }
 
@@ -83,6 +83,12 @@ namespace Tests
             var flange = Part(host, "Flansch.ipt", Box(app, -5, -5, 0, 5, 5, 0.8), Cylinder(app, 5, 0, 0.8, true));
             Assert.Equal("Fräsen 8 100 100", Stock(flange, Sortierreihenfolge.Auf));
             Assert.Equal("Drehen 8 100 100", Stock(flange, Sortierreihenfolge.Ab, threshold: 5));
+
+            // Two parallel axes count as turned only when their lengths cover the span from end to end.
+            var gap = Part(host, "Luecke.ipt", Box(app, -1, -1, 0, 2, 1, 10), Cylinder(app, 1, 0, 3, true), Cylinder(app, 0.5, 7, 10, true, 1.5));
+            Assert.Equal("Fräsen 20 30 100", Stock(gap, Sortierreihenfolge.Auf));
+            var eccentric = Part(host, "Exzenter.ipt", Box(app, -1, -1, 2, 2, 1, 10), Cylinder(app, 1, 2, 6, true), Cylinder(app, 0.5, 6, 10, true, 1.5));
+            Assert.Equal("Drehen 80 30 20", Stock(eccentric, Sortierreihenfolge.Auf));
 
             var bored = Part(host, "Bohrung.ipt", Box(app, -2, -2, 0, 2, 2, 10), Cylinder(app, 1, 0, 10, false));
             Assert.Equal("Fräsen 40 40 100", Stock(bored, Sortierreihenfolge.Auf));

@@ -135,6 +135,8 @@ namespace Tests
             Assert.True(graphics.ShowInsertSymbol(hole));
             Assert.Equal(new[] { "CurveGraphics", "LineGraphics", "SurfaceGraphics" }, graphics.clientGraphics[1].Cast<object>().Select(g => g.GetType().Name));
             Assert.False(graphics.ShowInsertSymbol(new EdgeProxy(v, new Vertex(tg.CreatePoint(3, 0, 0)), new LineSegment())));
+            graphics.DrawArrow(tg.CreatePoint(0, 0, 0), tg.CreateUnitVector(1, 0, 0), LineTypeEnum.kContinuousLineType, 100, 20, 2);
+            Assert.Equal(new[] { "LineGraphics", "SurfaceGraphics" }, graphics.clientGraphics[graphics.clientGraphics.Count].Cast<object>().Select(g => g.GetType().Name));
 
             new ClientGraphicsLibrary(host.App, "Pfeil");
             ClientGraphicsLibrary.Delete();

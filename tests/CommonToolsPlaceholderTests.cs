@@ -54,7 +54,10 @@ namespace Tests
             Assert.Equal("", R(""));
             Assert.Equal("ERSETZE(a?b? c | d)", R("ERSETZE(a?b? c | d)"));
             Assert.Equal("", Umgebungsvariable.Auflösen("%IPB_TEST%", host.App, null));
-            Assert.Equal("-%Blattname%", Umgebungsvariable.Auflösen("%Dateiname%-%Blattname%", host.App, null));
+            Assert.Equal("-", Umgebungsvariable.Auflösen("%Dateiname%-%Blattname%", host.App, null));
+            Assert.Equal("Wert", R("%fx:Fehlt%%IPB_TEST%"));
+            var noViews = host.Open<DrawingDocument>("Leer.idw", "Type=Drawing", "Sheet=Blatt/1");
+            Assert.Equal("-Blatt1", Umgebungsvariable.Auflösen("%ipModell:Bauteilnummer%-%Blattname%", host.App, noViews));
 
             host.Write("Welle_01.ipt", "Type=Part");
             host.Write("Welle_02.idw", "Type=Drawing");
@@ -122,6 +125,8 @@ namespace Tests
             Assert.Equal("AB", Key("x_?_x", "A_1_B"));
             Assert.Equal("", Key("x_?_x", "A_1"));
             Assert.Equal("", Key("x-?", "A_1"));
+            Assert.Equal("", Key("x_?.x", "A.B_C"));
+            Assert.Equal("", Key("30,5", "Kurz"));
             Assert.Equal("", Key("-10, 255", "Kurz"));
             Assert.Equal("ABCDEF", Key("0,3 & -4,4", "ABCDEF"));
             FindSimilarFilenames.ParsePattern("-10, 255", out int start, out int length);

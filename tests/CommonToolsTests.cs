@@ -120,7 +120,7 @@ namespace Tests
             var asm = host.Open<AssemblyDocument>("g.iam", "Type=Assembly", "Occurrence=b:1|b.ipt", "Occurrence=b:2|b.ipt|Suppressed");
             var occ = asm.ComponentDefinition.Occurrences[1];
 
-            Assert.Equal(true, GetIpropertyValue(occ, "Lager", true, out _, out _));
+            Assert.Equal("Ja", GetIpropertyValue(occ, "Lager", true, out _, out _));
             occ.OccurrencePropertySetsEnabled = true;
             occ.OccurrencePropertySets["Inventor User Defined Properties"].Add("rot", "Farbe");
             Assert.Equal("rot", GetIpropertyValue(occ, "Farbe", out _, out _));

@@ -252,9 +252,9 @@ namespace CommonTools
             }
             catch
             {
-                // This handler reads the shared oApp, so oApp must be set before this overload
-                // runs.
-                MessageBoxAdv.Show(Control.FromHandle(new IntPtr(oApp.MainFrameHWND))
+                // This handler takes the window handle from the document's parent, so it does not
+                // depend on oApp.
+                MessageBoxAdv.Show(Control.FromHandle(new IntPtr((oPartDoc.Parent as Application).MainFrameHWND))
                     , Translator.Translate("Konnte Darstellung im Dokument {name} nicht erstellen.", 11150, oPartDoc.DisplayName, "")
                     , "CalsaTor");
             }

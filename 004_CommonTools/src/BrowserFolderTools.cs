@@ -130,7 +130,8 @@ namespace CommonTools
                     {
                         BrowserNode node = GetBrowserNodeFromOccrurrence(item_occ);
                         BrowserFolder parentFolder;
-                        if (this.ParentNodeIsFolder(node, out parentFolder))
+                        // An occurrence without a node in the pane is skipped in both passes.
+                        if (node != null && this.ParentNodeIsFolder(node, out parentFolder))
                         {
                             parentFolder.Remove(node, Type.Missing, false);
                         }
@@ -146,6 +147,8 @@ namespace CommonTools
                     if (item_occ != null)
                     {
                         BrowserNode node = GetBrowserNodeFromOccrurrence(item_occ);
+                        if (node == null)
+                            continue;
                         BrowserNodesEnumerator browserNodes = BFolder.BrowserNode.BrowserNodes;
                         if (browserNodes.Count == 0)
                             BFolder.Add(node, Type.Missing, false);

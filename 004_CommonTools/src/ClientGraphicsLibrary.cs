@@ -237,7 +237,7 @@ namespace CommonTools
                 lg.LineDefinitionSpace = LineDefinitionSpaceEnum.kCurrentLineDefinitionSpace;
                 lg.LineWeight = 3.0;
                 lg.LineType = LineTypeEnum.kContinuousLineType;
-                GraphicsColorSet colorSet = this.graphicsDataSets.CreateColorSet(1);
+                GraphicsColorSet colorSet = this.graphicsDataSets.CreateColorSet(graphicsDataSets.Count + 1);
                 colorSet.Add(1, _highlightColor.Red, _highlightColor.Green, _highlightColor.Blue);
                 lg.ColorSet = colorSet;
                 lg.BurnThrough = true;
@@ -292,7 +292,7 @@ namespace CommonTools
             lg1.LineWeight = lineWeightPixel;
             lg1.LineType = lineType;
 
-            GraphicsColorSet colorSet1 = graphicsDataSets.CreateColorSet(1);
+            GraphicsColorSet colorSet1 = graphicsDataSets.CreateColorSet(graphicsDataSets.Count + 1);
             colorSet1.Add(1, _highlightColor.Red, _highlightColor.Green, _highlightColor.Blue);
 
             lg1.ColorSet = colorSet1;

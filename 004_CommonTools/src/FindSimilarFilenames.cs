@@ -152,10 +152,11 @@ namespace CommonTools
                     for (int i = 0; i < delimiters.Length; i++)
                     {
                         // Each cut uses the last occurrence of its delimiter in the whole name, so
-                        // the name must hold the delimiters in pattern order. A missing delimiter
-                        // is skipped, giving too few parts and an empty key.
+                        // the name must hold the delimiters in pattern order. A missing delimiter,
+                        // or one found only before the previous cut, is skipped, giving too few
+                        // parts and an empty key.
                         var lastIndex = fileNameWithoutExtension.LastIndexOf(delimiters[i]);
-                        if (lastIndex > -1)
+                        if (lastIndex >= startIndex)
                         {
                             var datei = fileNameWithoutExtension.Substring(startIndex, lastIndex - startIndex);
                             startIndex = lastIndex + 1;
@@ -216,8 +217,8 @@ namespace CommonTools
                 key = KeyFromSubstring(fileNameWithoutExtension, substring1Start, substring1Length);
                 if (substring2Length > 0)
                 {
-                    // substring2start ist relativ vom Ende des Strings aus betrachtet (negativ). "fileNameWithoutExtension.Length + substring2Start" muss aber größer sein als substring1Start + substring1Length !!!
-                    if ((fileNameWithoutExtension.Length + substring2Start) < (substring1Start + substring1Length))
+                    // substring2start ist negativ relativ vom Ende, positiv vom Anfang des Strings aus betrachtet. Der Beginn des zweiten Teils muss aber größer sein als substring1Start + substring1Length !!!
+                    if ((substring2Start < 0 ? fileNameWithoutExtension.Length + substring2Start : substring2Start) < (substring1Start + substring1Length))
                     {
                         // sollte als Filename 'zulässig' sein, den StringView eröffnen
                         key = fileNameWithoutExtension;
@@ -240,11 +241,13 @@ namespace CommonTools
 
             // A non-negative start is a 0-based index and the length is clipped at the end: "0,25"
             // on the name above gives "AntrZapfen-SN509-R67-R076". The start must lie within the
-            // name.
+            // name; a shorter name gives no key.
             if (substringStart >= 0 && substringLength > 0)
             {
                 int tmpo = substringStart;
                 int totalLength = fileNameWithoutExtension.Length;
+                if (tmpo > totalLength)
+                    return key;
 
                 int lengthToExtract = Math.Min(totalLength - tmpo, substringLength);
 
@@ -345,8 +348,8 @@ namespace CommonTools
 
 
 
-            // filename is keyed as passed, with any folder and extension still on it, unlike the
-            // search list.
+            // filename is keyed as passed, so the caller gives it without folder and extension, as
+            // the search list has them.
             string props = FindSimilarFilenames.KeyFromFileName(filename);
 
 
@@ -433,7 +436,7 @@ namespace CommonTools
 
         static string Einzeltest(List<string> files, string modelname, string muster)
         {
-            var dateien = FindBy(files, muster, ".idw", modelname).ToArray();
+            var dateien = FindBy(files, muster, ".idw", Path.GetFileNameWithoutExtension(modelname)).ToArray();
             return dateien.Length > 0 ? dateien[0] : string.Empty;
 
         }

@@ -20,7 +20,7 @@ namespace CommonTools
                 case PropertiesIO.DataTypeEnum.NumProperty:
                     return "Zahl";
                 case PropertiesIO.DataTypeEnum.BoolProperty:
-                    return "Text";
+                    return "Ja oder Nein";
                 case PropertiesIO.DataTypeEnum.DateProperty:
                     return "Datum";
                 case PropertiesIO.DataTypeEnum.NotSelected:

@@ -239,9 +239,9 @@ namespace CommonTools
 
                     if (bodies.Count > 0)
                     {
-                        // Bodies are copied and reoriented before the rotation analysis. The
-                        // original bodies are only read, for the bounding box in the
-                        // nurGrößterVolKörper branch.
+                        // Bodies are copied and reoriented before the rotation analysis; the
+                        // boxes are taken from the copies too, so they lie in the frame of the
+                        // axes.
                         SurfaceBody[] bodyArray = FlattenBodies(bodies);
 
                         p1 = tg.CreatePoint(double.PositiveInfinity, double.PositiveInfinity, double.PositiveInfinity);
@@ -252,13 +252,13 @@ namespace CommonTools
                         double kleinsteAbmessung = 0.1; // in cm
                         
                         // Here only the body with the largest range-box volume is measured. It is
-                        // taken from the original, unrotated bodies, and the volume is the box
+                        // taken from the flattened copies, and the volume is the box
                         // volume, not the solid's. With equal volumes, OrderBy is stable, so the
                         // last of them in body order wins.
                         if (nurGrößterVolKörper)
                         {
                             List<(double volume, Box box)> bodysVol = new List<(double, Box)>();
-                            foreach (object buDy in bodies)
+                            foreach (object buDy in bodyArray)
                             {
                                 Box box = ((Inventor.SurfaceBody)buDy).RangeBox;
                                 double volume = (box.MaxPoint.X - box.MinPoint.X) * (box.MaxPoint.Y - box.MinPoint.Y) * (box.MaxPoint.Z - box.MinPoint.Z);
@@ -329,7 +329,7 @@ namespace CommonTools
                                         // summierte flächenDrehgrößen dürfen nicht kleiner sein als die Gesamtabmessung
                                         double summe = 0;
                                         double minCenter = double.PositiveInfinity;
-                                        double maxCenter = 0.0;
+                                        double maxCenter = double.NegativeInfinity;
 
                                         foreach (var flächenDrehgröße in flächenDrehgrößen)
                                         {
@@ -341,9 +341,9 @@ namespace CommonTools
                                         // The summed axial lengths of all groups must cover the
                                         // combined axial span of the groups. If they fall short,
                                         // the rotation faces leave gaps and the part is not
-                                        // treated as turned. Because extendMax starts at 0, the
-                                        // span is at least |minCenter|.
-                                        if (summe + 0.0001 < Math.Abs(minCenter) + Math.Abs(maxCenter))
+                                        // treated as turned. The span runs from the lowest to the
+                                        // highest end.
+                                        if (summe + 0.0001 < maxCenter - minCenter)
                                         {
                                             einzelneFlächeIstDrehteil = false;
                                         }
@@ -381,12 +381,11 @@ namespace CommonTools
                                 }
 
                                 // If the axis-direction or coverage test failed,
-                                // einzelneFlächeIstDrehteil is false. vertexIsTooFar then stays
-                                // false, so the dimension branch below still runs, using the axis
-                                // of the first group.
+                                // einzelneFlächeIstDrehteil is false and the part is milled, as it
+                                // is when a vertex reaches too far.
                                 PrüfungBeendet:
 
-                                if (!vertexIsTooFar)
+                                if (einzelneFlächeIstDrehteil && !vertexIsTooFar)
                                 {
                                     centerAxis = flächenDrehgrößen[0].CenterLine.Direction.AsVector();
                                     double x = p2.X - p1.X;
@@ -678,9 +677,9 @@ namespace CommonTools
 
                 Inventor.UnitVector oVector1 = vct1.Direction;
                 Inventor.UnitVector oVector2 = vct2.Normal;
-                // The edge direction crossed with the face normal gives the third axis. Edge
-                // direction, cross product and normal map to X, Y and Z.
-                Inventor.UnitVector oVector3 = oVector1.CrossProduct(oVector2);
+                // The face normal crossed with the edge direction gives the third axis, so edge
+                // direction, cross product and normal map to X, Y and Z as a right-handed frame.
+                Inventor.UnitVector oVector3 = oVector2.CrossProduct(oVector1);
 
                 Inventor.TransientGeometry tg = oApp.TransientGeometry;
                 Inventor.Point oPoint2 = tg.CreatePoint(0, 0, 0);
@@ -777,9 +776,8 @@ namespace CommonTools
                                 existierendeFläche.Elementlänge = 0;
                                 existierendeFläche.MinRadius = double.PositiveInfinity;
                                 existierendeFläche.extendMin = double.PositiveInfinity;
-                                // The group's extent starts at 0 instead of −∞, so extendMax never
-                                // goes below 0.
-                                existierendeFläche.extendMax = 0;
+                                // The group's extent starts empty, from +∞ to −∞.
+                                existierendeFläche.extendMax = double.NegativeInfinity;
 
                             }
                             // The centre line follows the face with the largest radius seen so

@@ -338,7 +338,8 @@ namespace CommonTools
             object val;
             if (exemplarEigschVorDateiEigsch)
             {
-                val = GetIpropertyValue(occ, propName, out valueType, out hatFormel);
+                // Only the occurrence's own sets here, so a document value comes from the fallback.
+                val = occ.OccurrencePropertySetsEnabled ? GetIpropertyValue(occ.OccurrencePropertySets, propName, out valueType, out hatFormel) : null;
                 if (val == null)
                 {
                     val = GetIpropertyValue(occ.Definition.Document as Document, propName, out valueType, out hatFormel);

@@ -198,7 +198,7 @@ namespace CommonTools
                                             endPathPos = test.Length - 1;
                                         }
                                         var Pfad = Path.GetDirectoryName(test.Substring(0, endPathPos));
-                                        if(Pfad == null) break;
+                                        if(Pfad == null || _oDoc == null) break;
                                         // Searches all files of that folder. The pattern from the
                                         // brackets, the extension filter string and the active
                                         // file name are passed unchanged. The first hit wins;
@@ -234,8 +234,8 @@ namespace CommonTools
                                     break;
                                 case "Blattname":
                                     // Sheet tags only resolve for drawings. For other document
-                                    // types the tag becomes empty.
-                                    if(_oDoc.DocumentType != DocumentTypeEnum.kDrawingDocumentObject)  // 12292 = kDrawingDocumentObject
+                                    // types, or without a document, the tag becomes empty.
+                                    if(_oDoc?.DocumentType != DocumentTypeEnum.kDrawingDocumentObject)  // 12292 = kDrawingDocumentObject
                                         break;
                                     DrawingDocument oDrawing0 = (DrawingDocument)_oDoc;
                                     if(oDrawing0.Sheets.Count > 0)
@@ -246,7 +246,7 @@ namespace CommonTools
                                     }
                                     break;
                                 case "Blattnr":
-                                    if(_oDoc.DocumentType != DocumentTypeEnum.kDrawingDocumentObject)  // 12292 = kDrawingDocumentObject
+                                    if(_oDoc?.DocumentType != DocumentTypeEnum.kDrawingDocumentObject)  // 12292 = kDrawingDocumentObject
                                         break;
                                     DrawingDocument oDrawing = (DrawingDocument)_oDoc;
                                     for(int sindex = 1; sindex <= oDrawing.Sheets.Count; sindex++) // bei Collections fängt der Index bei 1 an!
@@ -415,7 +415,7 @@ namespace CommonTools
                                                 // Falls Dokument des ReferencedView(...) ist gleich wie jenes des Hauptknotens (Parent), also falls der Referenced View in der Zeichnung auch eine Baugruppe ist, muss auf das Zeichnungsdokument referenziert werden.
                                                 if(_oDoc is DrawingDocument oDrawingModel)
                                                 {
-                                                    if(oDrawingModel.Sheets.Count > 0)
+                                                    if(oDrawingModel.Sheets.Count > 0 && oDrawingModel.ActiveSheet.DrawingViews.Count > 0)
                                                     {
                                                         propsets = oDrawingModel.ActiveSheet.DrawingViews[1].ReferencedDocumentDescriptor.ReferencedDocument.PropertySets;
                                                     }
@@ -468,8 +468,8 @@ namespace CommonTools
                                         else
                                         {
                                             // Any other name is read as a Windows environment
-                                            // variable. An unset variable gives null.
-                                            s3 = Environment.GetEnvironmentVariable(s2);
+                                            // variable. An unset variable gives an empty value.
+                                            s3 = Environment.GetEnvironmentVariable(s2) ?? "";
                                         }
                                     }
                                     break;
@@ -478,10 +478,11 @@ namespace CommonTools
                             if(textStart > -1 && textLaenge > 0)
                             {
                                 // The length is capped at the end of the value, e.g. start 4,
-                                // length 10 on "Projekt" gives length 3, result "ekt".
+                                // length 10 on "Projekt" gives length 3, result "ekt"; a start
+                                // beyond the end gives an empty value.
                                 if(textStart + textLaenge >= s3.Length)
-                                    textLaenge = s3.Length - textStart;
-                                s3 = s3.Substring(textStart, textLaenge);
+                                    textLaenge = Math.Max(0, s3.Length - textStart);
+                                s3 = textLaenge > 0 ? s3.Substring(textStart, textLaenge) : "";
                             }
                             else if(textMaxLaenge < 257)
                             {
@@ -492,8 +493,11 @@ namespace CommonTools
                             }
                             // Replaces every occurrence of the same tag at once. Scanning goes on
                             // from the next index of the changed text, so a '%' inside an inserted
-                            // value is scanned again.
+                            // value is scanned again; after an empty value it stays at this index,
+                            // where the next text now starts.
                             test = test.Replace(s2Original, s3);
+                            if(string.IsNullOrEmpty(s3))
+                                continue;
                         }
                     }
                     i++;

@@ -127,10 +127,10 @@ namespace CommonTools
                             }
                         }
                     }
-                    // Three flips over edges 2 to 4 leave compare with the opposite sign of the
-                    // first edge. In that case the other edges are highlighted as well, without
-                    // counting the edge under the cursor twice.
-                    if (orig == compare * (-1))
+                    // Three flips over edges 2 to 4 add every edge to tangetialEdges, so the
+                    // types alternate. In that case the other edges are highlighted as well,
+                    // without counting the edge under the cursor twice.
+                    if (tangetialEdges.Count == 4)
                     {
                         tangetialEdges.RemoveByObject(pe);
                         MorePreSelectEntities = tangetialEdges;

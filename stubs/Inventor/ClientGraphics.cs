@@ -65,9 +65,11 @@ namespace Inventor
         internal List<GraphicsDataSets> Owner;
         public string ClientId { get; internal set; }
         public void Delete() => Owner.Remove(this);
-        public GraphicsCoordinateSet CreateCoordinateSet(int Id) => Created(new GraphicsCoordinateSet());
-        public GraphicsColorSet CreateColorSet(int Id) => Created(new GraphicsColorSet());
-        private T Created<T>(T set) { List.Add(set); return set; }
+        private readonly HashSet<int> ids = new HashSet<int>();
+        public GraphicsCoordinateSet CreateCoordinateSet(int Id) => Created(Id, new GraphicsCoordinateSet());
+        public GraphicsColorSet CreateColorSet(int Id) => Created(Id, new GraphicsColorSet());
+        /// <summary>Each data set of a client id has its own id, as in the host.</summary>
+        private T Created<T>(int Id, T set) { if (!ids.Add(Id)) throw new ArgumentException("Data set id in use: " + Id); List.Add(set); return set; }
     }
 
     public partial class GraphicsCoordinateSet
