@@ -83,13 +83,19 @@ namespace Tests
             {
                 Assert.Equal(new[] { "Vorgabe" }, sets.Items.Cast<string>());
                 Assert.Equal(0, dgv.Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow));
+                string refused = null;
                 Modal.WhenShown(dialog =>
                 {
-                    Modal.Find<TextBox>(dialog).Text = "Gewicht";
+                    // A system iProperty's name is refused, and the dialog stays open.
+                    Modal.Find<TextBox>(dialog).Text = "Bauteilnummer";
                     Modal.Find<ComboBox>(dialog).SelectedIndex = 3;
+                    Modal.WhenShown(box => { refused = box.Text; box.Close(); });
+                    Modal.Find<Button>(dialog, b => b.Text == "OK").PerformClick();
+                    Modal.Find<TextBox>(dialog).Text = "Gewicht";
                     Modal.Find<Button>(dialog, b => b.Text == "OK").PerformClick();
                 }, f => f is frmBenDefIpropDefinieren);
                 Modal.Find<Button>(editor, b => b.Text.StartsWith("Ben.-def.")).PerformClick();
+                Assert.Equal("iProperty-Browser", refused);
                 Assert.Equal("Gewicht", dgv.Rows[0].Cells[0].Value);
             });
 

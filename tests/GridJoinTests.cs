@@ -36,16 +36,29 @@ namespace Tests
             template.WriteXml(Path.Combine(LocalConfig, "de-DE", "iPropertyBrowser2026_AutoSync.xml_"));
             try
             {
+                object titleTicked = null;
+                Exception sortError = null;
                 Modal.WhenShown(f =>
                 {
                     Modal.Find<CheckBox>(f).Checked = true;
+                    var dgv = Modal.Find<DataGridView>(f);
+                    // An edited model value in the first row (the title) ticks that row.
+                    dgv.Rows[0].Cells[3].Value = "Welle";
+                    titleTicked = ((System.Data.DataTable)dgv.DataSource).Rows[0]["ManuellSync"];
+                    // Sorting by the model column, with a model value cleared.
+                    dgv.Rows[1].Cells[3].Value = DBNull.Value;
+                    try { typeof(frmIPropSync).GetMethod("dataGridView1_CellClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { dgv, new DataGridViewCellEventArgs(3, -1) }); }
+                    catch (TargetInvocationException e) { sortError = e.InnerException; }
                     Modal.Find<Button>(f, b => b.Name == "btnSync").PerformClick();
                     var table = (System.Data.DataTable)Modal.Find<DataGridView>(f).DataSource;
                     table.Select("InternerName='Part Number'")[0]["AutoSync"] = true;
                     Modal.Find<Button>(f, b => b.Name == "btnSchliessen").PerformClick();
                 }, f => f is frmIPropSync);
                 Modal.Find<Button>(grid, b => b.Text == "Synchronisieren").PerformClick();
+                Assert.Equal(true, titleTicked);
+                Assert.Null(sortError);
                 Assert.Equal("A-1", drawing.PropertySets["Design Tracking Properties"]["Part Number"].Value);
+                Assert.Equal("Welle", drawing.PropertySets["Inventor Summary Information"]["Title"].Value);
                 Assert.True(Settings.Default.AutoSync);
 
                 var partNumber = host.App.Documents.Open(host.Folder.File("a.ipt"), false).PropertySets["Design Tracking Properties"]["Part Number"];

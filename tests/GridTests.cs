@@ -242,6 +242,21 @@ namespace Tests
             }
         }
 
+        // J4, J5: a date row without a date shows an unchecked picker, which still writes an edit.
+        [Fact]
+        public void A_date_row_without_a_date_is_unchecked_and_written()
+        {
+            using var host = new Host();
+            var part = host.Open<PartDocument>("w.ipt", "Type=Part", User + "|Termin|DateTime|1601-01-01");
+            using var config = new ConfigFile(Set("Satz", ("Termin", "DateProperty", false)));
+            using var grid = new Form1(host.App);
+            grid.Show();
+            var picker = Modal.All(grid).OfType<DateTimePicker>().Single();
+            Assert.False(picker.Checked);
+            picker.Value = new DateTime(2026, 12, 1);
+            Assert.Equal(new DateTime(2026, 12, 1), part.PropertySets["Inventor User Defined Properties"]["Termin"].Value);
+        }
+
         // J4: a part with two model states shows its rows, with the model-state indicator.
         [Fact]
         public void A_part_with_model_states_shows_the_model_state_indicator()

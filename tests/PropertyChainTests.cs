@@ -51,6 +51,7 @@ namespace Tests
                 Sheet(workbook, "Gut", new[] { "Kette", "Kategorie", "Typ" }, new[] { "Eingabe", "Kategorie wählen", "" },
                     new[] { "", "Welle", "glatt" }, new[] { "", "", "gestuft" }, new[] { "", "Flansch", "" });
                 Sheet(workbook, "Lücke", new[] { "Kette", "Art", "Form", "Maß" }, new[] { "Eingabe", "", "", "" }, new[] { "", "Rohr", "", "20" });
+                Sheet(workbook, "Loch", new[] { "Kette", "Art", "Form", "Maß" }, new[] { "Eingabe", "", "", "" }, new[] { "", "Rohr", "", "" }, new[] { "", "", "", "20" });
                 Sheet(workbook, "Doppelt", new[] { "Kette", "Name", "Name" }, new[] { "Eingabe", "", "" }, new[] { "", "x", "y" });
                 workbook.SaveAs(tmp.File("ketten.xlsx"));
             }
@@ -60,9 +61,9 @@ namespace Tests
             var chain = repository.Find("Kategorie");
             Assert.Equal(new[] { "Welle|glatt", "Welle|gestuft", "Flansch|" }, chain.Paths.Select(p => string.Join("|", p.Values)));
             Assert.Equal("Kategorie wählen", chain.Columns[0].Prompt);
-            Assert.Equal(new[] { ChainIssueKind.DuplicatePropertyName, ChainIssueKind.GapInRow, ChainIssueKind.EmptySheet },
+            Assert.Equal(new[] { ChainIssueKind.DuplicatePropertyName, ChainIssueKind.GapInRow, ChainIssueKind.GapInRow, ChainIssueKind.EmptySheet },
                 repository.LastIssues.Select(i => i.Kind).OrderBy(k => k).ToArray());
-            Assert.Equal(new[] { "Doppelt", "Lücke" }, repository.RejectedSheets.OrderBy(s => s));
+            Assert.Equal(new[] { "Doppelt", "Loch", "Lücke" }, repository.RejectedSheets.OrderBy(s => s));
         }
     }
 }

@@ -388,7 +388,7 @@ namespace IPropertyGrid
 				// Reached only when the saved name is a table of this set; otherwise the first
 				// entry is selected.
 				_coboiPropKonfig.SelectedIndex =
-					_coboiPropKonfig.FindString(name);
+					_coboiPropKonfig.FindStringExact(name);
 				return;
 			}
 

@@ -130,7 +130,10 @@ namespace IPropertyGrid
                         System.IO.File.SetAttributes(destFile, System.IO.File.GetAttributes(destFile) & ~FileAttributes.ReadOnly);
                     }
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    Logger.WriteLine($"KonfigUmleitung: {destFile} nicht kopiert ({ex.Message})");
+                }
             }
         }
 

@@ -69,11 +69,11 @@ namespace IPropertyGrid
 
 			PropertiesIO.GetDialogLabelFromInternalName(textBox1.Text, out isEditableSystemPropertyName);
 
-			PropertiesIO.GetInternalIpropName(textBox1.Text);
+			string internalName = PropertiesIO.GetInternalIpropName(textBox1.Text);
 
 			bool isNonEditableSystemPropertyName;
 
-			PropertiesIO.GetDialogLabelFromInternalName(textBox1.Text, out isNonEditableSystemPropertyName);
+			PropertiesIO.GetDialogLabelFromInternalName(internalName, out isNonEditableSystemPropertyName);
 
 			// System property names are refused and the dialog stays open.
 			if (isEditableSystemPropertyName || isNonEditableSystemPropertyName)

@@ -225,7 +225,7 @@ namespace IPropertyGrid
                         //Geänderte Felden wieder einfärben
                         foreach (DataGridViewRow row in dataGridView1.Rows)
                         {
-                            if (((string)row.Cells[3].Value) != ((string)row.Cells[4].Value))//M<>Z
+                            if ((row.Cells[3].Value as string) != (row.Cells[4].Value as string))//M<>Z
                             {
                                 row.DefaultCellStyle.BackColor = System.Drawing.Color.NavajoWhite;
                             }
@@ -320,8 +320,8 @@ namespace IPropertyGrid
                 object valueModell = null;
                 object valueDrawing = null;
 
-                // Mass is compared against the drawing property named exactly "IT_Masse". The
-                // write in btnSync_Click builds its name from "IT_" plus the translated text.
+                // Mass is compared against the drawing property "IT_" plus the translated text,
+                // the name the write in btnSync_Click uses.
                 if (interName == "Mass")
                 {
                     //Modell-Masse in kg
@@ -356,7 +356,7 @@ namespace IPropertyGrid
                         valueModell = uom.GetStringFromValue((double)valueModell / 1000, "kg");
                     }
 
-                    valueDrawing = GetPropertyValue(drawDoc.PropertySets, "IT_Masse");
+                    valueDrawing = GetPropertyValue(drawDoc.PropertySets, "IT_" + TR.Translate("Masse", 18));
                 }
                 else
                 {
@@ -493,132 +493,141 @@ namespace IPropertyGrid
             // All writes below run inside one transaction, so a single undo in Inventor reverts
             // them. The transaction is ended only after the model state is recorded.
             Transaction transaction = inventorApp.TransactionManager.StartTransaction((_Document)drawDoc, "iProperty Sync");
-            DataTable dataTable = (DataTable)dataGridView1.DataSource;
-
-            // Automatic runs copy the rows ticked in AutoSync. Manual runs copy the rows ticked in
-            // ManuellSync.
-            string strSpalte = "ManuellSync";
-            if (DoAutoSync)
-                strSpalte = "AutoSync";
-
-            foreach (DataRow dt_row in dataTable.Rows)
+            try
             {
-                // Rows never ticked hold DBNull in the bool column, so they are skipped without a
-                // cast.
-                if (!(dt_row[strSpalte] is DBNull) && (bool)dt_row[strSpalte])
+                DataTable dataTable = (DataTable)dataGridView1.DataSource;
+
+                // Automatic runs copy the rows ticked in AutoSync. Manual runs copy the rows ticked in
+                // ManuellSync.
+                string strSpalte = "ManuellSync";
+                if (DoAutoSync)
+                    strSpalte = "AutoSync";
+
+                foreach (DataRow dt_row in dataTable.Rows)
                 {
-                    string name = (string)dt_row[TR.Translate("Name", 501)];
-                    string interName = (string)dt_row[TR.Translate("InternerName", 611)];
-
-                    // Finds the model property by internal name, case-insensitively. Rows with no
-                    // such property in the model are skipped.
-                    Property propModell = GetProperty(modellDoc.PropertySets, name, interName);
-
-                    if (propModell != null)
+                    // Rows never ticked hold DBNull in the bool column, so they are skipped without a
+                    // cast.
+                    if (!(dt_row[strSpalte] is DBNull) && (bool)dt_row[strSpalte])
                     {
-                        string valM = string.Empty;
-                        // The Modell cell is editable, so its text is written back into the model
-                        // first. An empty cell becomes an empty string.
-                        if (dt_row[TR.Translate("Modell", 609)] is string valMod)
-                            valM = valMod;
+                        string name = (string)dt_row[TR.Translate("Name", 501)];
+                        string interName = (string)dt_row[TR.Translate("InternerName", 611)];
 
-                        //Abgleich des Datentyps
-                        if (propModell.Value is string)
+                        // Finds the model property by internal name, case-insensitively. Rows with no
+                        // such property in the model are skipped.
+                        Property propModell = GetProperty(modellDoc.PropertySets, name, interName);
+
+                        if (propModell != null)
                         {
-                            if ((string)propModell.Value != valM)
-                                propModell.Value = valM;
-                        }
-                        else if (propModell.Value is DateTime)
-                        {
-                            if (DateTime.TryParse(valM, out DateTime vonD))
+                            string valM = string.Empty;
+                            // The Modell cell is editable, so its text is written back into the model
+                            // first. An empty cell becomes an empty string.
+                            if (dt_row[TR.Translate("Modell", 609)] is string valMod)
+                                valM = valMod;
+
+                            //Abgleich des Datentyps
+                            if (propModell.Value is string)
                             {
-                                TimeSpan ts;
-                                ts = (DateTime)propModell.Value - vonD;
-                                // Dates within 2 seconds count as equal. For example, 10:00:00
-                                // against 10:00:01.5 is left unchanged, which avoids rewrites
-                                // caused by rounding in the parsed text.
-                                if (Math.Abs(ts.TotalSeconds) > 2)
-                                    propModell.Value = vonD;
+                                if ((string)propModell.Value != valM)
+                                    propModell.Value = valM;
                             }
-                        }
+                            else if (propModell.Value is DateTime)
+                            {
+                                if (DateTime.TryParse(valM, out DateTime vonD))
+                                {
+                                    TimeSpan ts;
+                                    ts = (DateTime)propModell.Value - vonD;
+                                    // Dates within 2 seconds count as equal. For example, 10:00:00
+                                    // against 10:00:01.5 is left unchanged, which avoids rewrites
+                                    // caused by rounding in the parsed text.
+                                    if (Math.Abs(ts.TotalSeconds) > 2)
+                                        propModell.Value = vonD;
+                                }
+                            }
 
-                        // Mass goes to the drawing as formatted kg text under "IT_" plus the
-                        // translated name. The indexer throws when that property is missing, and
-                        // the catch then creates it. The continue statements skip the generic copy
-                        // below.
-                        if (interName == "Mass")
-                        {
-                            Inventor.Property massM = modellDoc.PropertySets[3]["Mass"];
+                            // Mass goes to the drawing as formatted kg text under "IT_" plus the
+                            // translated name. The indexer throws when that property is missing, and
+                            // the catch then creates it. The continue statements skip the generic copy
+                            // below.
+                            if (interName == "Mass")
+                            {
+                                Inventor.Property massM = modellDoc.PropertySets[3]["Mass"];
                             
-                            string valMasse = uom.GetStringFromValue((double)massM.Value / 1000, "kg");
+                                string valMasse = uom.GetStringFromValue((double)massM.Value / 1000, "kg");
                             
-                            try
-                            {
-                                Inventor.Property massD = drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"]["IT_" + TR.Translate("Masse", 18)];
+                                try
+                                {
+                                    Inventor.Property massD = drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"]["IT_" + TR.Translate("Masse", 18)];
 
-                                massD.Value = valMasse;
-                                continue;
+                                    massD.Value = valMasse;
+                                    continue;
+                                }
+                                catch
+                                {
+                                    Inventor.Property PropOut = drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"].Add(valMasse, "IT_" + TR.Translate("Masse", 18), Type.Missing);
+                                    if (PropOut.DisplayName != "IT_" + TR.Translate("Masse", 18))
+                                        PropOut.DisplayName = "IT_" + TR.Translate("Masse", 18);
+                                    continue;
+                                }
                             }
-                            catch
+                            else if (interName == TR.Translate("Material", 20))
                             {
-                                Inventor.Property PropOut = drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"].Add(valMasse, "IT_" + TR.Translate("Masse", 18), Type.Missing);
-                                if (PropOut.DisplayName != "IT_" + TR.Translate("Masse", 18))
-                                    PropOut.DisplayName = "IT_" + TR.Translate("Masse", 18);
-                                continue;
+                                Inventor.Property matM = modellDoc.PropertySets[3][TR.Translate("Material", 20)];
+                                try
+                                {
+                                    Inventor.Property matD = drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"][TR.Translate("Material", 20)];
+                                    if ((string)matD.Value != (string)matM.Value)
+                                        matD.Value = (string)matM.Value;
+                                    continue;
+                                }
+                                catch
+                                {
+                                    Inventor.Property PropOut = drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"].Add(matM.Value, interName, Type.Missing);
+                                    if (PropOut.DisplayName != name)
+                                        PropOut.DisplayName = name;
+                                    continue;
+                                }
                             }
-                        }
-                        else if (interName == TR.Translate("Material", 20))
-                        {
-                            Inventor.Property matM = modellDoc.PropertySets[3][TR.Translate("Material", 20)];
-                            try
-                            {
-                                Inventor.Property matD = drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"][TR.Translate("Material", 20)];
-                                if ((string)matD.Value != (string)matM.Value)
-                                    matD.Value = (string)matM.Value;
-                                continue;
-                            }
-                            catch
-                            {
-                                Inventor.Property PropOut = drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"].Add(matM.Value, interName, Type.Missing);
-                                if (PropOut.DisplayName != name)
-                                    PropOut.DisplayName = name;
-                                continue;
-                            }
-                        }
                         
-                        // Generic copy: a property missing in the drawing is added under the
-                        // model's name. An existing one is overwritten only when both sides are
-                        // strings or both are dates and the values differ.
-                        Property propExist = GetProperty(drawDoc.PropertySets, name, interName);
-                        if (propExist == null)
-                        {
-                            Property PropOut = drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"].Add(propModell.Value, propModell.Name, Type.Missing);
-                        }
-                        else
-                        {
-                            if (propModell.Value is string && propExist.Value is string)
+                            // Generic copy: a property missing in the drawing is added under the
+                            // model's name. An existing one is overwritten only when both sides are
+                            // strings or both are dates and the values differ.
+                            Property propExist = GetProperty(drawDoc.PropertySets, name, interName);
+                            if (propExist == null)
                             {
-                                if ((string)propModell.Value != (string)propExist.Value)
-                                    propExist.Value = propModell.Value;
+                                Property PropOut = drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"].Add(propModell.Value, propModell.Name, Type.Missing);
                             }
-                            else if (propModell.Value is DateTime && propExist.Value is DateTime)
+                            else
                             {
-                                if ((DateTime)propModell.Value != (DateTime)propExist.Value)
-                                    propExist.Value = propModell.Value;
+                                if (propModell.Value is string && propExist.Value is string)
+                                {
+                                    if ((string)propModell.Value != (string)propExist.Value)
+                                        propExist.Value = propModell.Value;
+                                }
+                                else if (propModell.Value is DateTime && propExist.Value is DateTime)
+                                {
+                                    if ((DateTime)propModell.Value != (DateTime)propExist.Value)
+                                        propExist.Value = propModell.Value;
+                                }
                             }
                         }
                     }
                 }
+
+                //Property Modellzustand wird aktualisiert
+                Property propl = GetProperty(drawDoc.PropertySets, "", TR.Translate("Modellzustand", 60));
+                if (propl == null)
+                    drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"].Add(modellDoc.ModelStateName, TR.Translate("Modellzustand", 60), Type.Missing);
+                else if ((string)propl.Value != modellDoc.ModelStateName)
+                    propl.Value = modellDoc.ModelStateName;
+
+                transaction.End();
             }
-
-            //Property Modellzustand wird aktualisiert
-            Property propl = GetProperty(drawDoc.PropertySets, "", TR.Translate("Modellzustand", 60));
-            if (propl == null)
-                drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"].Add(modellDoc.ModelStateName, TR.Translate("Modellzustand", 60), Type.Missing);
-            else if ((string)propl.Value != modellDoc.ModelStateName)
-                propl.Value = modellDoc.ModelStateName;
-
-            transaction.End();
+            catch
+            {
+                // A failed write aborts the transaction, so none stays open in the host.
+                transaction.Abort();
+                throw;
+            }
 
             // A manual run reloads the grid, reading mass from the stored property. An automatic
             // run closes through the close button, which also saves the table.
@@ -739,7 +748,7 @@ namespace IPropertyGrid
         {
             DataTable dataTable = (DataTable)dataGridView1.DataSource;
             
-            if (e.RowIndex == 0)
+            if (e.RowIndex == -1)
                 return;
 
             // Editing a model value ticks the row for manual sync, colours it, and enables the

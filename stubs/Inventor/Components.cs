@@ -44,6 +44,7 @@ namespace Inventor
     {
         public string DisplayName { get; internal set; }
         public void End() { }
+        public void Abort() { }
     }
 
     public partial class CommandManager

@@ -498,7 +498,7 @@ namespace IPropertyGrid.Extensions
                 // Path.Combine keeps a rooted one unchanged. Example: D:\Proj\a.ipj with ..\Lib
                 // gives D:\Lib.
                 string lpath = Path.GetFullPath(new Uri(Path.Combine(Path.GetDirectoryName(dp.FullFileName), lp.Path)).LocalPath);
-                if (doc.FullFileName.StartsWith(lpath))
+                if (doc.FullFileName.StartsWith(lpath.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
                 {
                     inLibrary = true;
                     break;
@@ -633,7 +633,7 @@ namespace IPropertyGrid.Extensions
             foreach (object o in selSet)
             {
                 // Only views whose referenced file was found are returned.
-                if (o is DrawingView dv && dv.ReferencedFile.DocumentFound)
+                if (o is DrawingView dv && dv.ReferencedFile?.DocumentFound == true)
                 {
                     retViews.Add(dv);
                 }

@@ -495,9 +495,10 @@ public class ITPropertyCollectionList : List<ITPropertyCollection>
                 }
                 else
                 {
-                    strFull = (doc.ComponentDefinition.ActiveOccurrence.Definition.Document as Document)?.FullDocumentName;
+                    var editDoc = doc.ComponentDefinition.ActiveOccurrence.Definition.Document as Document;
+                    strFull = editDoc?.FullDocumentName;
                     if (strFull!=null && fromDocumentFound && !fileList.ContainsFullName(strFull))
-                        fileList.AddByFullName(strFull, doc);
+                        fileList.AddByFullName(strFull, editDoc);
                 }
             }
             else

@@ -100,10 +100,11 @@ namespace IPropertyGrid.ITPropertyDef
 
         public bool IsValidUniqueInput(string val)
         {
-            if (UniquelySelection == null) { UniquelySelection = GetUniquelySelection(); }
+            // Not cached here: without the application the list is empty and collected again later.
+            var uniquelySelection = GetUniquelySelection();
             // Input is rejected when any existing value matches it ignoring case, including the
             // value the edited item already has.
-            if (ITPropertyDisplayDef.Uniquely && UniquelySelection.Contains(val, StringComparer.OrdinalIgnoreCase)) { return false; }
+            if (ITPropertyDisplayDef.Uniquely && uniquelySelection.Contains(val, StringComparer.OrdinalIgnoreCase)) { return false; }
             return true;
         }
 

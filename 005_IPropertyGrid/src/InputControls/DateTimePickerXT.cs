@@ -60,7 +60,9 @@ namespace IPropertyGrid.InputControls
                     {
                         if (DateTime.TryParse(f2.Expression, out DateTime expDt))
                         {
-                            dtp.Value = expDt;// Inventor.Property:.Expression	"22.05.2024 11:14:56"
+                            // The 1601 marker lies below the picker's earliest date and is not shown.
+                            if (expDt >= dtp.MinDate)
+                                dtp.Value = expDt;// Inventor.Property:.Expression	"22.05.2024 11:14:56"
 
                             // A stored date of 01.01.1601 is shown as unchecked, meaning no date.
                             // Parsing depends on the current culture's date format.
@@ -83,15 +85,18 @@ namespace IPropertyGrid.InputControls
                 {
                     throw new Exception("pList empty");
                 }
-
-                // The handler is attached after the initial value is set, so loading the date
-                // raises no change event.
-                dtp.ValueChanged += Picker_ValueChanged;
-
-                dtp.Tag = this;
             }
             catch
             {
+            }
+
+            // The handler is attached after the initial value is set, so loading the date
+            // raises no change event; a picker whose date could not be read still reports edits.
+            if (dtp != null)
+            {
+                dtp.ValueChanged += Picker_ValueChanged;
+
+                dtp.Tag = this;
             }
 
             return dtp;

@@ -235,6 +235,7 @@ namespace IPropertyGrid.InputControls
                                     if (!SetPvalue(prop, value, out errorMessage))
                                     {
                                         MessageList.Add(oc.Name + ": " + errorMessage);
+                                        ret = false;
                                     }
                                 }
                             }
@@ -246,6 +247,7 @@ namespace IPropertyGrid.InputControls
                                 if (!SetPvalue(prop, value, out errorMessage))
                                 {
                                     MessageList.Add(vocc.Name + ": " + errorMessage);
+                                    ret = false;
                                 }
                             }
 
@@ -330,7 +332,7 @@ namespace IPropertyGrid.InputControls
                                 var oApp = (Application)aDocWeldment.ComponentDefinition.Application;
 
                                 var m = (WeldmentComponentDefinition)aDocWeldment.ComponentDefinition;
-                                var weldBeadAppearance = AssetManager.GetDocumentAppearance(oApp.ActiveMaterialLibrary, aDocWeldment, value);
+                                var weldBeadAppearance = AssetManager.GetDocumentAppearance(oApp.ActiveAppearanceLibrary, aDocWeldment, value);
 
                                 if (weldBeadAppearance != null)
                                     if (m.WeldBeadAppearance != weldBeadAppearance)

@@ -288,8 +288,9 @@ public partial class UcValueInput : UserControl
                 textBox1.Font = PaintEventFonts.GetNotAvailableFont(textBox1);
             }
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            Logger.WriteLine($"UcValueInput: {ex.GetType().Name} {ex.Message}");
             return;
         }
     }

@@ -70,9 +70,9 @@ namespace IPropertyGrid.MyToolTip
         private void _ctrl_MouseLeave(object sender, EventArgs e)
         {
             timer.Stop();
-            // A new PopupWindow and Panel are created on every show. This only closes the last
-            // popup and does not dispose it.
-            if (popupWindow != null) popupWindow.Close();
+            // A new PopupWindow and Panel are created on every show, so the last one is closed
+            // and disposed here.
+            if (popupWindow != null) { popupWindow.Close(); popupWindow.Dispose(); popupWindow = null; }
         }
 
         private void ShowToolTip()

@@ -110,9 +110,9 @@ namespace IPropertyGrid.PropertyChain
                 {
                     if (rowValues[col].Length > 0)
                     {
-                        // A value with an empty cell to its left, after an earlier value in the
-                        // row, is a gap. For example, A, empty, C is rejected.
-                        if (seenValue && path[col - 1] == null)
+                        // A value with an empty cell to its left, in the row or taken over from the
+                        // rows above, is a gap. For example, A, empty, C is rejected.
+                        if (col > 0 && path[col - 1] == null)
                         {
                             // Ein leerer Platz zwischen gefüllten Zellen in der Zeile muss ein Fehler sein, daher Zeile überspringen.
                             issues.Add(new ChainIssue(ChainIssueKind.GapInRow, sheetName, r + 1, FirstDataColumn + col + 1,
