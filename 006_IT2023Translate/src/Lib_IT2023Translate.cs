@@ -225,8 +225,8 @@ namespace IT2023Translate
                 var fm = "TR.Translate(\"".Length;
                 if (pos == -1)
                 {
-                    pos = line.IndexOf("ITTranslate2023.Translator.Translate(\"");
-                    fm = "ITTranslate2023.Translator.Translate(\"".Length;
+                    pos = line.IndexOf("IT2023Translate.Translator.Translate(\"");
+                    fm = "IT2023Translate.Translator.Translate(\"".Length;
                 }
                 if (-1 < pos)
                 {
@@ -266,8 +266,8 @@ namespace IT2023Translate
                     }
                     // Gruppe is the ID rounded down to its hundred, e.g. ID 1234 gives group 1200;
                     // the line number is zero-based, and a line without a parsable ID is stored
-                    // with ID 0.
-                    translations.Rows.Add(csFile.Replace(@"C:\Daten\Dokumente\CalsaTor 2023\", ""), i, id, Math.Floor(((double)id) / 100) * 100, remainingText);
+                    // with ID 0. The file is named relative to initialDirectory.
+                    translations.Rows.Add(csFile.Substring(initialDirectory.Length), i, id, Math.Floor(((double)id) / 100) * 100, remainingText);
                 }
             }
         }
