@@ -132,10 +132,10 @@ namespace ITiPropertyBrowser2026_AddIn
 
             _invApp = null;
 
-            // Runs pending finalizers before collecting so COM wrappers still held by other
-            // objects are released before Inventor unloads the add-in.
-            GC.WaitForPendingFinalizers();
+            // Collects first, then runs the finalizers that collection found, so COM wrappers
+            // held only by garbage are released before Inventor unloads the add-in.
             GC.Collect();
+            GC.WaitForPendingFinalizers();
         }
 
         public void ExecuteCommand(int commandID)
