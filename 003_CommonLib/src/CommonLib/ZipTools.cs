@@ -39,10 +39,8 @@ namespace CommonLib
 
         public static void CreateFromDirectory(string startPath, string zipPath, CompressionLevel compressionLevel, bool includeStartPath)
         {
-            // GetTempSubDir creates a real directory here; only its path is reused as a zip name,
-            // so that directory is removed at once.
-            string tempFolder = GetTempSubDir(Path.GetRandomFileName());
-            Directory.Delete(tempFolder);
+            // Only a random path in the temp folder is needed here, as a zip name; no directory is made.
+            string tempFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             string tempFile = Path.ChangeExtension(tempFolder, "zip");
             // Building the zip outside the source tree keeps the archive from picking itself up
             // when zipPath lies inside startPath.
@@ -88,9 +86,8 @@ namespace CommonLib
                 }
 
                 // Only the path matters here, ChangeExtension turns it into a sibling file name ending
-                // in .zip; the directory made for it is removed at once.
-                tempFile = GetTempSubDir(Path.GetRandomFileName());      //  Erstellen Sie den temporären Dateinamen NUR für den temporären Zip-Namen.
-                Directory.Delete(tempFile);
+                // in .zip.
+                tempFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());      //  Erstellen Sie den temporären Dateinamen NUR für den temporären Zip-Namen.
                 tempFile = Path.ChangeExtension(tempFile, "zip");
 
                 if (rootFolderNameInZip == null)

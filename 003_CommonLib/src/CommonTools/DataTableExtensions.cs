@@ -25,6 +25,9 @@ namespace CommonTools
             // With a comma delimiter numbers use the invariant culture so the decimal separator
             // cannot be a comma; other delimiters keep the current culture.
             var culture = columnDelimiter == ',' ? CultureInfo.InvariantCulture : CultureInfo.CurrentCulture;
+            // A text holding the delimiter, a quote or a line break is quoted even with quoteTexts off.
+            var mustQuote = new[] { columnDelimiter, '"', '\r', '\n' };
+            bool Quoted(string text) => quoteTexts == true || text.IndexOfAny(mustQuote) >= 0;
 
             StringBuilder stringBuilder = new();
 
@@ -44,7 +47,7 @@ namespace CommonTools
                     {
                         stringBuilder.Append(columnDelimiter);
                     }
-                    else if (quoteTexts == true || column.ToString().IndexOfAny(new[] { columnDelimiter, '"', '\r', '\n' }) >= 0)
+                    else if (Quoted(column.ToString()))
                     {
                         // Inside quotes every double quote is doubled, e.g. a"b becomes "a""b".
                         stringBuilder.Append("\"" + column.ToString().Replace("\"", "\"\"") + $"\"{columnDelimiter}");   // double quotes im uebermittelten Text werden durch double-quotes mit escape ersetzt.
@@ -81,7 +84,7 @@ namespace CommonTools
                         // its digits and never quoted.
                         stringBuilder.Append(Convert.ToString(row[col], culture) + $"{columnDelimiter}");
                     }
-                    else if (quoteTexts == true || row[col].ToString().IndexOfAny(new[] { columnDelimiter, '"', '\r', '\n' }) >= 0)
+                    else if (Quoted(row[col].ToString()))
                     {
                         stringBuilder.Append("\"" + row[col].ToString().Replace("\"", "\"\"") + $"\"{columnDelimiter}");
                     }
