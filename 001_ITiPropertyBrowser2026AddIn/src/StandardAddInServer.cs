@@ -6,7 +6,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
@@ -96,12 +95,10 @@ namespace ITiPropertyBrowser2026_AddIn
             // Overrides the Deactivate method
             // Unintialize the add-in
             // globale Exception-Handler direkt wieder abmelden
-            System.Threading.ThreadExceptionEventHandler threadExceptionEventHandler = new(OnThreadException);
             // Removal works only if the delegate equals one previously added; a static method
-            // group builds an equal delegate, so a fresh instance is enough here.
-            System.Windows.Forms.Application.ThreadException -= threadExceptionEventHandler;
-            UnhandledExceptionEventHandler unhandledExceptionEventHandler = new(OnUnhandledException);
-            AppDomain.CurrentDomain.UnhandledException -= unhandledExceptionEventHandler;
+            // group builds an equal delegate each time.
+            System.Windows.Forms.Application.ThreadException -= OnThreadException;
+            AppDomain.CurrentDomain.UnhandledException -= OnUnhandledException;
 
             // Check In
             LicenceApiClient.CheckLicense.CheckIn("iPropertyBrowser2026", _inventorUser, System.Environment.MachineName, out string message);
@@ -113,8 +110,6 @@ namespace ITiPropertyBrowser2026_AddIn
                 var caption = IT2023Translate.Translator.Translate("Für \"iProperty-Browser 2026\" ist ein Update verfügbar. Jetzt herunterladen?", 1037, null, null);
                 var description = IT2023Translate.Translator.Translate("Verfügbares Update für CalsaTor iProperty-Browser 2025 herunterladen.", 1037, null, null);
 
-                var fn = Assembly.GetExecutingAssembly().Location;
-                var ser = new FileInfo(fn);
                 var application = "iPropertyBrowser2026";
 
                 // Runs only when automatic update checks are enabled in the grid's settings, and
