@@ -72,21 +72,17 @@ public static class RedirectConfig
                 continue;
             }
 
-            object selectedValue;
             // Enum.TryParse also accepts numeric text, so "1 # C:\x" selects whichever Purpose has
             // that value; a number that no Purpose has is skipped.
-            if (!Enum.TryParse(split[0].Trim(), out Purpose parsedPurpose))
-            {
-                continue;
-            }
-            selectedValue = parsedPurpose;
-
-            if (!Enum.IsDefined(typeof(Purpose), selectedValue))
+            if (!Enum.TryParse(split[0].Trim(), out Purpose purpose))
             {
                 continue;
             }
 
-            Purpose purpose = (Purpose)selectedValue;
+            if (!Enum.IsDefined(typeof(Purpose), purpose))
+            {
+                continue;
+            }
 
             string configDirectory = split[1].Trim();
             configDirectory = ExpandEnvironmentVariables(configDirectory);
