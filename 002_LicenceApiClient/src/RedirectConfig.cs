@@ -24,17 +24,17 @@ internal class RedirectEntry
 /// </summary>
 public static class RedirectConfig
 {
-    private static List<RedirectEntry> _dictionary;
+    private static List<RedirectEntry> _entries;
 
     /// <summary>
     /// Builds the defaults on first use; later lookups reuse the list, so changes to
     /// ConfigLocations.txt take effect only after a restart.
     /// </summary>
-    private static void _init()
+    private static void Initialize()
     {
         // Each Purpose appears exactly once here, which is what lets the redirect lines below
         // overwrite an entry instead of adding one.
-        _dictionary = new List<RedirectEntry> {
+        _entries = new List<RedirectEntry> {
 
             new RedirectEntry()
             {
@@ -95,22 +95,22 @@ public static class RedirectConfig
 
             // Lines are applied in file order; when a Purpose appears twice, the later valid line
             // wins.
-            var first = _dictionary.FirstOrDefault(c => c.ConfigPurpose == purpose);
+            var first = _entries.FirstOrDefault(c => c.ConfigPurpose == purpose);
             first.DirectoryPath = configDirectory;
         }
 
     }
     /// <summary>
     /// Lazily initialised on the first call; there is no locking, so concurrent first calls may
-    /// each run _init.
+    /// each run Initialize.
     /// </summary>
     public static string GetDirectory(Purpose purpose)
     {
-        if (_dictionary == null)
+        if (_entries == null)
         {
-            _init();
+            Initialize();
         }
-        var first = _dictionary.FirstOrDefault(c => c.ConfigPurpose == purpose);
+        var first = _entries.FirstOrDefault(c => c.ConfigPurpose == purpose);
         return first.DirectoryPath;
     }
 

@@ -8,7 +8,7 @@ namespace LicenceApiClient
     /// </summary>
     public static class ConfigLocations
     {
-        private static List<LocationEntry> _dictionary = new List<LocationEntry> {
+        private static List<LocationEntry> _entries = new List<LocationEntry> {
 
                 new LocationEntry()
                 {
