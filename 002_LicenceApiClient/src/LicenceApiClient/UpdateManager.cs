@@ -26,12 +26,12 @@ namespace LicenceApiClient
             var succeeded = GetLastVersions(
 
                 software,
-                out var str,
-                out var value,
+                out _,
+                out var latestVersionFile,
                 out message
             );
 
-            var latestVersionDate = GetVersionDateFromFileName(value);
+            var latestVersionDate = GetVersionDateFromFileName(latestVersionFile);
             var installedVersionDate = GetVersionDate(installedVersion);
 
             if (succeeded)
@@ -41,7 +41,7 @@ namespace LicenceApiClient
                     var response = MDialog.Ask(dialogQuestion, parent ?? new Form());
                     if (response == MDialog.MDialogResult.Yes)
                     {
-                        var target = Download2(Path.ChangeExtension(value, ".rar"));
+                        var target = DownloadToTemp(Path.ChangeExtension(latestVersionFile, ".rar"));
 
                         Process.Start(
                             new ProcessStartInfo(
@@ -51,7 +51,7 @@ namespace LicenceApiClient
                                 )
                             )
                             {
-                                Arguments = string.Join(" ", new[] {value, saveFileDialogTitle, software, dialogQuestion, target}.Select(argument => "\"" + argument.Replace("\"", "\\\"") + "\""))
+                                Arguments = string.Join(" ", new[] {latestVersionFile, saveFileDialogTitle, software, dialogQuestion, target}.Select(argument => "\"" + argument.Replace("\"", "\\\"") + "\""))
                             }
                         );
                     }
@@ -63,15 +63,15 @@ namespace LicenceApiClient
             isUpToDate = true;
         }
 
-        private static DateTime GetVersionDateFromFileName(string value)
+        private static DateTime GetVersionDateFromFileName(string fileName)
         {
-            var fileNameWithoutExtension = Path.GetFileNameWithoutExtension(value);
+            var fileNameWithoutExtension = Path.GetFileNameWithoutExtension(fileName);
             return GetVersionDate(fileNameWithoutExtension.Substring(fileNameWithoutExtension.LastIndexOf(' ') + 1));
         }
 
-        private static DateTime GetVersionDate(string str)
+        private static DateTime GetVersionDate(string version)
         {
-            var value = str;
+            var value = version;
             var dateTime = default(DateTime);
 
             var strings = value.Split('-');
@@ -84,14 +84,14 @@ namespace LicenceApiClient
                 value = $"{strings[0]}-{strings[1]}-{strings[2]} {strings[3]}{StringLookup.GetString(4368)}";
             }
 
-            var _ = DateTime.TryParse(value, out dateTime);
+            DateTime.TryParse(value, out dateTime);
 
             return dateTime;
         }
 
         private static bool GetLastVersions(string software, out string fileNameEncoded, out string version, out string message)
         {
-            string str;
+            string softwareEntry;
             string[] strings;
 
             fileNameEncoded = string.Empty;
@@ -99,17 +99,17 @@ namespace LicenceApiClient
             message = string.Empty;
 
             WebApiClient.Initialize(StringLookup.GetString(4521), StringLookup.GetString(4492), "v2025.12.04");
-            var value = WebApiClient.GetLastVersions().GetAwaiter().GetResult();
+            var versions = WebApiClient.GetLastVersions().GetAwaiter().GetResult();
 
-            value = value.Replace(@"""", string.Empty).Replace(@" \", StringLookup.GetString(4603));
-            value = value.Replace(StringLookup.GetString(4585), StringLookup.GetString(4582));
+            versions = versions.Replace(@"""", string.Empty).Replace(@" \", StringLookup.GetString(4603));
+            versions = versions.Replace(StringLookup.GetString(4585), StringLookup.GetString(4582));
 
-            str = value.Split(StringLookup.GetString(4582).ToCharArray(), StringSplitOptions.RemoveEmptyEntries)
+            softwareEntry = versions.Split(StringLookup.GetString(4582).ToCharArray(), StringSplitOptions.RemoveEmptyEntries)
                 .FirstOrDefault(line => line.StartsWith(software));
 
-            if (str != null)
+            if (softwareEntry != null)
             {
-                strings = str.Split('|');
+                strings = softwareEntry.Split('|');
                 fileNameEncoded = strings[1];
                 version = strings[2];
 
@@ -117,7 +117,7 @@ namespace LicenceApiClient
             }
             else
             { 
-                message = value;
+                message = versions;
                 return false;
             }
         }
@@ -128,13 +128,13 @@ namespace LicenceApiClient
             WebApiClient.Initialize(StringLookup.GetString(4297), StringLookup.GetString(4309), "v2024.08.26");
 
             // récupérer la dernière version du serveur
-            var str = WebApiClient.GetLastVersion(path).GetAwaiter().GetResult();
-            str = str.Replace(StringLookup.GetString(4303), "");
+            var response = WebApiClient.GetLastVersion(path).GetAwaiter().GetResult();
+            response = response.Replace(StringLookup.GetString(4303), "");
 
-            if (str.Length > 0)
+            if (response.Length > 0)
                 try
                 {
-                    byte[] bytes = Convert.FromBase64String(str);
+                    byte[] bytes = Convert.FromBase64String(response);
 
                     File.WriteAllBytes(target, bytes);
 
@@ -147,7 +147,7 @@ namespace LicenceApiClient
             return "";
         }
 
-        public static string Download2(string path)
+        public static string DownloadToTemp(string path)
         {
             WebApiClient.Initialize(StringLookup.GetString(5059), StringLookup.GetString(4655), "v2024.08.26");
 
