@@ -49,7 +49,6 @@ public class InputTextBox : Syncfusion.WinForms.Controls.SfForm
         // OK starts enabled only for a preset InputText that is not blank.
         CmdOK.Enabled = !(string.IsNullOrWhiteSpace(txtInput.Text));
         lblMessage.AutoSize = true;
-        return;
     }
 
     private void txtInput_TextChanged(object sender, EventArgs e)
