@@ -29,52 +29,49 @@ namespace CommonLib
 		/// </summary>
 		public static string[] ReadAllLines(string path, out Encoding encoding)
 		{
-			List<string> stringList = new List<string>();
-			string str1 = string.Empty;
-			bool flag = false;
+			List<string> lines = new List<string>();
+			string line = string.Empty;
+			bool inQuotes = false;
 			string content;
 			ReadAllText(path, out content, out encoding);
 
-			char ch1;
 			// Stops one char early so content[index + 1] stays in range; the last char is appended
 			// after the loop.
 			for (int index = 0; index < content.Length - 1; ++index)
 			{
-				char ch2 = content[index];
+				char ch = content[index];
 				
 				// A quote opens or closes a quoted span only if another quote follows before the
 				// next CR; otherwise quoting ends.
-				if (ch2 == '"')
+				if (ch == '"')
 				{
-					int num = content.IndexOf('\r', index + 1);
-					if (num > index && content.Substring(index + 1, num - index).Contains("\""))
-						flag = !flag;
+					int nextCr = content.IndexOf('\r', index + 1);
+					if (nextCr > index && content.Substring(index + 1, nextCr - index).Contains("\""))
+						inQuotes = !inQuotes;
 					else
-						flag = false;
+						inQuotes = false;
 				}
-				if (!flag)
+				if (!inQuotes)
 				{
-					if (ch2 == '\r' && content[index + 1] == '\n')
+					if (ch == '\r' && content[index + 1] == '\n')
 					{
-						stringList.Add(str1);
-						str1 = string.Empty;
+						lines.Add(line);
+						line = string.Empty;
 						++index;
 					}
 					else
 					{
-						ch1 = ch2;
-						str1 = string.Concat(str1, ch1);
+						line = string.Concat(line, ch);
 					}
 				}
 				else 
 				{
-					ch1 = ch2;
-					str1 = string.Concat(str1, ch1);
+					line = string.Concat(line, ch);
 				}
 			}
 			if (content.Length > 0 && !content.EndsWith("\r\n"))
-				stringList.Add(str1 + content[content.Length - 1]);
-			return stringList.ToArray();
+				lines.Add(line + content[content.Length - 1]);
+			return lines.ToArray();
 		}
 	}
 }
