@@ -126,7 +126,7 @@ namespace CommonLib
 									// i indexes the DataRow from 0, while j follows the sheet
 									// columns.
 									int i = 0;
-									int missten = 0;
+									int emptyCells = 0;
 									for (int j = intFirstCol; j <= intLastColumn; j++)
 									{
 										// Tries the calculated value first, then the displayed
@@ -135,12 +135,12 @@ namespace CommonLib
 											?? rangeWsh[iRow, j].FormulaStringValue ?? string.Empty;
 										dr[i++] = value;
 										if (value == string.Empty)
-											missten++;
+											emptyCells++;
 									}
 									// With nurBisZurErstenLeerenZeile, the first fully empty row
 									// ends the sheet and is not added. Without it, empty rows are
 									// kept.
-									if (missten== dt.Columns.Count && nurBisZurErstenLeerenZeile)
+									if (emptyCells== dt.Columns.Count && nurBisZurErstenLeerenZeile)
 										break; // Abbruch 
 									dt.Rows.Add(dr);
 								}
@@ -230,7 +230,7 @@ namespace CommonLib
 				mod = (div - 1) % 26;
 				char charNext = (char)(65 + mod);
 				colLetter = string.Concat(charNext, colLetter);
-				div = (int)((div - mod) / 26);
+				div = (div - mod) / 26;
 			}
 			return colLetter;
 		}
