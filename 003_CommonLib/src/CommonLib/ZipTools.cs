@@ -40,8 +40,8 @@ namespace CommonLib
         public static void CreateFromDirectory(string startPath, string zipPath, CompressionLevel compressionLevel, bool includeStartPath)
         {
             // Only a random path in the temp folder is needed here, as a zip name; no directory is made.
-            string tempFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            string tempFile = Path.ChangeExtension(tempFolder, "zip");
+            string tempPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            string tempFile = Path.ChangeExtension(tempPath, "zip");
             // Building the zip outside the source tree keeps the archive from picking itself up
             // when zipPath lies inside startPath.
             ZipFile.CreateFromDirectory(startPath, tempFile, compressionLevel, includeStartPath);
