@@ -51,21 +51,21 @@ namespace CommonTools
         /// overload without them resolves against this document until the next call of this
         /// overload replaces it.
         /// </summary>
-        public static string Auflösen(string test, Inventor.Application inventorapp, Inventor.Document documentobject, string stücklisteZeilenfilter = "")
+        public static string Auflösen(string text, Inventor.Application inventorapp, Inventor.Document documentobject, string stücklisteZeilenfilter = "")
         {
             _inventorapp = inventorapp;
             _oDoc = documentobject;
-            return Auflösen(test, stücklisteZeilenfilter);
+            return Auflösen(text, stücklisteZeilenfilter);
         }
         /// <summary>
         /// Replaces every %Tag% in the text and returns the result. Without a prior document this
         /// falls back to the running Inventor instance, but document tags stay empty. Any exception
         /// ends resolution and returns the text as far as it was resolved. An empty input throws at
-        /// test[0] and comes back empty through the catch.
+        /// text[0] and comes back empty through the catch.
         /// </summary>
-        public static string Auflösen(string test, string stücklisteZeilenfilter = "")
+        public static string Auflösen(string text, string stücklisteZeilenfilter = "")
         {
-            test = test.Trim();
+            text = text.Trim();
             try
             {
                 if(_inventorapp == null)
@@ -75,20 +75,20 @@ namespace CommonTools
                 int i = 0;
                 do
                 {
-                    if(test[i] == '%')
+                    if(text[i] == '%')
                     {
-                        int k = test.IndexOf('%', i + 1);
+                        int k = text.IndexOf('%', i + 1);
                         if(k > i)
                         {
-                            string s2 = test.Substring(i + 1, k - i - 1);
-                            string s2Original = "%" + s2 + "%";
-                            int startSubstring = s2.IndexOf('(');
-                            int endSubstring = s2.IndexOf(')');
+                            string tag = text.Substring(i + 1, k - i - 1);
+                            string fullTag = "%" + tag + "%";
+                            int startSubstring = tag.IndexOf('(');
+                            int endSubstring = tag.IndexOf(')');
                             // A bracket suffix counts only if ')' is the last character and '(' is
                             // at index 4 or later, so the tag name before it has at least four
                             // characters, as in Pfad(3). A '(' earlier in the name is treated as
                             // part of the name.
-                            bool hasSubstring = endSubstring == s2.Length - 1 && startSubstring > "Pfad".Length - 1;
+                            bool hasSubstring = endSubstring == tag.Length - 1 && startSubstring > "Pfad".Length - 1;
                             // 257 means "no tail limit". Only a value below 257 later cuts the
                             // result to its last characters. -1 for start and length means "no
                             // range".
@@ -97,7 +97,7 @@ namespace CommonTools
                             {
                                 // Two numbers give a 1-based start and a length. One number is
                                 // only used when negative, as a tail length.
-                                var substring = s2.Substring(startSubstring + 1, endSubstring - startSubstring - 1).Split(',');
+                                var substring = tag.Substring(startSubstring + 1, endSubstring - startSubstring - 1).Split(',');
                                 if(substring.Length == 2)
                                 {
                                     // If parsing fails, textStart is 0, becomes -1 after the
@@ -108,7 +108,7 @@ namespace CommonTools
                                     int.TryParse(substring[1], out textLaenge);
                                     if(startSubstring > 1)
                                     {
-                                        s2 = s2.Substring(0, startSubstring); // Beispiel Pfad(3,6), jetzt Pfad
+                                        tag = tag.Substring(0, startSubstring); // Beispiel Pfad(3,6), jetzt Pfad
                                     }
                                 }
                                 else if(substring.Length == 1)
@@ -127,7 +127,7 @@ namespace CommonTools
                                     }
                                     if(startSubstring > 1)
                                     {
-                                        s2 = s2.Substring(0, startSubstring); // Beispiel Pfad(3), jetzt Pfad
+                                        tag = tag.Substring(0, startSubstring); // Beispiel Pfad(3), jetzt Pfad
                                     }
                                 }
                             }
@@ -135,54 +135,54 @@ namespace CommonTools
                             // The check looks at the text from the current '%', but '[' and ']'
                             // are searched from the start of the whole string. The bracket after
                             // Dateiname must be the first one in the text.
-                            if(test.Substring(i).StartsWith("%Dateiname[") || test.Substring(i).StartsWith("%Filename["))
+                            if(text.Substring(i).StartsWith("%Dateiname[") || text.Substring(i).StartsWith("%Filename["))
                             {
-                                int von = test.IndexOf('[');
-                                int bis = test.IndexOf(']');
-                                dateiNameÄhnliche = test.Substring(von + 1, bis - von - 1);
-                                // Only this tag name is reset to Dateiname. s2Original keeps the
+                                int von = text.IndexOf('[');
+                                int bis = text.IndexOf(']');
+                                dateiNameÄhnliche = text.Substring(von + 1, bis - von - 1);
+                                // Only this tag name is reset to Dateiname. fullTag keeps the
                                 // full tag with brackets, so the replacement below still finds it.
-                                s2 = "Dateiname";
+                                tag = "Dateiname";
                             }
 
                             Inventor.FileLocations loc = _inventorapp.FileLocations;
-                            string s3 = "";
-                            switch(s2)
+                            string value = "";
+                            switch(tag)
                             {
                                 case "ProjName":
                                     // FileLocationsFile is the active project file. Its name
                                     // without extension is the project name.
-                                    s3 = Path.GetFileNameWithoutExtension(loc.FileLocationsFile);
+                                    value = Path.GetFileNameWithoutExtension(loc.FileLocationsFile);
                                     break;
                                 case "ProjVerz":
                                 case "ProjFolder":
-                                    s3 = Path.GetDirectoryName(loc.FileLocationsFile);
+                                    value = Path.GetDirectoryName(loc.FileLocationsFile);
                                     break;
                                 case "Workspace":
-                                    s3 = loc.Workspace;
+                                    value = loc.Workspace;
                                     break;
                                 case "Material":
                                 case "Werkstoff":
                                     if(_oDoc is PartDocument oPart1)
                                     {
-                                        s3 = oPart1.ComponentDefinition.Material.Name;
+                                        value = oPart1.ComponentDefinition.Material.Name;
                                     }
                                     else
                                     {
-                                        s3 = "";
+                                        value = "";
                                     }
                                     break;
                                 case "Vollst.Pfad":
                                 case "FullFileName":
                                     if(_oDoc == null)
                                         break;
-                                    s3 = _oDoc.FullFileName;
+                                    value = _oDoc.FullFileName;
                                     break;
                                 case "Pfad":
                                 case "Path":
                                     if(_oDoc == null)
                                         break;
-                                    s3 = Path.GetDirectoryName(_oDoc.FullFileName);
+                                    value = Path.GetDirectoryName(_oDoc.FullFileName);
                                     break;
                                 case "Filename":
                                 case "Dateiname":
@@ -192,12 +192,12 @@ namespace CommonTools
                                         // before the first '%'. The similar-file tag therefore
                                         // only works when it follows a path written in front of
                                         // it.
-                                        int endPathPos = test.IndexOf("%");
+                                        int endPathPos = text.IndexOf("%");
                                         if(endPathPos == -1)
                                         {
-                                            endPathPos = test.Length - 1;
+                                            endPathPos = text.Length - 1;
                                         }
-                                        var Pfad = Path.GetDirectoryName(test.Substring(0, endPathPos));
+                                        var Pfad = Path.GetDirectoryName(text.Substring(0, endPathPos));
                                         if(Pfad == null || _oDoc == null) break;
                                         // Searches all files of that folder. The pattern from the
                                         // brackets, the extension filter string and the active
@@ -207,30 +207,30 @@ namespace CommonTools
                                         List<string> fileList = FindSimilarFilenames.FindBy(Directory.GetFiles(Pfad, "*.*").ToList(), dateiNameÄhnliche, ".idw|.dwg", Path.GetFileNameWithoutExtension(_oDoc.FullFileName));
                                         if(fileList.Count > 0)
                                         {
-                                            s3 = fileList[0];
+                                            value = fileList[0];
                                             break;
                                         }
                                         if(_oDoc == null)
                                             break;
-                                        s3 = Path.GetFileNameWithoutExtension(_oDoc.FullFileName);
+                                        value = Path.GetFileNameWithoutExtension(_oDoc.FullFileName);
                                         break;
                                     }
                                     if(_oDoc == null)
                                         break;
-                                    s3 = Path.GetFileNameWithoutExtension(_oDoc.FullFileName);
+                                    value = Path.GetFileNameWithoutExtension(_oDoc.FullFileName);
                                     break;
                                 case "Extension":
                                 case "Endung":
                                     if(_oDoc == null)
                                         break;
-                                    s3 = Path.GetExtension(_oDoc.FullFileName);
+                                    value = Path.GetExtension(_oDoc.FullFileName);
                                     // GetExtension returns an empty string for names without a
                                     // dot. This guard keeps the Substring below from failing, and
                                     // the Substring drops the leading dot, so ".ipt" becomes
                                     // "ipt".
-                                    if(string.IsNullOrEmpty(s3))
+                                    if(string.IsNullOrEmpty(value))
                                         break;
-                                    s3 = s3.Substring(1, s3.Length - 1);
+                                    value = value.Substring(1, value.Length - 1);
                                     break;
                                 case "Blattname":
                                     // Sheet tags only resolve for drawings. For other document
@@ -242,7 +242,7 @@ namespace CommonTools
                                     {
                                         // Sheet names can contain characters such as ':' that are
                                         // invalid in file names, so they are stripped before use.
-                                        s3 = SonderzeichenBereinigen(oDrawing0.ActiveSheet.Name);
+                                        value = SonderzeichenBereinigen(oDrawing0.ActiveSheet.Name);
                                     }
                                     break;
                                 case "Blattnr":
@@ -256,7 +256,7 @@ namespace CommonTools
                                         // collection.
                                         if(oDrawing.Sheets[sindex] == oDrawing.ActiveSheet)
                                         {
-                                            s3 = sindex.ToString();
+                                            value = sindex.ToString();
                                             break;
                                         }
                                     }
@@ -266,11 +266,11 @@ namespace CommonTools
                                     {
                                         // Rounded to the document's length display precision;
                                         // ToString uses the current culture's decimal separator.
-                                        s3 = Math.Round(PropertiesIO.MassFromComponentDef(oPart.ComponentDefinition as Inventor.ComponentDefinition), oPart.UnitsOfMeasure.LengthDisplayPrecision).ToString();
+                                        value = Math.Round(PropertiesIO.MassFromComponentDef(oPart.ComponentDefinition as Inventor.ComponentDefinition), oPart.UnitsOfMeasure.LengthDisplayPrecision).ToString();
                                     }
                                     else if(_oDoc is AssemblyDocument oAssy)
                                     {
-                                        s3 = Math.Round(PropertiesIO.MassFromComponentDef(oAssy.ComponentDefinition as ComponentDefinition), oAssy.UnitsOfMeasure.LengthDisplayPrecision).ToString();
+                                        value = Math.Round(PropertiesIO.MassFromComponentDef(oAssy.ComponentDefinition as ComponentDefinition), oAssy.UnitsOfMeasure.LengthDisplayPrecision).ToString();
                                     }
                                     break;
                                 case "Oberfläche":
@@ -280,11 +280,11 @@ namespace CommonTools
                                         // Inventor's internal length unit is cm, so the area comes
                                         // in cm². Multiplying by 100 gives mm², e.g. 2.5 cm² gives
                                         // 250.
-                                        s3 = Math.Round(PropertiesIO.SurfaceFromComponentDef(oPart2.ComponentDefinition as Inventor.ComponentDefinition) * 10 * 10, oPart2.UnitsOfMeasure.LengthDisplayPrecision).ToString();
+                                        value = Math.Round(PropertiesIO.SurfaceFromComponentDef(oPart2.ComponentDefinition as Inventor.ComponentDefinition) * 10 * 10, oPart2.UnitsOfMeasure.LengthDisplayPrecision).ToString();
                                     }
                                     else if(_oDoc is AssemblyDocument oAssy2)
                                     {
-                                        s3 = Math.Round(PropertiesIO.SurfaceFromComponentDef(oAssy2.ComponentDefinition as ComponentDefinition) * 10 * 10, oAssy2.UnitsOfMeasure.LengthDisplayPrecision).ToString();
+                                        value = Math.Round(PropertiesIO.SurfaceFromComponentDef(oAssy2.ComponentDefinition as ComponentDefinition) * 10 * 10, oAssy2.UnitsOfMeasure.LengthDisplayPrecision).ToString();
                                     }
                                     break;
                                 case "Volumen":
@@ -292,11 +292,11 @@ namespace CommonTools
                                     {
                                         // The volume comes in cm³. Multiplying by 1000 gives mm³,
                                         // e.g. 1.2 cm³ gives 1200.
-                                        s3 = Math.Round(PropertiesIO.VolumeFromComponentDef(oPart3.ComponentDefinition as Inventor.ComponentDefinition) * 10 * 10 * 10, oPart3.UnitsOfMeasure.LengthDisplayPrecision).ToString();
+                                        value = Math.Round(PropertiesIO.VolumeFromComponentDef(oPart3.ComponentDefinition as Inventor.ComponentDefinition) * 10 * 10 * 10, oPart3.UnitsOfMeasure.LengthDisplayPrecision).ToString();
                                     }
                                     else if(_oDoc is AssemblyDocument oAssy1)
                                     {
-                                        s3 = Math.Round(PropertiesIO.VolumeFromComponentDef(oAssy1.ComponentDefinition as ComponentDefinition) * 10 * 10 * 10, oAssy1.UnitsOfMeasure.LengthDisplayPrecision).ToString();
+                                        value = Math.Round(PropertiesIO.VolumeFromComponentDef(oAssy1.ComponentDefinition as ComponentDefinition) * 10 * 10 * 10, oAssy1.UnitsOfMeasure.LengthDisplayPrecision).ToString();
                                     }
                                     break;
                                 case "Modellzustand":
@@ -309,7 +309,7 @@ namespace CommonTools
                                         // sheet without views leaves the tag empty.
                                         if(oDrawing1.ActiveSheet.DrawingViews.Count > 0)
                                         {
-                                            s3 = oDrawing1.ActiveSheet.DrawingViews[1].ActiveModelState;
+                                            value = oDrawing1.ActiveSheet.DrawingViews[1].ActiveModelState;
                                         }
                                     }
                                     else
@@ -322,26 +322,26 @@ namespace CommonTools
                                         var startPos = _oDoc.FullDocumentName.LastIndexOf("<");
                                         // Takes the text between the last '<' and the final '>',
                                         // e.g. "C:\a.ipt<Zustand1>" gives "Zustand1".
-                                        s3 = _oDoc.FullDocumentName.Substring(startPos + 1, _oDoc.FullDocumentName.Length - startPos - 2);
+                                        value = _oDoc.FullDocumentName.Substring(startPos + 1, _oDoc.FullDocumentName.Length - startPos - 2);
                                     }
                                     break;
                                 case "Stkl_Filter":
                                     // The parts list row filter is only known to the caller, so it
                                     // comes in as a parameter. An empty default leaves the tag
                                     // empty.
-                                    s3 = stücklisteZeilenfilter;
+                                    value = stücklisteZeilenfilter;
                                     break;
                                 default:
                                     // Without a document, every tag that reaches this branch
                                     // becomes empty, including Windows environment variables.
                                     if(_oDoc != null)
                                     {
-                                        if(s2.StartsWith("fx:"))
+                                        if(tag.StartsWith("fx:"))
                                         {
-                                            string TestParam = s2.Substring(3);
-                                            if(TestParam.Length < 1)
+                                            string tagArgument = tag.Substring(3);
+                                            if(tagArgument.Length < 1)
                                             {
-                                                s3 = "";
+                                                value = "";
                                             }
                                             else
                                             {
@@ -356,12 +356,12 @@ namespace CommonTools
                                                 }
                                                 else
                                                 {
-                                                    s3 = "";
+                                                    value = "";
                                                     break;
                                                 }
                                                 try
                                                 {
-                                                    Parameter oParam = oParams[TestParam];
+                                                    Parameter oParam = oParams[tagArgument];
                                                     UnitsOfMeasure uom = _inventorapp.UnitsOfMeasure;
                                                     var units = oParam.Units;
                                                     // Plain millimetre and degree parameters are
@@ -371,44 +371,44 @@ namespace CommonTools
                                                     if(units == "mm" || units == "grd")
                                                     { // reine Parameter, also Reserveparameter die wir für Bemaßungen o.ä, verwenden
                                                       // für Millimeter gibts die praktische Funktion GetPreciseStringFromValue womit man sich die Werte in der gewünschten Einheit holen kann
-                                                        s3 = uom.GetPreciseStringFromValue(oParam.Value, units);
+                                                        value = uom.GetPreciseStringFromValue(oParam.Value, units);
                                                     }
                                                     else
                                                     {
-                                                        s3 = SonderzeichenBereinigen(oParam.Expression);
+                                                        value = SonderzeichenBereinigen(oParam.Expression);
                                                     }
                                                 }
                                                 catch
                                                 {
-                                                    s3 = "";
+                                                    value = "";
                                                 }
                                             }
                                         }
-                                        else if(s2.StartsWith("ip"))
+                                        else if(tag.StartsWith("ip"))
                                         {
                                             // iProperty z.B. %ip:Bauteilnummer%, bzw. bei Zeichnungen %ipModell:Bauteilnummer%
                                             Inventor.PropertySets propsets = null;
-                                            string TestParam = "";
+                                            string tagArgument = "";
                                             // On a drawing, ipModell reads the properties of the
                                             // document referenced by the first view on the active
                                             // sheet. On a part or assembly it reads the document's
                                             // own properties.
-                                            if(s2.StartsWith("ipModell:") || s2.StartsWith("ipModel:"))
+                                            if(tag.StartsWith("ipModell:") || tag.StartsWith("ipModel:"))
                                             { // die Zeichnung zeigt aber die Eigenschaften vom Modell an...
                                                 // "ipModell:" is 9 characters, "ipModel:" is 8. The
                                                 // longer prefix is checked first because both start
                                                 // with "ipModel".
-                                                if (s2.StartsWith("ipModell:"))
+                                                if (tag.StartsWith("ipModell:"))
                                                 {
-                                                    TestParam = s2.Substring(9); // ipXXX: ist 9 Zeichen
+                                                    tagArgument = tag.Substring(9); // ipXXX: ist 9 Zeichen
                                                 }
                                                 else
                                                 {
-                                                    TestParam = s2.Substring(8); // ipXXX: ist 8 Zeichen
+                                                    tagArgument = tag.Substring(8); // ipXXX: ist 8 Zeichen
                                                 }
-                                                if(TestParam.Length < 1)
+                                                if(tagArgument.Length < 1)
                                                 {
-                                                    s3 = "";
+                                                    value = "";
                                                     break; // nothing to do
                                                 }
                                                 // Falls Dokument des Referenced View ist anders als jenes des Hauptknotens (Parent), also falls z.B. der Referenced View ein Part ist, der Parent des Views aber ein AssyDoc, muss aufs Part referenziert werden
@@ -425,12 +425,12 @@ namespace CommonTools
                                                     propsets = _oDoc.PropertySets;
                                                 }
                                             }
-                                            else if(s2.StartsWith("ip:"))
+                                            else if(tag.StartsWith("ip:"))
                                             {
-                                                TestParam = s2.Substring(3);// ip: ist 3 Zeichen
-                                                if(TestParam.Length < 1)
+                                                tagArgument = tag.Substring(3);// ip: ist 3 Zeichen
+                                                if(tagArgument.Length < 1)
                                                 {
-                                                    s3 = "";
+                                                    value = "";
                                                     break; // nothing to do
                                                 }
                                                 propsets = _oDoc.PropertySets;
@@ -440,28 +440,28 @@ namespace CommonTools
                                                 // The name is first looked up with the "System:"
                                                 // prefix, then as given, so both built-in and user
                                                 // properties resolve with the same tag.
-                                                object val = PropertiesIO.GetIpropertyValue(propsets, "System:" + TestParam, out Type typ, out string sFormatenVersion);
+                                                object val = PropertiesIO.GetIpropertyValue(propsets, "System:" + tagArgument, out Type typ, out string sFormatenVersion);
                                                 if(val == null)
                                                 {
-                                                    val = PropertiesIO.GetIpropertyValue(propsets, TestParam, out Type typ1, out string sFormatenVersion1);
+                                                    val = PropertiesIO.GetIpropertyValue(propsets, tagArgument, out Type typ1, out string sFormatenVersion1);
                                                 }
                                                 if(val != null)
                                                 {
                                                     // Property values end up in file names and paths, so
                                                     // invalid characters are removed.
-                                                    s3 = SonderzeichenBereinigen(val.ToString());
+                                                    value = SonderzeichenBereinigen(val.ToString());
                                                 }
                                             }
                                         }
-                                        else if(s2.StartsWith("dt:"))  // dt für Datum/Uhrzeit
+                                        else if(tag.StartsWith("dt:"))  // dt für Datum/Uhrzeit
                                         {
-                                            string TestParam = s2.Substring(3); // dt: ist 3 Zeichen
+                                            string tagArgument = tag.Substring(3); // dt: ist 3 Zeichen
                                             try
                                             {
                                                 // The rest of the tag is a .NET date format for the
                                                 // current time. An invalid format throws, is
                                                 // ignored, and the tag becomes empty.
-                                                s3 = DateTime.Now.ToString(TestParam);
+                                                value = DateTime.Now.ToString(tagArgument);
                                             }
                                             catch { }
                                         }
@@ -469,7 +469,7 @@ namespace CommonTools
                                         {
                                             // Any other name is read as a Windows environment
                                             // variable. An unset variable gives an empty value.
-                                            s3 = Environment.GetEnvironmentVariable(s2) ?? "";
+                                            value = Environment.GetEnvironmentVariable(tag) ?? "";
                                         }
                                     }
                                     break;
@@ -480,38 +480,38 @@ namespace CommonTools
                                 // The length is capped at the end of the value, e.g. start 4,
                                 // length 10 on "Projekt" gives length 3, result "ekt"; a start
                                 // beyond the end gives an empty value.
-                                if(textStart + textLaenge >= s3.Length)
-                                    textLaenge = Math.Max(0, s3.Length - textStart);
-                                s3 = textLaenge > 0 ? s3.Substring(textStart, textLaenge) : "";
+                                if(textStart + textLaenge >= value.Length)
+                                    textLaenge = Math.Max(0, value.Length - textStart);
+                                value = textLaenge > 0 ? value.Substring(textStart, textLaenge) : "";
                             }
                             else if(textMaxLaenge < 257)
                             {
                                 // Keeps the last textMaxLaenge characters. A value shorter than
                                 // that stays whole.
-                                textStart = Math.Max(0, s3.Length - textMaxLaenge);
-                                s3 = s3.Substring(textStart);
+                                textStart = Math.Max(0, value.Length - textMaxLaenge);
+                                value = value.Substring(textStart);
                             }
                             // Replaces every occurrence of the same tag at once. Scanning goes on
                             // from the next index of the changed text, so a '%' inside an inserted
                             // value is scanned again; after an empty value it stays at this index,
                             // where the next text now starts.
-                            test = test.Replace(s2Original, s3);
-                            if(string.IsNullOrEmpty(s3))
+                            text = text.Replace(fullTag, value);
+                            if(string.IsNullOrEmpty(value))
                                 continue;
                         }
                     }
                     i++;
-                } while(i < test.Length);
+                } while(i < text.Length);
                 // ERSETZE runs after all tags are resolved, so tag values can be the text it works
                 // on. Example: "ERSETZE(A-B-C? - | _)" gives "A_B_C".
-                if(test.ToUpper().Contains("ERSETZE")) // ERSETZE(text? a | b)
+                if(text.ToUpper().Contains("ERSETZE")) // ERSETZE(text? a | b)
                 {
                     // Takes the text up to the last ')' in the whole string, so a ')' inside the
                     // arguments is kept.
-                    string text = test.Substring(test.IndexOf("ERSETZE(") + "ERSETZE(".Length);
-                    text = text.Substring(0, text.LastIndexOf(')'));
+                    string arguments = text.Substring(text.IndexOf("ERSETZE(") + "ERSETZE(".Length);
+                    arguments = arguments.Substring(0, arguments.LastIndexOf(')'));
                     // String nach ? oder | teilen
-                    string[] parts = text.Split(new char[] { '?', '|' }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] parts = arguments.Split(new char[] { '?', '|' }, StringSplitOptions.RemoveEmptyEntries);
                     // The argument is split at every '?' and '|', and empty parts are dropped.
                     // Exactly three parts are required, so a text containing either character, or
                     // an empty search or replacement part, leaves everything unchanged.
@@ -523,12 +523,12 @@ namespace CommonTools
                         string replaceB = parts[2].Trim();
                         // The result is only the changed text. Anything outside ERSETZE(...) is
                         // dropped.
-                        test = textToChange.Replace(replaceA, replaceB);
+                        text = textToChange.Replace(replaceA, replaceB);
                     }
                 }
             }
             catch { }
-            return test;
+            return text;
         }
         /// <summary>
         /// Returns an empty string for null. It removes every character that Windows forbids in
@@ -540,8 +540,8 @@ namespace CommonTools
             {
                 return "";
             }
-            var stringBuilder = new string(Path.GetInvalidFileNameChars()) + new string(Path.GetInvalidPathChars());
-            foreach(char ch in stringBuilder)
+            var invalidChars = new string(Path.GetInvalidFileNameChars()) + new string(Path.GetInvalidPathChars());
+            foreach(char ch in invalidChars)
             {
                 str = str.Replace(ch.ToString(), ""); // removes illegal characters for File and Path
             }
