@@ -152,7 +152,7 @@ namespace CommonTools
             SurfaceBody copySrfBody = transientBRep.Copy(srfBody);
             if (transformation is not null)
                 transientBRep.Transform(copySrfBody, transformation);
-            SurfaceGraphics sg = (SurfaceGraphics)graphicsNode.AddSurfaceGraphics(copySrfBody);
+            SurfaceGraphics sg = graphicsNode.AddSurfaceGraphics(copySrfBody);
             sg.Color = _highlightColor;
             sg.BurnThrough = true;
             if (Displayname is not null) graphicsNode.DisplayName = Displayname;
@@ -166,7 +166,7 @@ namespace CommonTools
         {
             try
             {
-                GraphicsNode columGraphicsNode = clientGraphics.AddNode(this.clientGraphics.Count + 1);
+                GraphicsNode graphicsNode = clientGraphics.AddNode(this.clientGraphics.Count + 1);
                 Circle circle = null;
                 Arc3d arc = null;
                 Point center;
@@ -201,18 +201,17 @@ namespace CommonTools
                 {
                     if (faceProxy.Geometry is Plane)
                     {
-                        var fP = faceProxy;
-                        Point2d face1MinPoint = fP.Evaluator.ParamRangeRect.MinPoint;
+                        Point2d face1MinPoint = faceProxy.Evaluator.ParamRangeRect.MinPoint;
                         paraArray.SetValue(face1MinPoint.X, 0);
                         paraArray.SetValue(face1MinPoint.Y, 1);
-                        fP.Evaluator.GetNormal(ref paraArray, ref normalArray);
+                        faceProxy.Evaluator.GetNormal(ref paraArray, ref normalArray);
                         normal.PutUnitVectorData(ref normalArray);
                     }
                 }
 
                 CurveGraphics cg;
-                if (circle is not null) cg = columGraphicsNode.AddCurveGraphics(circle);
-                else cg = columGraphicsNode.AddCurveGraphics(arc);
+                if (circle is not null) cg = graphicsNode.AddCurveGraphics(circle);
+                else cg = graphicsNode.AddCurveGraphics(arc);
                 cg.LineDefinitionSpace = LineDefinitionSpaceEnum.kCurrentLineDefinitionSpace;
                 cg.LineWeight = 3.0; cg.Color = _highlightColor;
                 cg.BurnThrough = true;
@@ -220,7 +219,7 @@ namespace CommonTools
                 // Scale factor for pixel scaling, in inverse proportion to the radius. For
                 // example, radius 2 gives 40/3/2 ≈ 6.67.
                 double hy = 40.0 / 3.0 / radius;
-                LineGraphics lg = columGraphicsNode.AddLineGraphics();
+                LineGraphics lg = graphicsNode.AddLineGraphics();
                 GraphicsCoordinateSet gcSet = this.graphicsDataSets.CreateCoordinateSet(graphicsDataSets.Count + 1);
                 double[] points = new double[6];
                 // The axis line runs 3 radii to each side of the centre along the normal. For
@@ -252,7 +251,7 @@ namespace CommonTools
                 cone_Base_Start.TranslateBy(offsetVector);
                 Point cone_Base_End = _inventorapp.TransientGeometry.CreatePoint(points[0], points[1], points[2]);
                 SurfaceBody cone_Base = transientBRep.CreateSolidCylinderCone(cone_Base_Start, cone_Base_End, coneBaseRadius, coneBaseRadius, 0, null);
-                SurfaceGraphics sg = (SurfaceGraphics)columGraphicsNode.AddSurfaceGraphics(cone_Base);
+                SurfaceGraphics sg = graphicsNode.AddSurfaceGraphics(cone_Base);
                 sg.BurnThrough = true;
                 sg.Color = _highlightColor;
                 sg.SetTransformBehavior(center, DisplayTransformBehaviorEnum.kPixelScaling, hy);
@@ -264,7 +263,7 @@ namespace CommonTools
         public void DrawSphere(GraphicsNode graphicsNode, Point sphereCenter, double radiusCM, Color color)
         {
             SurfaceBody sphere = transientBRep.CreateSolidSphere(sphereCenter, radiusCM);
-            SurfaceGraphics sg = (SurfaceGraphics)graphicsNode.AddSurfaceGraphics(sphere);
+            SurfaceGraphics sg = graphicsNode.AddSurfaceGraphics(sphere);
             sg.BurnThrough = true;
             sg.Color = color;
             sg.SetTransformBehavior(sphereCenter, DisplayTransformBehaviorEnum.kFrontFacingAndPixelScaling, 1);
@@ -275,7 +274,7 @@ namespace CommonTools
             // The length is used directly as a model length. Pixel scaling at factor 1 around
             // startPoint then keeps it at a fixed size on screen.
             double lenCM = lenPixel;
-            LineGraphics lg1 = graphicsNode.AddLineGraphics();
+            LineGraphics lg = graphicsNode.AddLineGraphics();
             GraphicsCoordinateSet gcSet = graphicsDataSets.CreateCoordinateSet(graphicsDataSets.Count + 1);
 
             double[] points = new double[6];
@@ -287,17 +286,17 @@ namespace CommonTools
             points[5] = startPoint.Z + lenCM * direction.Z;
 
             gcSet.PutCoordinates(ref points);
-            lg1.CoordinateSet = gcSet;
-            lg1.LineDefinitionSpace = LineDefinitionSpaceEnum.kCurrentLineDefinitionSpace;
-            lg1.LineWeight = lineWeightPixel;
-            lg1.LineType = lineType;
+            lg.CoordinateSet = gcSet;
+            lg.LineDefinitionSpace = LineDefinitionSpaceEnum.kCurrentLineDefinitionSpace;
+            lg.LineWeight = lineWeightPixel;
+            lg.LineType = lineType;
 
-            GraphicsColorSet colorSet1 = graphicsDataSets.CreateColorSet(graphicsDataSets.Count + 1);
-            colorSet1.Add(1, _highlightColor.Red, _highlightColor.Green, _highlightColor.Blue);
+            GraphicsColorSet colorSet = graphicsDataSets.CreateColorSet(graphicsDataSets.Count + 1);
+            colorSet.Add(1, _highlightColor.Red, _highlightColor.Green, _highlightColor.Blue);
 
-            lg1.ColorSet = colorSet1;
-            lg1.BurnThrough = true;
-            lg1.SetTransformBehavior(startPoint, DisplayTransformBehaviorEnum.kPixelScaling, 1);
+            lg.ColorSet = colorSet;
+            lg.BurnThrough = true;
+            lg.SetTransformBehavior(startPoint, DisplayTransformBehaviorEnum.kPixelScaling, 1);
         }
 
         public void DrawArrowHead(GraphicsNode graphicsNode, Point basePoint, UnitVector direction, double baseRadius, double lenPixel, Point transformBasePoint)
@@ -305,13 +304,13 @@ namespace CommonTools
             double lenCM = lenPixel;
             Vector baseDir = direction.AsVector();
             baseDir.ScaleBy(lenCM);
-            Point ap2 = basePoint.Copy();
-            ap2.TranslateBy(baseDir);
-            SurfaceBody sb2 = transientBRep.CreateSolidCylinderCone(basePoint, ap2, baseRadius, baseRadius, 0.0, null);
-            SurfaceGraphics sg2 = (SurfaceGraphics)graphicsNode.AddSurfaceGraphics(sb2);
-            sg2.BurnThrough = true;
-            sg2.Color = _highlightColor;
-            sg2.SetTransformBehavior(transformBasePoint, DisplayTransformBehaviorEnum.kPixelScaling, 1);
+            Point headTip = basePoint.Copy();
+            headTip.TranslateBy(baseDir);
+            SurfaceBody headBody = transientBRep.CreateSolidCylinderCone(basePoint, headTip, baseRadius, baseRadius, 0.0, null);
+            SurfaceGraphics sg = graphicsNode.AddSurfaceGraphics(headBody);
+            sg.BurnThrough = true;
+            sg.Color = _highlightColor;
+            sg.SetTransformBehavior(transformBasePoint, DisplayTransformBehaviorEnum.kPixelScaling, 1);
         }
 
         /// <summary>
@@ -328,16 +327,16 @@ namespace CommonTools
 
             Vector lineVector = direction.AsVector().Copy();
             lineVector.ScaleBy(lenLinePx);
-            Point p21 = startPoint.Copy();
-            p21.TranslateBy(lineVector);
-            DrawArrowHead(graphicsNode, p21, direction, arrowHeadLength / 4, arrowHeadLength, startPoint);
+            Point shaftEnd = startPoint.Copy();
+            shaftEnd.TranslateBy(lineVector);
+            DrawArrowHead(graphicsNode, shaftEnd, direction, arrowHeadLength / 4, arrowHeadLength, startPoint);
         }
 
         public void DrawRotateDirection(Point circleCenter, UnitVector direction, double radius, double arrowHeadLen, double thickness, Point transformBasePoint)
         {
             var geo = _inventorapp.TransientGeometry;
 
-            GraphicsNode columGraphicsNode = clientGraphics.AddNode(clientGraphics.Count + 1);
+            GraphicsNode graphicsNode = clientGraphics.AddNode(clientGraphics.Count + 1);
 
             // An off-centre point projected onto the axis gives a direction perpendicular to the
             // axis, which becomes the start reference of the arc.
@@ -351,7 +350,7 @@ namespace CommonTools
             // The arc starts at about 1.573 rad and sweeps about three times that.
             Arc3d eArc = geo.CreateArc3d(circleCenter, direction, yVector, radius, 1.573, 3 * 1.573);
 
-            CurveGraphics cg = columGraphicsNode.AddCurveGraphics(eArc);
+            CurveGraphics cg = graphicsNode.AddCurveGraphics(eArc);
             cg.LineDefinitionSpace = LineDefinitionSpaceEnum.kCurrentLineDefinitionSpace;
             cg.SetTransformBehavior(transformBasePoint, DisplayTransformBehaviorEnum.kPixelScaling, 1);
             cg.LineWeight = thickness;
@@ -368,7 +367,7 @@ namespace CommonTools
             // the direction the arrowhead points.
             mm.SetToRotation(2.0944, direction.AsVector(), arrowHeadPoint);
             arrowHeadVector.TransformBy(mm);
-            DrawArrowHead(columGraphicsNode, arrowHeadPoint, arrowHeadVector.AsUnitVector(), arrowHeadLen / 4, arrowHeadLen, transformBasePoint);
+            DrawArrowHead(graphicsNode, arrowHeadPoint, arrowHeadVector.AsUnitVector(), arrowHeadLen / 4, arrowHeadLen, transformBasePoint);
         }
     }
 }
