@@ -96,9 +96,9 @@ namespace CommonTools
 
                         p1 = tg.CreatePoint(double.PositiveInfinity, double.PositiveInfinity, double.PositiveInfinity);
                         p2 = tg.CreatePoint(double.NegativeInfinity, double.NegativeInfinity, double.NegativeInfinity);
-                        foreach (Inventor.SurfaceBody buDy in bodies)
+                        foreach (Inventor.SurfaceBody body in bodies)
                         {
-                            Inventor.Box rangeBox = buDy.RangeBox;
+                            Inventor.Box rangeBox = body.RangeBox;
 
                             Inventor.Point p1RangeBox = rangeBox.MinPoint;
 
@@ -258,9 +258,9 @@ namespace CommonTools
                         if (nurGrößterVolKörper)
                         {
                             List<(double volume, Box box)> bodysVol = new List<(double, Box)>();
-                            foreach (object buDy in bodyArray)
+                            foreach (SurfaceBody body in bodyArray)
                             {
-                                Box box = ((Inventor.SurfaceBody)buDy).RangeBox;
+                                Box box = body.RangeBox;
                                 double volume = (box.MaxPoint.X - box.MinPoint.X) * (box.MaxPoint.Y - box.MinPoint.Y) * (box.MaxPoint.Z - box.MinPoint.Z);
                                 bodysVol.Add((volume,box));
                             }
@@ -273,9 +273,9 @@ namespace CommonTools
                         {
                             // The union box is built from the flattened copies, which now lie in
                             // the frame FlattenBodies produced.
-                            foreach (Inventor.SurfaceBody buDy in bodyArray)
+                            foreach (Inventor.SurfaceBody body in bodyArray)
                             {
-                                Inventor.Box rangeBox = buDy.RangeBox;
+                                Inventor.Box rangeBox = body.RangeBox;
 
                                 Inventor.Point p1RangeBox = rangeBox.MinPoint;
 
@@ -670,13 +670,13 @@ namespace CommonTools
 
             if (maxAreaFace != null && edgeInfos.Count > 0)
             {
-                var vct1 = edgeInfos[0].Edge.Geometry as Inventor.LineSegment;
-                var vct2 = maxAreaFace.Geometry as Inventor.Plane;
+                var edgeLine = edgeInfos[0].Edge.Geometry as Inventor.LineSegment;
+                var facePlane = maxAreaFace.Geometry as Inventor.Plane;
 
                 Inventor.Point oPoint1 = edgeInfos[0].Edge.StartVertex.Point;
 
-                Inventor.UnitVector oVector1 = vct1.Direction;
-                Inventor.UnitVector oVector2 = vct2.Normal;
+                Inventor.UnitVector oVector1 = edgeLine.Direction;
+                Inventor.UnitVector oVector2 = facePlane.Normal;
                 // The face normal crossed with the edge direction gives the third axis, so edge
                 // direction, cross product and normal map to X, Y and Z as a right-handed frame.
                 Inventor.UnitVector oVector3 = oVector2.CrossProduct(oVector1);
@@ -740,14 +740,14 @@ namespace CommonTools
                 // This midpoint is computed for every body but not read in this loop.
                 Inventor.Point mittelPunkt = tg.CreatePoint((p2.X + p1.X) / 2, (p2.Y + p1.Y) / 2, (p2.Z + p1.Z) / 2);
 
-                foreach (Inventor.Face fae in srfBody.Faces)
+                foreach (Inventor.Face face in srfBody.Faces)
                 {
-                    if (IsCylinderOrCone(fae, out double radius, out Inventor.Vector axisOfRotation,
+                    if (IsCylinderOrCone(face, out double radius, out Inventor.Vector axisOfRotation,
                             out Inventor.Point basePoint, out double flaecheHuelle, out double innenLaenge)
-                            && IsExterior(fae, radius, axisOfRotation, basePoint))
+                            && IsExterior(face, radius, axisOfRotation, basePoint))
 
                     {
-                        double längeAußenfläche = LängeInRichtungDrehachse(fae, axisOfRotation);
+                        double längeAußenfläche = LängeInRichtungDrehachse(face, axisOfRotation);
 
                         if (radius > kleinsteAbmessung && längeAußenfläche > kleinsteAbmessung)
                         {
@@ -787,9 +787,9 @@ namespace CommonTools
                             {
                                 existierendeFläche.CenterLine = lin;
                             }
-                            existierendeFläche.Drehflächen.Add(fae);
+                            existierendeFläche.Drehflächen.Add(face);
 
-                            Inventor.Box fivaBox = fae.Evaluator.RangeBox;
+                            Inventor.Box fivaBox = face.Evaluator.RangeBox;
                             Inventor.Point fvp1 = fivaBox.MinPoint;
                             Inventor.Point fvp2 = fivaBox.MaxPoint;
                             // Axial extent is only tracked for axes along X, Y or Z. Oblique faces
