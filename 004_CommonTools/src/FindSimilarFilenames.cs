@@ -158,9 +158,9 @@ namespace CommonTools
                         var lastIndex = fileNameWithoutExtension.LastIndexOf(delimiters[i]);
                         if (lastIndex >= startIndex)
                         {
-                            var datei = fileNameWithoutExtension.Substring(startIndex, lastIndex - startIndex);
+                            var part = fileNameWithoutExtension.Substring(startIndex, lastIndex - startIndex);
                             startIndex = lastIndex + 1;
-                            fileParts.Add(datei);
+                            fileParts.Add(part);
                         }
                     }
 
@@ -244,33 +244,33 @@ namespace CommonTools
             // name; a shorter name gives no key.
             if (substringStart >= 0 && substringLength > 0)
             {
-                int tmpo = substringStart;
+                int start = substringStart;
                 int totalLength = fileNameWithoutExtension.Length;
-                if (tmpo > totalLength)
+                if (start > totalLength)
                     return key;
 
-                int lengthToExtract = Math.Min(totalLength - tmpo, substringLength);
+                int lengthToExtract = Math.Min(totalLength - start, substringLength);
 
-                key = fileNameWithoutExtension.Substring(tmpo, lengthToExtract);
+                key = fileNameWithoutExtension.Substring(start, lengthToExtract);
             }
             else if (substringStart < 0 && substringLength > 0)
             {
                 // A negative start counts from the end: -10 on a name ending ".110059011" takes
                 // those 10 characters. A shorter name gives no key.
-                int tmpo = fileNameWithoutExtension.Length + substringStart;
-                if (tmpo < 0)
+                int start = fileNameWithoutExtension.Length + substringStart;
+                if (start < 0)
                     return key;
                 int totalLength = fileNameWithoutExtension.Length;
 
-                int lengthToExtract = Math.Min(totalLength - tmpo, substringLength);
+                int lengthToExtract = Math.Min(totalLength - start, substringLength);
 
-                key = fileNameWithoutExtension.Substring(tmpo, lengthToExtract);
+                key = fileNameWithoutExtension.Substring(start, lengthToExtract);
             }
             else if (substringStart >= 0 && substringLength < 0)
             {
-                int tmpo = substringStart;
+                int start = substringStart;
 
-                key = fileNameWithoutExtension.Substring(tmpo, fileNameWithoutExtension.Length + substringLength);
+                key = fileNameWithoutExtension.Substring(start, fileNameWithoutExtension.Length + substringLength);
 
             }
             return key;
@@ -350,14 +350,14 @@ namespace CommonTools
 
             // filename is keyed as passed, so the caller gives it without folder and extension, as
             // the search list has them.
-            string props = FindSimilarFilenames.KeyFromFileName(filename);
+            string key = FindSimilarFilenames.KeyFromFileName(filename);
 
 
-            if (similarFiles.ContainsKey(props))
+            if (similarFiles.ContainsKey(key))
             {
-                if (similarFiles[props].Count > 0)
+                if (similarFiles[key].Count > 0)
                 {
-                    return similarFiles[props];
+                    return similarFiles[key];
                 }
                 else
                 {
