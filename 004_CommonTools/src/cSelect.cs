@@ -83,20 +83,19 @@ namespace CommonTools
 
                     // The collection is indexed from 1, so indices 1 to 4 hold the four edges.
                     if (pe.TangentiallyConnectedEdges.Count != 4) return;
-                    EdgeProxy test = (EdgeProxy)pe.TangentiallyConnectedEdges[1];
+                    EdgeProxy firstEdge = (EdgeProxy)pe.TangentiallyConnectedEdges[1];
                     int compare = 0;
-                    if (test.GeometryType == CurveTypeEnum.kCircularArcCurve) compare = 1;
-                    else if (test.GeometryType == CurveTypeEnum.kLineSegmentCurve) compare = -1;
+                    if (firstEdge.GeometryType == CurveTypeEnum.kCircularArcCurve) compare = 1;
+                    else if (firstEdge.GeometryType == CurveTypeEnum.kLineSegmentCurve) compare = -1;
                     else return;
 
-                    int orig = compare;
                     ObjectCollection tangetialEdges = _InventorApp.TransientObjects.CreateObjectCollection();
-                    tangetialEdges.Add(test);
+                    tangetialEdges.Add(firstEdge);
 
                     List<FaceCount> faces = new List<FaceCount>();
                     // Counts how many of the four edges lie on each face. The face shared by the
                     // most edges becomes BaseFaceProxy.
-                    foreach (FaceProxy faceProxy in test.Faces)
+                    foreach (FaceProxy faceProxy in firstEdge.Faces)
                     {
                         FaceCount fc = new FaceCount { FaceProxy = faceProxy, Count = 1 };
                         faces.Add(fc);
@@ -105,18 +104,18 @@ namespace CommonTools
                     // not added, but its faces are still counted.
                     for (int i = 2; i < 5; i++)
                     {
-                        EdgeProxy test1 = (EdgeProxy)pe.TangentiallyConnectedEdges[i];
-                        if (compare == 1 && test1.GeometryType == CurveTypeEnum.kLineSegmentCurve)
+                        EdgeProxy nextEdge = (EdgeProxy)pe.TangentiallyConnectedEdges[i];
+                        if (compare == 1 && nextEdge.GeometryType == CurveTypeEnum.kLineSegmentCurve)
                         {
                             compare = -1;
-                            tangetialEdges.Add(test1);
+                            tangetialEdges.Add(nextEdge);
                         }
-                        else if (compare == -1 && test1.GeometryType == CurveTypeEnum.kCircularArcCurve)
+                        else if (compare == -1 && nextEdge.GeometryType == CurveTypeEnum.kCircularArcCurve)
                         {
                             compare = 1;
-                            tangetialEdges.Add(test1);
+                            tangetialEdges.Add(nextEdge);
                         }
-                        foreach (FaceProxy face in test1.Faces)
+                        foreach (FaceProxy face in nextEdge.Faces)
                         {
                             var f = faces.FirstOrDefault(f => f.FaceProxy == face);
                             if (f != null) f.Count++;
