@@ -196,16 +196,16 @@ namespace CommonTools
                     ordnerResult = modelPane.AddBrowserFolder(ordnername);
                     if (preSelectedFolder != null)
                     {
-                        BrowserFolder bfTest = null;
-                        // Leaves bfTest as the last subfolder, so the new folder is placed after
+                        BrowserFolder lastSubfolder = null;
+                        // The loop ends on the last subfolder, so the new folder is placed after
                         // it. With no subfolders, it is added without a target node.
                         foreach (var item in preSelectedFolder.BrowserNode.BrowserFolders)
-                            bfTest = (BrowserFolder)item;
+                            lastSubfolder = (BrowserFolder)item;
 
-                        if (bfTest == null)
+                        if (lastSubfolder == null)
                             preSelectedFolder.Add(ordnerResult.BrowserNode, Type.Missing, false);
                         else
-                            preSelectedFolder.Add(ordnerResult.BrowserNode, bfTest.BrowserNode, false);
+                            preSelectedFolder.Add(ordnerResult.BrowserNode, lastSubfolder.BrowserNode, false);
                     }
                 }
                 catch { }

@@ -225,7 +225,7 @@ namespace CommonTools
                     iLogicAutomation.CallingFromOutside = true;  // This is mandatory, to enable the use of iLogicAutomation function from an external application
                                                                  // See Knowledge Base article "The iLogic automation API is now secured" for more information
 
-                    var v = get_RulesEnabled((Inventor.Application)document.Parent);
+                    var rulesEnabled = get_RulesEnabled((Inventor.Application)document.Parent);
                     // Rule execution is switched off so that rewriting, adding or deleting rules
                     // does not trigger them on the document being synced.
                     set_RulesEnabled((Inventor.Application)document.Parent, false);
@@ -319,9 +319,10 @@ namespace CommonTools
                         }
                     }
                     // Restores the flag read before the sync, even when the sync threw, because
-                    // the inner catch swallows the error first. If the flag could not be read, v
-                    // has no value and v.Value throws, which the outer catch reports.
-                    set_RulesEnabled((Inventor.Application)document.Parent, v.Value);
+                    // the inner catch swallows the error first. If the flag could not be read,
+                    // rulesEnabled has no value and rulesEnabled.Value throws, which the outer
+                    // catch reports.
+                    set_RulesEnabled((Inventor.Application)document.Parent, rulesEnabled.Value);
                 }
                 // True only means no exception escaped to the outer catch. It is also returned
                 // when the add-in is not found, and when the sync itself failed and was reported

@@ -57,11 +57,11 @@ namespace CommonTools
 			modelStateColumnHeaders = new List<string>();
 			ModelStates modelStates;
 
-			if (doc is PartDocument doc2)
-				modelStates = doc2.ComponentDefinition.ModelStates;
+			if (doc is PartDocument partDoc)
+				modelStates = partDoc.ComponentDefinition.ModelStates;
 
-			else if (doc is AssemblyDocument doc3)
-				modelStates = doc3.ComponentDefinition.ModelStates;
+			else if (doc is AssemblyDocument asmDoc)
+				modelStates = asmDoc.ComponentDefinition.ModelStates;
 
 			else
 				return;
@@ -88,17 +88,17 @@ namespace CommonTools
 			
 			List<PartFeature> allFeatures = new List<PartFeature>();
 
-			if (doc is PartDocument doc4)
+			if (doc is PartDocument partDoc)
 			{
-                foreach (PartFeature feature in doc4.ComponentDefinition.Features)
+                foreach (PartFeature feature in partDoc.ComponentDefinition.Features)
                 {
                     allFeatures.Add(feature);
                 }
 
             }
-			else if (doc is AssemblyDocument doc5)
+			else if (doc is AssemblyDocument asmDoc)
 			{
-                foreach (PartFeature feature in doc5.ComponentDefinition.Features)
+                foreach (PartFeature feature in asmDoc.ComponentDefinition.Features)
                 {
                     allFeatures.Add(feature);
                 }

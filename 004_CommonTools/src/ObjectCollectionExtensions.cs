@@ -4,12 +4,12 @@ namespace CommonTools
 {
     public static class ObjectCollectionExtensions
     {
-        public static bool Contains(this ObjectCollection collection, object object2)
+        public static bool Contains(this ObjectCollection collection, object value)
         {
             // This compares references with ==, not Equals.
             foreach (object item in collection)
             {
-                if (item == object2)
+                if (item == value)
                     return true;
             }
             return false;

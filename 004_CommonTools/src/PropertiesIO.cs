@@ -461,7 +461,7 @@ namespace CommonTools
                 if (val is int newVal)
                 {
                     if (intVal == newVal) return;
-                    property.Value = (int)newVal;
+                    property.Value = newVal;
                 }
             }
             else if (property.Value is double doubleVal)
@@ -469,7 +469,7 @@ namespace CommonTools
                 if (val is double newDoubleVal)
                 {
                     if (doubleVal == newDoubleVal) return;
-                    property.Value = (double)newDoubleVal;
+                    property.Value = newDoubleVal;
                 }
             }
             else if (property.Value is decimal decimalVal)
