@@ -16,14 +16,14 @@ namespace IPropertyGrid.ITPropertyDef
             if (doc is AssemblyDocument assemblyDocument) return assemblyDocument.ComponentDefinition.MassProperties;
             return null;
         }
-        public static string GetMassStringWithUnit(MassProperties MassProperties)
+        public static string GetMassStringWithUnit(MassProperties massProperties)
         {
             try
             {
                 // Turning caching off makes Inventor compute the mass afresh instead of returning
                 // a stored value.
-                MassProperties.CacheResultsOnCompute = false;
-                var m = System.Math.Round(MassProperties.Mass, 4);
+                massProperties.CacheResultsOnCompute = false;
+                var m = System.Math.Round(massProperties.Mass, 4);
                 return m.ToString() + " kg";
             }
             catch
@@ -57,13 +57,13 @@ namespace IPropertyGrid.ITPropertyDef
                 {
                     // Entries whose Prop is not a MassProperties, or whose query throws, add
                     // nothing, so the list can be empty even for an all-part selection.
-                    MassProperties MassProperties = mapping.Prop as MassProperties;
-                    if (MassProperties != null)
+                    MassProperties massProperties = mapping.Prop as MassProperties;
+                    if (massProperties != null)
                     {
-                        MassProperties.CacheResultsOnCompute = false;
+                        massProperties.CacheResultsOnCompute = false;
                         try
                         {
-                            masses.Add(System.Math.Round(MassProperties.Mass, 4).ToString());
+                            masses.Add(System.Math.Round(massProperties.Mass, 4).ToString());
                         }
                         catch { }
                     }

@@ -259,8 +259,8 @@ public class ITPropertyCollectionList : List<ITPropertyCollection>
         else if (occ.Parent.ActiveOccurrence == occ.ParentOccurrence)
         {
             Property prop = null;
-            occ.ParentOccurrence.CreateGeometryProxy(occ, out var od2);
-            if (od2 is ComponentOccurrenceProxy cop)
+            occ.ParentOccurrence.CreateGeometryProxy(occ, out var proxy);
+            if (proxy is ComponentOccurrenceProxy cop)
             {
                 occ = cop.NativeObject;
                 if (occ.OccurrencePropertySetsEnabled)
@@ -271,8 +271,8 @@ public class ITPropertyCollectionList : List<ITPropertyCollection>
         else if (occ.ParentOccurrence != null && occ.Parent.ActiveOccurrence != occ.ParentOccurrence)
         {
             Property prop = null;
-            occ.ParentOccurrence.CreateGeometryProxy(occ, out var od2);
-            if (od2 is ComponentOccurrenceProxy cop)
+            occ.ParentOccurrence.CreateGeometryProxy(occ, out var proxy);
+            if (proxy is ComponentOccurrenceProxy cop)
             {
                 occ = cop.NativeObject;
                 if (occ.OccurrencePropertySetsEnabled)
@@ -692,11 +692,11 @@ public class ITPropertyDisplayDef
                 for (var i = 1; i < dt.Columns.Count; i++)
                 {
                     var dtC = dt.Columns[i];
-                    var prop = idpd.GetValueByDataColumnName(dtC.ColumnName);
-                    if (prop != null)
+                    var currentValue = idpd.GetValueByDataColumnName(dtC.ColumnName);
+                    if (currentValue != null)
                     {
                         var newValue = dr[dtC.ColumnName]; //value to write in idpd
-                        if (newValue is DBNull) newValue = prop;
+                        if (newValue is DBNull) newValue = currentValue;
                         else
                         {
                             // The data type column accepts an enum name first, then a legacy type
@@ -709,9 +709,9 @@ public class ITPropertyDisplayDef
                                 {
                                     if ((newValue as string) is { } dataTypeString && !string.IsNullOrEmpty(dataTypeString))
                                     {
-                                        if (Enum.TryParse(dataTypeString, out DataTypeEnum result2))
+                                        if (Enum.TryParse(dataTypeString, out DataTypeEnum dataType))
                                         {
-                                            newValue = result2;
+                                            newValue = dataType;
                                             doContinue = true;
                                         }
                                         else
@@ -733,12 +733,12 @@ public class ITPropertyDisplayDef
                             { 
                                 if (!(newValue is DBNull))
                                 {
-                                    var s1 = newValue as string;
-                                    if (s1 != null && s1.Length > 0)
+                                    var valuesText = newValue as string;
+                                    if (valuesText != null && valuesText.Length > 0)
                                     {
                                         // The values column holds a pipe-separated list, for
                                         // example "A|B|C" gives three default values.
-                                        newValue = s1.Split('|').ToList();
+                                        newValue = valuesText.Split('|').ToList();
 
                                     }
                                 }
@@ -764,9 +764,9 @@ public class ITPropertyDisplayDef
     /// Maps the older type names stored in tables to data types. Anything unknown gives
     /// NotSelected.
     /// </summary>
-    private static DataTypeEnum DataTypeEnumFromLegacyTypeName(string s2)
+    private static DataTypeEnum DataTypeEnumFromLegacyTypeName(string typeName)
     {
-        return s2 switch
+        return typeName switch
         {
             "Text" => DataTypeEnum.TextProperty,
             "Anzahl" => DataTypeEnum.NumProperty,
@@ -780,9 +780,9 @@ public class ITPropertyDisplayDef
     /// Built-in labels map to their special data types. Other labels take the type the property
     /// dialog uses for that label, and NotSelected when none applies.
     /// </summary>
-    private static DataTypeEnum DataTypeEnumPropName(string s1) 
+    private static DataTypeEnum DataTypeEnumPropName(string label) 
     {
-        switch (s1)
+        switch (label)
         {
             case "Material":
                 return DataTypeEnum.MaterialProperty;
@@ -800,14 +800,14 @@ public class ITPropertyDisplayDef
                 return DataTypeEnum.URLProperty;
             default:
             {
-                var s2 = PropertiesIO.GetDataTypeFromDialogLabel(s1).ToString();
-                if (s2 == PropertiesIO.DataTypeEnum.TextProperty.ToString())
+                var dialogDataType = PropertiesIO.GetDataTypeFromDialogLabel(label).ToString();
+                if (dialogDataType == PropertiesIO.DataTypeEnum.TextProperty.ToString())
                     return DataTypeEnum.TextProperty;
-                if (s2 == PropertiesIO.DataTypeEnum.NumProperty.ToString())
+                if (dialogDataType == PropertiesIO.DataTypeEnum.NumProperty.ToString())
                     return DataTypeEnum.NumProperty;
-                if (s2 == PropertiesIO.DataTypeEnum.BoolProperty.ToString())
+                if (dialogDataType == PropertiesIO.DataTypeEnum.BoolProperty.ToString())
                     return DataTypeEnum.BoolProperty;
-                return s2 == PropertiesIO.DataTypeEnum.DateProperty.ToString() ? DataTypeEnum.DateProperty : DataTypeEnum.NotSelected;
+                return dialogDataType == PropertiesIO.DataTypeEnum.DateProperty.ToString() ? DataTypeEnum.DateProperty : DataTypeEnum.NotSelected;
             }
         }
     }

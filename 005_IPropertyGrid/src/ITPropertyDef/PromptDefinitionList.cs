@@ -94,14 +94,14 @@ namespace IPropertyGrid.ITPropertyDef
                     // in the same sketch is skipped.
                     if (tb.FormattedText.StartsWith("<Prompt"))
                     {
-                        string valueInTextBox = tb.Text;
-                        string nameInTextBox = parent.GetResultText(tb);
+                        string nameInTextBox = tb.Text;
+                        string valueInTextBox = parent.GetResultText(tb);
 
                         // NameInTB gets the box's raw Text in square brackets, for example "[Drawn
                         // by]". ValueInTB gets the text the parent resolves for this box.
                         this.Add(new() { Parent = parent, LabelName = parentType, TextBox = tb, 
-                            NameInTB = "[" + valueInTextBox + "]",
-                            ValueInTB = nameInTextBox});
+                            NameInTB = "[" + nameInTextBox + "]",
+                            ValueInTB = valueInTextBox});
                     }
                 }
             }

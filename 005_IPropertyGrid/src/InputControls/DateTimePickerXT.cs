@@ -55,10 +55,10 @@ namespace IPropertyGrid.InputControls
 
                     // The initial date is read from the first property's Expression only. If that
                     // text does not parse, the picker keeps its default date.
-                    var f2 = pColl.ITProperties[0].Prop as Inventor.Property;
-                    if (f2 != null && f2.Expression != null)
+                    var firstProperty = pColl.ITProperties[0].Prop as Inventor.Property;
+                    if (firstProperty != null && firstProperty.Expression != null)
                     {
-                        if (DateTime.TryParse(f2.Expression, out DateTime expDt))
+                        if (DateTime.TryParse(firstProperty.Expression, out DateTime expDt))
                         {
                             // The 1601 marker lies below the picker's earliest date and is not shown.
                             if (expDt >= dtp.MinDate)
