@@ -123,25 +123,25 @@ public partial class UcValueInput : UserControl
 
         var status = Misc.SetStatus(pbStatus, pColl, toolTip1);
         iTPropertyCollection = pColl;
-        NamePropMapping ndHlp = pColl.ITProperties[0];
+        NamePropMapping firstMapping = pColl.ITProperties[0];
         try
         {
-            var prop = ndHlp.Prop;
+            var prop = firstMapping.Prop;
             if (prop == null)
             {
                 var def = pColl.ITPropertyDisplayDef;
-                if (ndHlp.DocOrOcc != null &&
+                if (firstMapping.DocOrOcc != null &&
                     def.DataType is
                         DataTypeEnum.FullFilenameProperty or
                         DataTypeEnum.FilenameProperty or
                         DataTypeEnum.DirectoryProperty)
                 {
                     var fullPath = string.Empty;
-                    if (ndHlp.DocOrOcc is Inventor.Document document)
+                    if (firstMapping.DocOrOcc is Inventor.Document document)
                     {
                         fullPath = document.FullFileName;
                     }
-                    else if (ndHlp.DocOrOcc is Inventor.ComponentOccurrence { Suppressed: false } occurrence)
+                    else if (firstMapping.DocOrOcc is Inventor.ComponentOccurrence { Suppressed: false } occurrence)
                     {
                         // Virtual components have no file, and suppressed occurrences are skipped,
                         // so fullPath stays empty and the box stays blank.
@@ -195,15 +195,15 @@ public partial class UcValueInput : UserControl
                     textBox1.Text = Constants._NICHT_VORHANDEN_;
                 }
             }
-            else if (prop is Inventor.MassProperties m1)
+            else if (prop is Inventor.MassProperties massProperties)
             {
                 // In assemblies the mass is read only when the setting is on. Otherwise the box
                 // shows "---" and is disabled.
-                if (ndHlp.DocOrOcc is Inventor.AssemblyDocument)
+                if (firstMapping.DocOrOcc is Inventor.AssemblyDocument)
                 {
                     if (Settings.Default.MasseeigenschaftZuletztAN)
                     {
-                        textBox1.Text = Helper.GetMassStringWithUnit(m1);
+                        textBox1.Text = Helper.GetMassStringWithUnit(massProperties);
 
                         // The reset button is wired only when the status says the mass was
                         // overridden.
@@ -223,7 +223,7 @@ public partial class UcValueInput : UserControl
                 }
                 else
                 {
-                    textBox1.Text = Helper.GetMassStringWithUnit(m1);
+                    textBox1.Text = Helper.GetMassStringWithUnit(massProperties);
                     if (status == Misc.Status.MassOverridden)
                     {
                         btnAction.Image = GetResourceImageSafe(() => Resources.qh, "Löschen");
@@ -238,7 +238,7 @@ public partial class UcValueInput : UserControl
                 //Fill UI with value of property
                 if (prop is Inventor.Property ip)
                 {
-                    if (ndHlp.HasFormula && pColl.ITPropertyDisplayDef.DataType == DataTypeEnum.TextProperty)
+                    if (firstMapping.HasFormula && pColl.ITPropertyDisplayDef.DataType == DataTypeEnum.TextProperty)
                     {
                         // A text property with a formula starts by showing its value. The fX
                         // toggle then swaps to the expression and back.
@@ -271,10 +271,10 @@ public partial class UcValueInput : UserControl
 
                     // The model-state indicator appears only when exactly one object is shown and
                     // its property has more than one model-state value.
-                    if (pColl.ITProperties.Count == 1 && ndHlp.ModelStatesValues?.Count > 1)
+                    if (pColl.ITProperties.Count == 1 && firstMapping.ModelStatesValues?.Count > 1)
                     {
                         pbModelStatesIndicator.Visible = true;
-                        _ = new MyToolTip.MyToolTip(pbModelStatesIndicator, ip.DisplayName, ndHlp.ModelStatesValues);
+                        _ = new MyToolTip.MyToolTip(pbModelStatesIndicator, ip.DisplayName, firstMapping.ModelStatesValues);
                     }
                 }
                 else if (prop is PromptDefinition pd)
@@ -325,7 +325,7 @@ public partial class UcValueInput : UserControl
 
     #region Events
 
-    private void TextBox1_LinkClick(object c, EventArgs d)
+    private void TextBox1_LinkClick(object sender, EventArgs e)
     {
         if (!string.IsNullOrEmpty(LinkOnClick))
         {
@@ -344,10 +344,10 @@ public partial class UcValueInput : UserControl
         }
     }
 
-    private void TextBox1_Enter(object c, EventArgs d)
+    private void TextBox1_Enter(object sender, EventArgs e)
     {
         //Bei ITPropertyDef zu textElement springen
-        if (c is TextBox { ReadOnly: false } tb)
+        if (sender is TextBox { ReadOnly: false } tb)
         {
             // Selection is posted rather than done at once, so the mouse click that gave focus
             // does not wipe it out right after Enter.
@@ -362,19 +362,19 @@ public partial class UcValueInput : UserControl
             {
                 if (pd.Parent is Inventor.SketchedSymbol ss)
                 {
-                    Inventor.Document d1 = ss.Parent.Parent as Inventor.Document;
+                    Inventor.Document document = ss.Parent.Parent as Inventor.Document;
 
-                    if (d1 != null)
+                    if (document != null)
                     {
-                        d1.SelectSet.Clear();
-                        d1.SelectSet.Select(pd.Parent);
+                        document.SelectSet.Clear();
+                        document.SelectSet.Select(pd.Parent);
                     }
                 }
             }
         }
     }
 
-    private void TextBox1_Click(object c, EventArgs d)
+    private void TextBox1_Click(object sender, EventArgs e)
     {
         // Clicking the marker for differing values clears it so the user can type a fresh value in
         // normal font and color.
@@ -386,7 +386,7 @@ public partial class UcValueInput : UserControl
         }
     }
 
-    private void TextBox1_TextChanged(object c, EventArgs d)
+    private void TextBox1_TextChanged(object sender, EventArgs e)
     {
         btnOK.Visible = true;
         value = textBox1.Text;
@@ -405,15 +405,15 @@ public partial class UcValueInput : UserControl
         }
     }
 
-    private void TextBox1_KeyUp(object c, KeyEventArgs d)
+    private void TextBox1_KeyUp(object sender, KeyEventArgs e)
     {
         // Return commits only when the text is not red. Red is the marker for an unparsable
         // number, set in TextChanged.
-        if (d.KeyCode == Keys.Return && textBox1.ForeColor != Color.Red)
+        if (e.KeyCode == Keys.Return && textBox1.ForeColor != Color.Red)
         {
             btnOK.PerformClick();
         }
-        else if (d.KeyCode == Keys.Escape)
+        else if (e.KeyCode == Keys.Escape)
         {
             // Escape undoes the last edit and leaves edit mode without raising OnValueChanged.
             textBox1.Undo();
@@ -432,14 +432,14 @@ public partial class UcValueInput : UserControl
         textBox1.Text = PathEllipsizer.LeftEllipsisPath(_fullText, Path.DirectorySeparatorChar, textBox1.Font, textBox1.Width);
     }
 
-    private void btnOK_VisibleChanged(object c, EventArgs d)
+    private void btnOK_VisibleChanged(object sender, EventArgs e)
     {
         // IsInEditMode mirrors btnOK visibility. Any code that shows or hides btnOK also enters or
         // leaves edit mode.
         IsInEditMode = btnOK.Visible;
     }
 
-    private void BtnOK_Click(object c, EventArgs d)
+    private void BtnOK_Click(object sender, EventArgs e)
     {
         // The same red check as in KeyUp. Invalid numeric input never reaches OnValueChanged.
         if (textBox1.ForeColor != Color.Red)
@@ -452,14 +452,14 @@ public partial class UcValueInput : UserControl
         }
     }
 
-    private void ResetMassOverridden(object c, EventArgs d)
+    private void ResetMassOverridden(object sender, EventArgs e)
     {
         // The reset is sent through the same event as a normal edit, with the enum member's name
         // as the value text. The host has to tell it apart from real input.
         OnValueChanged?.Invoke(this, new MyUcValueInputArgs(_pColl, $"{Misc.ActionButtonAction.ResetMassOverridden}"));
     }
 
-    private void ToggleFormulaValue(object c, EventArgs d)
+    private void ToggleFormulaValue(object sender, EventArgs e)
     {
         if (_pColl?.ITProperties[0].Prop is Inventor.Property ip)
         {
