@@ -357,12 +357,12 @@ namespace IPropertyGrid.InputControls
         }
 
         /// <summary>
-        /// prüft den string b für das ableiten nach ob es sich um ja oder nein / wahr oder falsch bzw true oder false handelt.
+        /// prüft den string text für das ableiten nach ob es sich um ja oder nein / wahr oder falsch bzw true oder false handelt.
         /// - dabei kann der in al der string in der textbox auswählbare Inhalt sein. muss aber dann das ausgelesene localization-abhängige einlesen.
         /// 
         /// daher das zeugs am ende mit &lt;&lt;ist Ja?&gt;&gt;&lt;&lt;ist wahr?&gt;&gt;&lt;&lt;ist Nein?&gt;&gt;&lt;&lt;ist Falsch?&gt;&gt;
         /// </summary>
-        private static bool SetPvalue(Property p, string b, out string errorMessage)
+        private static bool SetPvalue(Property p, string text, out string errorMessage)
         {
             bool done = false;
             errorMessage = string.Empty;
@@ -378,12 +378,12 @@ namespace IPropertyGrid.InputControls
                     // Accepts the current culture-independent bool names first, then the localized
                     // yes/true and no/false words case-insensitively; any other text resolves to
                     // false.
-                    if (b == true.ToString()) setBoolValue = true;
-                    else if (b == false.ToString()) setBoolValue = false;
-                    else if (b.Equals(Constants._JA_, StringComparison.OrdinalIgnoreCase)) setBoolValue = true;
-                    else if (b.Equals(Constants._WAHR_, StringComparison.OrdinalIgnoreCase)) setBoolValue = true;
-                    else if (b.Equals(Constants._NEIN_, StringComparison.OrdinalIgnoreCase)) setBoolValue = false;
-                    else if (b.Equals(Constants._FALSCH_, StringComparison.OrdinalIgnoreCase)) setBoolValue = false;
+                    if (text == true.ToString()) setBoolValue = true;
+                    else if (text == false.ToString()) setBoolValue = false;
+                    else if (text.Equals(Constants._JA_, StringComparison.OrdinalIgnoreCase)) setBoolValue = true;
+                    else if (text.Equals(Constants._WAHR_, StringComparison.OrdinalIgnoreCase)) setBoolValue = true;
+                    else if (text.Equals(Constants._NEIN_, StringComparison.OrdinalIgnoreCase)) setBoolValue = false;
+                    else if (text.Equals(Constants._FALSCH_, StringComparison.OrdinalIgnoreCase)) setBoolValue = false;
 
                     if (setBoolValue != v)
                         p.Value = setBoolValue;
@@ -396,7 +396,7 @@ namespace IPropertyGrid.InputControls
                         double v = (double)p.Value;
                         // Differences of 0.00001 or less are treated as equal to avoid rewrites
                         // caused by display rounding.
-                        if (double.TryParse(b, out var setDoubleValue))
+                        if (double.TryParse(text, out var setDoubleValue))
                             if (Math.Abs(setDoubleValue - v) > 0.00001)
                                 p.Value = setDoubleValue;
                     }
@@ -405,19 +405,19 @@ namespace IPropertyGrid.InputControls
                         decimal v = (decimal)p.Value;
                         // Decimal values use a coarser tolerance of 0.001, so 2.0005 replacing
                         // 2.000 is not written.
-                        if (decimal.TryParse(b, out var setDecimalValue))
+                        if (decimal.TryParse(text, out var setDecimalValue))
                             if (Math.Abs(setDecimalValue - v) > 0.001m)
                                 p.Value = setDecimalValue;
                     }
                     else if (p.Value is DateTime)
                     {
                         DateTime v = (DateTime)p.Value;
-                        if (DateTime.TryParse(b, out var setDateTimeValue))
+                        if (DateTime.TryParse(text, out var setDateTimeValue))
                             if (setDateTimeValue != v)
                                 p.Value = setDateTimeValue;
                     }
-                    else if ((p.Value is string) && p.Expression != b)
-                        p.Value = b;
+                    else if ((p.Value is string) && p.Expression != text)
+                        p.Value = text;
                 }
 
                 done = true;
@@ -432,7 +432,7 @@ namespace IPropertyGrid.InputControls
                 }
                 else
                 {
-                    errorMessage = $@"Dem Property {p.DisplayName} konnte der Wert {b} nicht zugewiesen werden.";
+                    errorMessage = $@"Dem Property {p.DisplayName} konnte der Wert {text} nicht zugewiesen werden.";
                 }
             }
 
