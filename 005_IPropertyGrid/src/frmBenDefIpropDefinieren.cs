@@ -37,7 +37,7 @@ namespace IPropertyGrid
 			label2.Text = TR.Translate("Typ:");
 
 			// Replaces the designer items with translated text. btnOK_Click and
-			// coboTyp_SelectedIndexChanged compare against the same TR.T strings, so all three
+			// coboTyp_SelectedIndexChanged compare against the same TR.Translate strings, so all three
 			// places must match.
 			coboTyp.Items.Clear();
 			coboTyp.Items.AddRange(
@@ -65,18 +65,18 @@ namespace IPropertyGrid
 
 		private void btnOK_Click(object sender, EventArgs e)
 		{
-			bool isEditableSystemPropertyName;
+			bool isSystemInternalName;
 
-			PropertiesIO.GetDialogLabelFromInternalName(textBox1.Text, out isEditableSystemPropertyName);
+			PropertiesIO.GetDialogLabelFromInternalName(textBox1.Text, out isSystemInternalName);
 
 			string internalName = PropertiesIO.GetInternalIpropName(textBox1.Text);
 
-			bool isNonEditableSystemPropertyName;
+			bool isSystemLabel;
 
-			PropertiesIO.GetDialogLabelFromInternalName(internalName, out isNonEditableSystemPropertyName);
+			PropertiesIO.GetDialogLabelFromInternalName(internalName, out isSystemLabel);
 
 			// System property names are refused and the dialog stays open.
-			if (isEditableSystemPropertyName || isNonEditableSystemPropertyName)
+			if (isSystemInternalName || isSystemLabel)
 			{
 				MessageBox.Show(this, textBox1.Text + " ist ein System-iProperty. Die Verwendung des Namens als benutzerdefiniertes iProperty wird nicht unterstützt.", "iProperty-Browser", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				return;

@@ -594,7 +594,7 @@ namespace IPropertyGrid
                             Property propExist = GetProperty(drawDoc.PropertySets, name, interName);
                             if (propExist == null)
                             {
-                                Property PropOut = drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"].Add(propModell.Value, propModell.Name, Type.Missing);
+                                drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"].Add(propModell.Value, propModell.Name, Type.Missing);
                             }
                             else
                             {
@@ -614,11 +614,11 @@ namespace IPropertyGrid
                 }
 
                 //Property Modellzustand wird aktualisiert
-                Property propl = GetProperty(drawDoc.PropertySets, "", TR.Translate("Modellzustand", 60));
-                if (propl == null)
+                Property modelStateProperty = GetProperty(drawDoc.PropertySets, "", TR.Translate("Modellzustand", 60));
+                if (modelStateProperty == null)
                     drawDoc.PropertySets["{D5CDD505-2E9C-101B-9397-08002B2CF9AE}"].Add(modellDoc.ModelStateName, TR.Translate("Modellzustand", 60), Type.Missing);
-                else if ((string)propl.Value != modellDoc.ModelStateName)
-                    propl.Value = modellDoc.ModelStateName;
+                else if ((string)modelStateProperty.Value != modellDoc.ModelStateName)
+                    modelStateProperty.Value = modellDoc.ModelStateName;
 
                 transaction.End();
             }
