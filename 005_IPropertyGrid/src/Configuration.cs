@@ -259,7 +259,7 @@ namespace IPropertyGrid
 			}
 		}
 
-		// --- Statische Öffentliche API (erhalten) ---
+		// --- Statische Öffentliche API ---
 		public static DataGridView DataGridView()
 		{
 			return _dataGridView;
@@ -518,8 +518,7 @@ namespace IPropertyGrid
 
 		/// <summary>
 		/// Works on a copy so the bound set keeps its names. A single-table set is always saved
-		/// under the translated default table name, with the same literal as
-		/// ColNames.LegacyTableName as set name.
+		/// under the translated default table name, with ColNames.LegacyTableName as set name.
 		/// </summary>
 		private static DataSet PrepareDataSetForExport(DataSet ds)
 		{
@@ -529,7 +528,7 @@ namespace IPropertyGrid
 			{
 				var dt = ds2.Tables[0];
 				dt.TableName = TR.Translate("Vorgabe");
-				ds2.DataSetName = "iPropertyBrowser2025";
+				ds2.DataSetName = ColNames.LegacyTableName;
 			}
 
 			return ds2;
@@ -594,14 +593,12 @@ namespace IPropertyGrid
 		/// </summary>
 		public static Color GetRowColor(int rowIndex)
 		{
-			int ai;
 			DataGridViewRow row = _dataGridView.Rows[rowIndex];
 			DataRowView rowView = row.DataBoundItem as DataRowView;
 			object value = rowView?.Row["Farbe"];
 			if ((value is int))
 			{
-				ai = (int)value;
-				return Color.FromArgb(ai);
+				return Color.FromArgb((int)value);
 			}
 			else
 			{
@@ -731,11 +728,11 @@ namespace IPropertyGrid
 
 			// Only rows 2, 4 and 10 are used: L 0.30 and 0.40 at full saturation, then L 0.80 at S
 			// 0.60.
-			var start = new List<int> { 2, 4, 10 };
+			var usedRows = new List<int> { 2, 4, 10 };
 
-			foreach (int xk in start)
+			foreach (int rowIndex in usedRows)
 			{
-				list.AddRange(rows[xk]);
+				list.AddRange(rows[rowIndex]);
 			}
 
 			return list.ToArray();

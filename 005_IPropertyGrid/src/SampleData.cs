@@ -14,8 +14,7 @@ internal static class SampleData
         var anzdef = 4;
 
         // The list starts with four empty entries so it can be written by index below.
-        List<ITPropertyDisplayDef> defs = new List<ITPropertyDisplayDef>(new ITPropertyDisplayDef[anzdef]);
-        List<ITPropertyDisplayDef> summaries = defs;
+        List<ITPropertyDisplayDef> summaries = new List<ITPropertyDisplayDef>(new ITPropertyDisplayDef[anzdef]);
 
         // first
         int anz = 0;
@@ -81,6 +80,6 @@ internal static class SampleData
         summaries[anz].IAM = false;
         summaries[anz].IDWDWG = false;
         // The list holds exactly anzdef entries, all set above.
-        return defs;
+        return summaries;
     }
 }

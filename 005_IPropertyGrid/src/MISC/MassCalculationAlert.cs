@@ -18,7 +18,6 @@ namespace IPropertyGrid.MISC
                 throw new ArgumentNullException();
             }
 
-            DialogResult result = DialogResult.Cancel;
             if (!Properties.Settings.Default.BeiMasseberechnungWarnen)
             {
                 return DialogResult.OK;
@@ -39,8 +38,7 @@ namespace IPropertyGrid.MISC
                     "Zugriff auf Masseeigenschaften", MessageBoxButtons.OKCancel, MessageBoxIcon.Information);
             }
 
-            result = DialogResult.OK;
-            return result;
+            return DialogResult.OK;
         }
 
 
