@@ -522,16 +522,16 @@ namespace IPropertyGrid
 		/// </summary>
 		private static DataSet PrepareDataSetForExport(DataSet ds)
 		{
-			var ds2 = ds.Copy();
+			var copy = ds.Copy();
 
-			if (ds2.Tables.Count == 1)
+			if (copy.Tables.Count == 1)
 			{
-				var dt = ds2.Tables[0];
+				var dt = copy.Tables[0];
 				dt.TableName = TR.Translate("Vorgabe");
-				ds2.DataSetName = ColNames.LegacyTableName;
+				copy.DataSetName = ColNames.LegacyTableName;
 			}
 
-			return ds2;
+			return copy;
 		}
 
 		private static bool WriteXml(DataSet ds)

@@ -526,11 +526,11 @@ namespace IPropertyGrid.Extensions
         /// <summary>
         /// Compares with ==, which is object reference identity, not Equals.
         /// </summary>
-        public static bool Contains(this ObjectCollection collection, object object2)
+        public static bool Contains(this ObjectCollection collection, object item)
         {
             foreach (object obj in collection)
             {
-                if (obj == object2)
+                if (obj == item)
                 {
                     return true;
                 }
