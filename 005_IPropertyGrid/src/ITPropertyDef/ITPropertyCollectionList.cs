@@ -707,7 +707,7 @@ public class ITPropertyDisplayDef
                                 var doContinue = false;
                                 if (!(newValue is DBNull))
                                 {
-                                    if ((newValue as string) is { } dataTypeString && !string.IsNullOrEmpty(dataTypeString))
+                                    if (newValue is string dataTypeString && !string.IsNullOrEmpty(dataTypeString))
                                     {
                                         if (Enum.TryParse(dataTypeString, out DataTypeEnum dataType))
                                         {
