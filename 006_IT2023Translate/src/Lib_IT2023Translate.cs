@@ -73,8 +73,7 @@ namespace IT2023Translate
         /// </summary>
         public static string Translate(string original, int ID, string opt1 = "", string opt2 = "")
         {
-            var opt = new string[] { opt1, opt2 };
-            return Translate(original, ID, opt);
+            return Translate(original, ID, new string[] { opt1, opt2 });
         }
         /// <summary>
         /// For texts without an ID: only the placeholders are filled.
@@ -222,15 +221,15 @@ namespace IT2023Translate
                 // first later comma-separated piece that parses as an integer, either alone or
                 // before a closing parenthesis.
                 var pos = line.IndexOf("TR.Translate(\"");
-                var fm = "TR.Translate(\"".Length;
+                var prefixLength = "TR.Translate(\"".Length;
                 if (pos == -1)
                 {
                     pos = line.IndexOf("IT2023Translate.Translator.Translate(\"");
-                    fm = "IT2023Translate.Translator.Translate(\"".Length;
+                    prefixLength = "IT2023Translate.Translator.Translate(\"".Length;
                 }
                 if (-1 < pos)
                 {
-                    line = line.Substring(pos + fm);
+                    line = line.Substring(pos + prefixLength);
 
                     // Splitting on commas also cuts texts that contain commas; the pieces are
                     // rejoined without the comma, so such texts are collected shortened.
